@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset type that holds no data.
+/// </summary>
+[CreateAssetMenu(fileName = "New Enemy Info", menuName = "Enemy Info")]
+
+public class EnemyInfo : ScriptableObject
+{
+
+}
