@@ -7,6 +7,9 @@ public class ArtifactsManager : MonoBehaviour
 
     public ItemInfo[] artifactsInUseList;
 
+    // Slots the int-indexed callers leave free (1-4, 6, 7, 9, 10 are taken).
+    public enum ArtifactType { Wallet = 0, Ukelele = 5, Trident = 8, Piggybank = 11, Clover = 12 }
+
 
     void Awake()
     {

@@ -105,7 +105,7 @@ public class Build_Devourer : MonoBehaviour
 			num = 10;
 		}
 		this.currFuel += num;
-		InventoryManager.instance.RemoveItemFromInv(this.starInfo, num, true, false, false);
+		InventoryManager.instance.RemoveItemFromInv(this.starInfo, num, true);
 		this.canWork = true;
 		this.rotatePart.enabled = true;
 		AudioManager2.instance.PlaySound("Build_Electrifier_AddEnergy");
@@ -173,13 +173,13 @@ public class Build_Devourer : MonoBehaviour
 						// When fuel is zero, assigning and adding give the same result, so both
 						// branches add the whole held count.
 						this.currFuel = InventoryManager.instance.itemsInInv[itemInfo.itemID];
-						InventoryManager.instance.RemoveItemFromInv(itemInfo2, this.currFuel, true, false, false);
+						InventoryManager.instance.RemoveItemFromInv(itemInfo2, this.currFuel, true);
 					}
 					else
 					{
 						int num = InventoryManager.instance.itemsInInv[itemInfo.itemID];
 						this.currFuel += num;
-						InventoryManager.instance.RemoveItemFromInv(itemInfo2, num, true, false, false);
+						InventoryManager.instance.RemoveItemFromInv(itemInfo2, num, true);
 					}
 					AudioManager2.instance.PlaySound("Build_Electrifier_AddEnergy");
 					this.doSimpleTween.Tween();
@@ -237,13 +237,13 @@ public class Build_Devourer : MonoBehaviour
 		if (this.currFuel == 0)
 		{
 			this.currFuel = UI_SplittingMenu.instance.GetStackQuantity();
-			InventoryManager.instance.RemoveItemFromInv(itemInfo, this.currFuel, true, false, false);
+			InventoryManager.instance.RemoveItemFromInv(itemInfo, this.currFuel, true);
 		}
 		else
 		{
 			int stackQuantity = UI_SplittingMenu.instance.GetStackQuantity();
 			this.currFuel += stackQuantity;
-			InventoryManager.instance.RemoveItemFromInv(itemInfo, stackQuantity, true, false, false);
+			InventoryManager.instance.RemoveItemFromInv(itemInfo, stackQuantity, true);
 		}
 		AudioManager2.instance.PlaySound("Build_Electrifier_AddEnergy");
 		this.doSimpleTween.Tween();

@@ -238,7 +238,7 @@ public class Build_SoilMinerV2 : MonoBehaviour
 
     public void UpdateKeyTips()
     {
-        UI_ExtraBuildsPanelsManager.instance.ToggleOn_SoilMinerV2(gardenItem, instance: this);
+        UI_ExtraBuildsPanelsManager.instance.ToggleOn_SoilMinerV2(gardenItem, this);
         if (currCapacity >= 1)
         {
             string tip = I2.Loc.LocalizationManager.GetTranslation_TermIfNull("Actions/Collect", "Collect");

@@ -326,7 +326,7 @@ public class Build_Spreader : MonoBehaviour
 
     public void UpdateKeyTips()
     {
-        UI_ExtraBuildsPanelsManager.instance.ToggleOn_Build_Spreader(gardenItem, instance: this);
+        UI_ExtraBuildsPanelsManager.instance.ToggleOn_Build_Spreader(gardenItem, this);
         string tip = I2.Loc.LocalizationManager.GetTranslation_TermIfNull("Actions/Add", "Add");
         string tip2 = I2.Loc.LocalizationManager.GetTranslation_TermIfNull("Items/" + fuelInfo.itemName, fuelInfo.itemName);
         interactable.interactHint = tip + " " + tip2;

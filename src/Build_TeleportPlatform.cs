@@ -17,12 +17,12 @@ public class Build_TeleportPlatform : MonoBehaviour
         }
 
         AudioManager2.instance.PlaySound("Build_OpenMenu_CreditShop");
-        TeleportPlatformManager.instance.ToggleMenu(true, instance: this);
+        TeleportPlatformManager.instance.ToggleMenu(true, this);
     }
 
     public void AddToTeleporterList()
     {
-        TeleportPlatformManager.instance.AddTeleporter(instance: this);
+        TeleportPlatformManager.instance.AddTeleporter(this);
         SetDefaultName();
     }
 
@@ -37,7 +37,7 @@ public class Build_TeleportPlatform : MonoBehaviour
 
     public void RemoveToTeleporterList()
     {
-        TeleportPlatformManager.instance.RemoveTeleporter(instance: this);
+        TeleportPlatformManager.instance.RemoveTeleporter(this);
     }
 
     public void SaveData()

@@ -20,6 +20,9 @@ public class GameStats : MonoBehaviour
 
     public float timeInIsland;
 
+    // statsArray indices; 4 is one the int-indexed callers leave free (0-3, 6, 8, 9 are taken).
+    public enum gameStats { MerchantsFound = 4 }
+
     private void Awake()
     {
         // Last instance to wake wins; there is no duplicate check, unlike GameVersionManager.

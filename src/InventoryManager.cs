@@ -1519,7 +1519,7 @@ public class InventoryManager : MonoBehaviour
     /// <summary>
     /// Adds to both the held count and the lifetime pickup count.
     /// </summary>
-    public void AddItemToInv(ItemInfo _itemInfo, int _quantity, bool _showAlert = true)
+    public void AddItemToInv(ItemInfo _itemInfo, int _quantity, bool _showAlert = true, bool _excludeFromRecent = false)
     {
         int itemID = _itemInfo.itemID;
         itemsInInv[itemID] += _quantity;
@@ -1535,7 +1535,8 @@ public class InventoryManager : MonoBehaviour
         {
             // Pickup popups show only with alerts enabled and with no menu or only the build menu
             // open; an item that already has a popup reuses it and resets its timer to 4 seconds.
-            if (PlayerGarden.instance.inMenu == -1 || PlayerGarden.instance.inMenu == 3)
+            // _excludeFromRecent keeps the item out of these recent-pickup popups.
+            if (!_excludeFromRecent && (PlayerGarden.instance.inMenu == -1 || PlayerGarden.instance.inMenu == 3))
             {
                 if (itemIDPopupList.Contains(itemID))
                 {

@@ -249,7 +249,8 @@ public class ItemInfo : ScriptableObject
         Seed = 11,
         Fertilizer = 12,
         Creature = 13,
-        KeyObject = 14
+        KeyObject = 14,
+        Pet = 15
     }
 
     /// <summary>

@@ -19,13 +19,13 @@ public class ItemList : MonoBehaviour
     /// Takes a pooled pickup and assigns the item and quantity. The pool must hold an "ItemPrefab"
     /// entry.
     /// </summary>
-    public GameObject SpawnItemPrefab(ItemInfo _itemInfo, Vector3 _pos, int _quantity = 1)
+    public GameObject SpawnItemPrefab(ItemInfo _itemInfo, Vector3 _pos, float _quantity = 1)
     {
         GameObject _newItemPrefab = MyPooler.ObjectPooler.Instance.GetFromPool("ItemPrefab", _pos, Quaternion.identity);
 
         ItemPrefab _ip = _newItemPrefab.GetComponent<ItemPrefab>();
 
-        _ip.SetupItemInfo(_itemInfo, _quantity);
+        _ip.SetupItemInfo(_itemInfo, (int)_quantity);
 
         return _newItemPrefab;
     }

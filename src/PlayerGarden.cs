@@ -112,6 +112,11 @@ public class PlayerGarden : MonoBehaviour
     public Balloon crystalSpawned;
     float filter;
     public int inMenu;
+    // inMenu values with a name; no caller sets 21 yet.
+    public static class GameState
+    {
+        public const int Diving = 21;
+    }
     public Vector3 initialSpawn;
     public float artifact_TimeToAddCredit;
 

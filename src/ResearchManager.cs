@@ -256,7 +256,7 @@ public class ResearchManager : MonoBehaviour
             {
                 UI_ResearchRecipe _slotRecipe = recipeSlotsArray[_recipe.recipeSlotIndex];
                 GardenItemInfo _itemInfo = _recipe.recipesInfo[0];
-                BuildingCraftSO _buildingCraftSO = _itemInfo.buildingCraft;
+                Build_Craft _buildingCraftSO = _itemInfo.buildingCraft;
                 int _biomeNeeded = _itemInfo.biomeNeededToUnlockBuild;
 
                 // Recipes in a region the player has reached can be revealed. Recipes needing a

@@ -65,7 +65,7 @@ public class SaveDataGarden : MonoBehaviour
 
         //CONTAR TODAS AS PALAVRAS DO GARDEN
 
-            for (int i = 0; i < BuildingManager.instance.BuildingPartReferences.Count; i++)
+            for (int i = 0; i < BuildingManager.Instance.BuildingPartReferences.Count; i++)
             {
                 string newWord = "";
 

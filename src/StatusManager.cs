@@ -27,6 +27,9 @@ public class StatusManager : MonoBehaviour
 
     public int maxPotionEffects = 7;
 
+    // Effect indices the int-indexed callers leave free (0, 1, 4, 5, 7-10, 12-14 are taken).
+    public enum StatusType { Magnets = 2, CashCash = 3 }
+
     void Awake()
     {
         instance = this;
@@ -37,7 +40,7 @@ public class StatusManager : MonoBehaviour
         
     }
 
-    public void AddEffect(int _index, ItemInfo _itemInfo)
+    public void AddEffect(int _index, ItemInfo _itemInfo, bool _byPlayer = true)
     {
         // -1 marks an item without an effect.
         if (_index == -1) return;
@@ -85,6 +88,9 @@ public class StatusManager : MonoBehaviour
         {
             statusTimer.AddTimeToDestroy(_itemInfo.resetDurationUponEat, _itemInfo.duration + newTime);
         }
+
+        // Machines feeding the player (_byPlayer false) do not count for the eating achievements.
+        if (!_byPlayer) return;
 
         if (_itemInfo.isPotion)
         {

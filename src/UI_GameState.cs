@@ -16,7 +16,7 @@ public class UI_GameState : MonoBehaviour
 
     public GameObject mainMenuTerrain;
 
-    public enum GameState { MainMenu, StartingItem ,InGame, IsPause, Management };
+    public enum GameState { MainMenu, StartingItem ,InGame, IsPause, Management, Inventory };
 
     bool isPaused;
     public GameState gameState;

@@ -113,7 +113,7 @@ public class UI_MarketTradeButton : MonoBehaviour, IPointerDownHandler, IEventSy
 		slotState = State.Preview;
 		AudioManager2.instance.PlaySound("Inv_PreviewItem");
 		UI_Tooltip_Item.instance.ToggleState(_state: true);
-		UI_Tooltip_Item.instance.SetInfo(itemInfo, InventoryManager.instance.itemsInInv[itemInfo.itemID], _typeEquip: false);
+		UI_Tooltip_Item.instance.SetInfo(itemInfo, InventoryManager.instance.itemsInInv[itemInfo.itemID], _canShowEquip: false);
 	}
 
 	public void OnPointerExit(PointerEventData eventData)

@@ -92,10 +92,10 @@ public class UI_SplittingMenu : MonoBehaviour
         }
     }
 
-    public void SetupSlider(Sprite _icon, int _maxItems)
+    public void SetupSlider(Sprite _icon, float _maxItems)
     {
         itemIconImage.sprite = _icon;
-        maxItems = _maxItems;
+        maxItems = (int)_maxItems;
         percentage = 0.5f;
 
         // The count is shown at least 1 even when maxItems is 0.

@@ -15,6 +15,10 @@ public class UpgradesData : MonoBehaviour
 
     public List<int> blockedSkillsList;
 
+    // Indices the int-indexed callers leave free (they use 0, 1 and 3-48).
+    public enum UpgradeType { CreditGain = 2, PlayerCanSpawnRings = 49 }
+    public enum UpgradeID { BIG_BuildPortableStackExceptStorage = 50 }
+
     void Awake()
     {
         instance = this;
@@ -43,6 +47,11 @@ public class UpgradesData : MonoBehaviour
         {
             return false;
         }
+    }
+
+    public bool GetUpgrade_Bool(UpgradeID _id)
+    {
+        return GetUpgrade_Bool((int)_id);
     }
 
     public int GetUpgrade_Int(int _index)

@@ -1,0 +1,119 @@
+using UnityEngine;
+
+namespace TelviVel.FirstPersonController
+{
+    public class FirstPersonControllerAudio : MonoBehaviour
+    {
+        public static FirstPersonControllerAudio instance;
+
+        public FirstPersonController controller;
+        public AudioSource audioSource;
+
+        [System.Serializable]
+        public class FootstepSounds
+        {
+            public AudioClip[] clips;
+        }
+        // Picked by the FootstepsDoSound index of the ground below; 0 when the ground has none.
+        public FootstepSounds[] footstepSounds;
+        public AudioClip jumpClip;
+        public AudioClip landClip;
+
+        public float stepDistance = 2.2f;
+        public float footstepVolume = 0.5f;
+        public Vector2 pitchRange = new Vector2(0.9f, 1.1f);
+        public float groundCheckDistance = 2.5f;
+
+        private float distanceSinceStep;
+
+        private void Awake()
+        {
+            instance = this;
+
+            if (controller == null) controller = GetComponentInParent<FirstPersonController>();
+            if (audioSource == null) audioSource = GetComponent<AudioSource>();
+        }
+
+        private void OnEnable()
+        {
+            if (controller == null) return;
+            controller.OnJump += HandleJump;
+            controller.OnLand += HandleLand;
+        }
+
+        private void OnDisable()
+        {
+            if (controller == null) return;
+            controller.OnJump -= HandleJump;
+            controller.OnLand -= HandleLand;
+        }
+
+        private void Update()
+        {
+            if (controller == null || !IsOnFoot())
+            {
+                distanceSinceStep = 0f;
+                return;
+            }
+
+            if (controller.GetInputDirection() == Vector2.zero) return;
+
+            distanceSinceStep += Mathf.Sqrt(controller.GetCurrentSpeedSqr()) * Time.deltaTime;
+            if (distanceSinceStep >= stepDistance)
+            {
+                distanceSinceStep = 0f;
+                DoFootstepSound();
+            }
+        }
+
+        private bool IsOnFoot()
+        {
+            FirstPersonController.ControllerState state = controller.currentControllerState;
+            return state == FirstPersonController.ControllerState.Standing || state == FirstPersonController.ControllerState.TacticalSprint
+                || state == FirstPersonController.ControllerState.Crouched || state == FirstPersonController.ControllerState.Proned;
+        }
+
+        public void DoFootstepSound()
+        {
+            if (audioSource == null || footstepSounds == null || footstepSounds.Length == 0) return;
+
+            int index = 0;
+            Transform self = controller != null ? controller.transform : transform;
+            float nearest = float.MaxValue;
+            // The nearest ground below the feet that is not part of the player itself.
+            foreach (RaycastHit hit in Physics.RaycastAll(self.position + Vector3.up, Vector3.down, groundCheckDistance))
+            {
+                if (hit.collider.isTrigger || hit.collider.transform.IsChildOf(self) || hit.distance >= nearest) continue;
+                nearest = hit.distance;
+                FootstepsDoSound surface = hit.collider.GetComponentInParent<FootstepsDoSound>();
+                index = surface != null ? surface.footstepsSoundsIndex : 0;
+            }
+            if (index < 0 || index >= footstepSounds.Length) index = 0;
+
+            AudioClip[] clips = footstepSounds[index].clips;
+            if (clips == null || clips.Length == 0) return;
+
+            PlayClip(clips[Random.Range(0, clips.Length)]);
+        }
+
+        private void HandleJump()
+        {
+            if (jumpClip != null) PlayClip(jumpClip);
+            else DoFootstepSound();
+        }
+
+        private void HandleLand(float _height)
+        {
+            distanceSinceStep = 0f;
+            if (landClip != null) PlayClip(landClip);
+            else DoFootstepSound();
+        }
+
+        private void PlayClip(AudioClip _clip)
+        {
+            if (audioSource == null || _clip == null) return;
+            audioSource.pitch = Random.Range(pitchRange.x, pitchRange.y);
+            audioSource.PlayOneShot(_clip, footstepVolume);
+        }
+    }
+}

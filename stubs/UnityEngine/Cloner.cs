@@ -1,0 +1,148 @@
+// Stand-in for the engine's Instantiate: clones a hierarchy, copies serialized fields and points references inside it at the copies.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    static class Cloner
+    {
+        static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+
+        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldPositionStays)
+        {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is ScriptableObject so)
+            {
+                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
+                CopyFields(so, copy, new Dictionary<Object, Object>());
+                copy.name = so.name + "(Clone)";
+                return copy;
+            }
+            if (!(original is GameObject) && !(original is Component))
+            {
+                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                CopyFields(original, copy, new Dictionary<Object, Object>());
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            var map = new Dictionary<Object, Object>();
+            GameObject root = CreateCopies(source, map);
+            root.name = source.name + "(Clone)";
+            foreach (var pair in map.ToList())
+                if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
+            Transform rt = root.transform;
+            if (position.HasValue)
+            {
+                if (parent != null) rt.SetParent(parent, false);
+                rt.position = position.Value; rt.rotation = rotation.Value;
+            }
+            else if (parent != null)
+            {
+                if (worldPositionStays)
+                {
+                    rt.SetParent(parent, true);
+                }
+                else rt.SetParent(parent, false);
+            }
+            if (root.activeInHierarchy) Engine.ActivationChanged(root, true);
+            return map[original];
+        }
+
+        static GameObject CreateCopies(GameObject source, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(source.name) { layer = source.layer, tag = source.tag, isStatic = source.isStatic };
+            go.activeSelfField = source.activeSelfField;
+            map[source] = go;
+            Transform st = source.transform, t = go.transform;
+            t.m_LocalPosition = st.m_LocalPosition; t.m_LocalRotation = st.m_LocalRotation; t.m_LocalScale = st.m_LocalScale;
+            CopyFields(st, t, map, true);
+            map[st] = t;
+            foreach (Component c in source.components.Skip(1))
+                if (!c.destroyed) map[c] = go.AddComponentInternal(c.GetType());
+            foreach (Transform child in st.children)
+            {
+                GameObject cc = CreateCopies(child.gameObject, map);
+                cc.transform.parentField = t;
+                t.children.Add(cc.transform);
+            }
+            return go;
+        }
+
+        static FieldInfo[] SerializedFields(Type type)
+        {
+            if (fieldCache.TryGetValue(type, out FieldInfo[] f)) return f;
+            var list = new List<FieldInfo>();
+            for (Type k = type; k != null && k != typeof(Object) && k != typeof(object); k = k.BaseType)
+            {
+                bool all = typeof(Events.UnityEventBase).IsAssignableFrom(k);
+                foreach (FieldInfo fi in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!all && (fi.IsInitOnly || fi.IsNotSerialized || fi.Name.Contains("k__BackingField"))) continue;
+                    if (all || fi.IsPublic || fi.IsDefined(typeof(SerializeField), true) || fi.IsDefined(typeof(SerializeReference), true) || fi.FieldType.IsSubclassOf(typeof(Delegate)) || typeof(Events.UnityEventBase).IsAssignableFrom(fi.FieldType)) list.Add(fi);
+                }
+            }
+            return fieldCache[type] = list.ToArray();
+        }
+
+        static void CopyFields(object from, object to, Dictionary<Object, Object> map, bool skipTransform = false)
+        {
+            foreach (FieldInfo fi in SerializedFields(from.GetType()))
+            {
+                if (skipTransform && fi.DeclaringType == typeof(Transform)) continue;
+                fi.SetValue(to, CopyValue(fi.GetValue(from), map, 0));
+            }
+        }
+
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+        {
+            if (v == null || depth > 12) return v;
+            Type t = v.GetType();
+            if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+            if (t.IsPrimitive || t.IsEnum || v is string) return v;
+            if (v is Delegate d) return Retarget(d, map);
+            if (v is Array a)
+            {
+                Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
+                return copy;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(t);
+                foreach (object e in (IList)v) copy.Add(CopyValue(e, map, depth + 1));
+                return copy;
+            }
+            if (t.IsValueType)
+            {
+                if (t.Namespace == "UnityEngine" || !t.IsDefined(typeof(SerializableAttribute), false)) return v;
+                object boxed = v;
+                CopyFields(v, boxed, map);
+                return boxed;
+            }
+            if (t.IsDefined(typeof(SerializableAttribute), true) || typeof(Events.UnityEventBase).IsAssignableFrom(t))
+            {
+                object copy = Activator.CreateInstance(t, true);
+                CopyFields(v, copy, map);
+                return copy;
+            }
+            return v;
+        }
+
+        static Delegate Retarget(Delegate d, Dictionary<Object, Object> map)
+        {
+            Delegate result = null;
+            foreach (Delegate part in d.GetInvocationList())
+            {
+                Delegate n = part;
+                if (part.Target is Object o && map.TryGetValue(o, out Object m))
+                    n = Delegate.CreateDelegate(part.GetType(), m, part.Method);
+                result = Delegate.Combine(result, n);
+            }
+            return result;
+        }
+    }
+}
