@@ -70,6 +70,7 @@ public class DayNightCycle : MonoBehaviour
     private void Start()
     {
         if (menuGO != null) menuGO.SetActive(false);
+        ApplyWeatherInfo();
         ApplyRain();
         ApplyLightAndFog();
     }

@@ -54,7 +54,7 @@ namespace UnityEngine
 
         static GameObject CreateCopies(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { layer = source.layer, tag = source.tag, isStatic = source.isStatic };
+            var go = new GameObject(source.name, source.transform.GetType() == typeof(Transform) ? new Type[0] : new[] { source.transform.GetType() }) { layer = source.layer, tag = source.tag, isStatic = source.isStatic };
             go.activeSelfField = source.activeSelfField;
             map[source] = go;
             Transform st = source.transform, t = go.transform;
@@ -130,6 +130,27 @@ namespace UnityEngine
                 return copy;
             }
             return v;
+        }
+
+        /// <summary>What the engine's deserialization leaves in serialized fields: no null arrays, lists, strings, events or serializable classes.</summary>
+        internal static void Defaults(object target, int depth = 0)
+        {
+            if (depth > 6 || target.GetType().Assembly == typeof(Cloner).Assembly) return;
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                if (f.GetValue(target) != null || f.FieldType.IsSubclassOf(typeof(Delegate))) continue;
+                Type t = f.FieldType;
+                object v = null;
+                if (t == typeof(string)) v = "";
+                else if (t.IsArray && t.GetArrayRank() == 1) v = Array.CreateInstance(t.GetElementType(), 0);
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
+                else if (!typeof(Object).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract && (t.IsDefined(typeof(SerializableAttribute), false) || typeof(Events.UnityEventBase).IsAssignableFrom(t)) && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    v = Activator.CreateInstance(t);
+                    Defaults(v, depth + 1);
+                }
+                if (v != null) f.SetValue(target, v);
+            }
         }
 
         static Delegate Retarget(Delegate d, Dictionary<Object, Object> map)

@@ -53,6 +53,7 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type t, bool includeInactive) => Engine.FindObjects(t, includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Engine.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type t, bool includeInactive = false) => Engine.FindObjects(t, includeInactive).ToArray();
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
         public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
     }
@@ -63,6 +64,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type t)
         {
             var so = (ScriptableObject)Activator.CreateInstance(t, true);
+            Cloner.Defaults(so);
             so.name = t.Name;
             Engine.Send(so, "Awake"); Engine.Send(so, "OnEnable");
             return so;
@@ -86,6 +88,7 @@ namespace UnityEngine
             sceneHandle = Engine.currentScene;
             AddComponentInternal(typeof(Transform));
             Engine.allObjects.Add(this);
+            if (types.Length > 0 && typeof(Transform).IsAssignableFrom(types[0])) ReplaceTransform(types[0]);
             foreach (Type t in types) AddComponent(t);
         }
 
@@ -116,6 +119,7 @@ namespace UnityEngine
         internal Component AddComponentInternal(Type t)
         {
             var c = (Component)Activator.CreateInstance(t, true);
+            Cloner.Defaults(c);
             c.gameObjectField = this;
             c.name = name;
             components.Add(c);
@@ -123,6 +127,7 @@ namespace UnityEngine
         }
         public Component AddComponent(Type t)
         {
+            if (typeof(Transform).IsAssignableFrom(t)) return ReplaceTransform(t);
             Component c = AddComponentInternal(t);
             foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
@@ -131,6 +136,22 @@ namespace UnityEngine
             return c;
         }
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        /// <summary>A UI object's RectTransform takes the place of its Transform, keeping its place in the hierarchy.</summary>
+        Component ReplaceTransform(Type t)
+        {
+            Transform old = transform;
+            if (t.IsInstanceOfType(old)) return old;
+            var n = (Transform)Activator.CreateInstance(t, true);
+            n.gameObjectField = this; n.name = name;
+            n.m_LocalPosition = old.m_LocalPosition; n.m_LocalRotation = old.m_LocalRotation; n.m_LocalScale = old.m_LocalScale;
+            n.parentField = old.parentField;
+            if (old.parentField != null) old.parentField.children[old.parentField.children.IndexOf(old)] = n;
+            foreach (Transform c in old.children) { c.parentField = n; n.children.Add(c); }
+            old.destroyed = true;
+            components[0] = n;
+            return n;
+        }
 
         public Component GetComponent(Type t) { foreach (Component c in components) if (!c.destroyed && t.IsInstanceOfType(c)) return c; return null; }
         public T GetComponent<T>() { foreach (Component c in components) if (!c.destroyed && c is T t) return t; return default; }
@@ -188,6 +209,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>() => gameObject.GetComponentsInParent<T>();
         public void SendMessage(string method, object value = null) => gameObject.SendMessage(method, value);
+        public void SendMessage(string method, object value, SendMessageOptions options) => gameObject.SendMessage(method, value);
         public void BroadcastMessage(string method, object value = null) => gameObject.BroadcastMessage(method, value);
     }
 

@@ -209,6 +209,9 @@ namespace UnityEngine
         public void MoveRotation(Quaternion q) { transform.rotation = q; }
     }
 
+    public class Joint : Component { public Rigidbody connectedBody; public float breakForce = float.PositiveInfinity; }
+    public class SpringJoint : Joint { public float spring = 10, damper = 0.2f, minDistance, maxDistance; }
+
     public class Collision
     {
         public Collider collider { get; internal set; }

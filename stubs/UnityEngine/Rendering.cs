@@ -270,7 +270,7 @@ namespace UnityEngine
             public bool enabled { get; set; }
             public MinMaxCurve rateOverTime { get { return ps.rateValue; } set { ps.rateValue = value; } }
         }
-        public struct ShapeModule { public float radius { get; set; } }
+        public struct ShapeModule { public float radius { get; set; } public Vector3 scale { get; set; } public Vector3 position { get; set; } }
         public struct MinMaxCurve
         {
             public float constant;

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace Start
+{
+    /// <summary>The host's part: registers the scenes, runs frames and sends the player's input.</summary>
+    public static class Host
+    {
+        public const float FrameTime = 1f / 30f;
+        static bool booted;
+        static int logRead;
+
+        public static void Boot()
+        {
+            if (!booted)
+            {
+                booted = true;
+                Engine.RegisterScene("Scene_MainMenu", 0, Scenes.BuildMainMenu);
+                Engine.RegisterScene("Scene_Game", 1, Scenes.BuildGame);
+                Engine.RegisterScene("Scene_House", 2, Scenes.BuildHouse);
+            }
+            Engine.LoadSceneNow(0);
+            Run(FrameTime);
+        }
+
+        public static string ActiveScene => SceneManager.GetActiveScene().name;
+
+        public static void Run(float seconds)
+        {
+            for (float t = 0; t < seconds - 1e-4f; t += FrameTime) Engine.Frame(FrameTime);
+        }
+
+        public static void Tap(KeyCode key)
+        {
+            Input.PressKey(key); Engine.Frame(FrameTime);
+            Input.ReleaseKey(key); Engine.Frame(FrameTime);
+        }
+
+        public static GameObject Find(string name) => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+
+        /// <summary>Clicks a UI object as the pointer would: down, up and click to its handlers.</summary>
+        public static bool Click(string name)
+        {
+            GameObject go = Find(name);
+            if (go == null) return false;
+            Click(go);
+            return true;
+        }
+
+        public static void Click(GameObject go)
+        {
+            var data = new PointerEventData(EventSystem.current);
+            foreach (var h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
+            foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+            foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+            foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+            Engine.Frame(FrameTime);
+        }
+
+        public static List<string> TakeLog()
+        {
+            var lines = Debug.lines.Skip(logRead).ToList();
+            logRead = Debug.lines.Count;
+            return lines;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Start
+{
+    /// <summary>The scenes' builders: the root objects with the real components, and what their inspectors would hold.</summary>
+    public static class Scenes
+    {
+        public const int SaveSlots = 4;
+
+        static void Common()
+        {
+            var cam = Wiring.Spawn(typeof(Camera), typeof(AudioListener), typeof(EventSystem));
+            cam[0].tag = "MainCamera";
+        }
+
+        public static void BuildMainMenu()
+        {
+            Common();
+            var menu = Wiring.Spawn(typeof(AudioManager2), typeof(LevelManager), typeof(LoadingScreenBG), typeof(MainMenuManager), typeof(UI_SaveFile),
+                typeof(MainMenuTittleBlock), typeof(MainMenuLanguage), typeof(MainMenu));
+            var slots = Enumerable.Range(0, SaveSlots).Select(i => Wiring.Spawn(typeof(UI_MiniSaveSlot))[0]).ToList();
+            for (int i = 0; i < slots.Count; i++) slots[i].name = "SaveSlot" + (i + 1);
+            menu.Get<MainMenuManager>().miniSaveSlots = slots.Select(s => s.GetComponent<UI_MiniSaveSlot>()).ToArray();
+            Wiring.Activate();
+        }
+
+        public static void BuildGame()
+        {
+            Common();
+            Wiring.Activate();
+        }
+
+        public static void BuildHouse()
+        {
+            Common();
+            Wiring.Activate();
+        }
+    }
+}
