@@ -19,11 +19,12 @@ namespace Start
         public static void BuildMainMenu()
         {
             Common();
-            var menu = Wiring.Spawn(typeof(AudioManager2), typeof(LevelManager), typeof(LoadingScreenBG), typeof(MainMenuManager), typeof(UI_SaveFile),
+            var menu = Wiring.Spawn(typeof(SteamIntegration), typeof(AudioManager2), typeof(LevelManager), typeof(LoadingScreenBG), typeof(MainMenuManager), typeof(UI_SaveFile),
                 typeof(MainMenuTittleBlock), typeof(MainMenuLanguage), typeof(MainMenu));
             var slots = Enumerable.Range(0, SaveSlots).Select(i => Wiring.Spawn(typeof(UI_MiniSaveSlot))[0]).ToList();
             for (int i = 0; i < slots.Count; i++) slots[i].name = "SaveSlot" + (i + 1);
             menu.Get<MainMenuManager>().miniSaveSlots = slots.Select(s => s.GetComponent<UI_MiniSaveSlot>()).ToArray();
+            menu.Get<MainMenuTittleBlock>().mainblocksList = Content.BiomeBlocks;
             Wiring.Activate();
         }
 

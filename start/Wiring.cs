@@ -118,6 +118,7 @@ namespace Start
             go.transform.SetParent(owner.transform, false);
             if (type == null || typeof(Transform).IsAssignableFrom(type)) return type == null ? go.transform : go.AddComponent(type);
             Component c = go.AddComponent(type);
+            if (c is Renderer r) r.sharedMaterial = new Material((Shader)null);
             Wire(c, 1);
             return c;
         }

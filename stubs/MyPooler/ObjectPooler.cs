@@ -1,4 +1,4 @@
-// Stand-in for the MyPooler object pooler: tagged pools of prefab copies that are reused instead of destroyed.
+// Stand-in for MyPooler's ObjectPooler and IPooledObject: tagged pools of inactive copies handed out and taken back.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,14 +24,16 @@ namespace MyPooler
         public List<Pool> pools = new List<Pool>();
         readonly Dictionary<string, Queue<GameObject>> free = new Dictionary<string, Queue<GameObject>>();
 
-        void Awake()
+        void Awake() { Instance = this; }
+
+        void Start() { foreach (Pool p in pools) Fill(p); }
+
+        Queue<GameObject> Fill(Pool p)
         {
-            Instance = this;
-            foreach (Pool p in pools)
-            {
-                free[p.tag] = new Queue<GameObject>();
-                for (int i = 0; i < p.size; i++) free[p.tag].Enqueue(Make(p));
-            }
+            if (free.TryGetValue(p.tag, out Queue<GameObject> q)) return q;
+            free[p.tag] = q = new Queue<GameObject>();
+            for (int i = 0; i < p.size; i++) q.Enqueue(Make(p));
+            return q;
         }
 
         GameObject Make(Pool p)
@@ -43,20 +45,22 @@ namespace MyPooler
 
         public GameObject GetFromPool(string tag, Vector3 position, Quaternion rotation)
         {
-            Pool pool = pools.Find(p => p.tag == tag);
-            if (pool == null) { Debug.LogWarning("Pool with tag " + tag + " doesn't exist."); return null; }
-            if (!free.TryGetValue(tag, out Queue<GameObject> q)) free[tag] = q = new Queue<GameObject>();
+            Pool p = pools.Find(x => x.tag == tag);
+            if (p == null) { Debug.LogWarning("Pool with tag " + tag + " doesn't exist."); return null; }
+            Queue<GameObject> q = Fill(p);
             GameObject go = null;
-            while (q.Count > 0 && go == null) go = q.Dequeue();
-            if (go == null) go = Make(pool);
-            go.transform.SetPositionAndRotation(position, rotation);
+            while (go == null && q.Count > 0) go = q.Dequeue();
+            if (go == null) go = Make(p);
+            go.transform.position = position;
+            go.transform.rotation = rotation;
             go.SetActive(true);
-            foreach (IPooledObject o in go.GetComponents<IPooledObject>()) o.OnRequestedFromPool();
+            foreach (Component c in go.GetComponents<Component>()) if (c is IPooledObject po) po.OnRequestedFromPool();
             return go;
         }
 
         public void ReturnToPool(string tag, GameObject go)
         {
+            if (go == null) return;
             go.SetActive(false);
             if (!free.TryGetValue(tag, out Queue<GameObject> q)) free[tag] = q = new Queue<GameObject>();
             if (!q.Contains(go)) q.Enqueue(go);

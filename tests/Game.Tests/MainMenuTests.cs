@@ -9,24 +9,58 @@ namespace Game.Tests
 {
     public class MainMenuTests
     {
-        static void BootClean()
+        static string BootClean(bool withSave)
         {
-            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "GameTests", Path.GetRandomFileName()));
+            string dir = Path.Combine(Path.GetTempPath(), "GameTests", Path.GetRandomFileName());
+            Application.SetPersistentDataPath(dir);
+            if (withSave)
+            {
+                var save = new ES3File("SaveFile1.es3");
+                save.Save("GameStats.instance.timeInIsland", 3725f);
+                save.Save("PlayerGarden.instance.credits", 1500);
+                save.Save("DayNightCycle.instance.time", 0.5f);
+                save.Sync();
+                Directory.CreateDirectory(Path.Combine(dir, "Screenshots"));
+            }
             Host.Boot();
+            Host.Run(1.5f);
+            return dir;
         }
 
         [Fact]
-        public void PickingAnEmptySlotOffersANewGame()
+        public void EmptySlotStartsANewGame()
         {
-            BootClean();
-            Assert.Equal("Scene_MainMenu", Host.ActiveScene);
-            Host.Run(1.5f);
+            BootClean(false);
             Assert.True(Host.Click("SaveSlot1"));
             Host.Run(0.5f);
             var panel = Object.FindObjectOfType<UI_SaveFile>();
-            Assert.Equal(0, panel.currMiniSaveSlot.slotIndex);
             Assert.True(panel.newGameGroupGO.activeSelf);
             Assert.False(panel.loadGroupGO.activeSelf);
+            Host.Click(panel.gameObject);
+            Host.Run(0.5f);
+            Assert.Equal("Scene_Game", Host.ActiveScene);
+            Assert.Equal(0, LoadDataToGame.saveSlotIndex);
+        }
+
+        [Fact]
+        public void FilledSlotShowsItsSaveAndIsCopiedThenDeleted()
+        {
+            string dir = BootClean(true);
+            Host.Click("SaveSlot1");
+            Host.Run(0.5f);
+            var panel = Object.FindObjectOfType<UI_SaveFile>();
+            Assert.True(panel.loadGroupGO.activeSelf);
+            Assert.Equal("01:02", panel.timeText.text);
+            Assert.Equal("1,500", panel.moneyText.text);
+
+            panel.Action_MakeCopy();
+            Assert.True(File.Exists(Path.Combine(dir, "SaveFile2.es3")));
+            Assert.True(MainMenuManager.instance.miniSaveSlots[1].slotIconImage.gameObject.activeSelf);
+
+            panel.Action_ToggleDeleteAlert();
+            panel.DeleteThisSlot();
+            Assert.False(File.Exists(Path.Combine(dir, "SaveFile1.es3")));
+            Assert.False(MainMenuManager.instance.miniSaveSlots[0].slotIconImage.gameObject.activeSelf);
         }
     }
 }
