@@ -25,6 +25,15 @@ namespace Start
             for (int i = 0; i < slots.Count; i++) slots[i].name = "SaveSlot" + (i + 1);
             menu.Get<MainMenuManager>().miniSaveSlots = slots.Select(s => s.GetComponent<UI_MiniSaveSlot>()).ToArray();
             menu.Get<MainMenuTittleBlock>().mainblocksList = Content.BiomeBlocks;
+            menu.Get<MainMenuLanguage>().languagesList = System.IO.File.ReadLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Localization.csv")).First().Split(',').Skip(1).Select(language =>
+            {
+                var button = Wiring.Spawn(typeof(UI_SetLanguage))[0].GetComponent<UI_SetLanguage>();
+                button.name = "Language " + language;
+                button.setLanguage = button.gameObject.AddComponent<I2.Loc.SetLanguage>();
+                button.setLanguage._Language = language;
+                button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.SetLanguage);
+                return button;
+            }).ToArray();
             Wiring.Activate();
         }
 

@@ -14,7 +14,8 @@ namespace UnityEngine
         static int nextId;
         internal bool destroyed;
         internal readonly int id = ++nextId;
-        public string name { get; set; }
+        string nameField;
+        public virtual string name { get { return nameField; } set { nameField = value; } }
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => id;
@@ -194,6 +195,7 @@ namespace UnityEngine
         internal GameObject gameObjectField;
         public GameObject gameObject => gameObjectField;
         public Transform transform => gameObjectField?.transform;
+        public override string name { get { return gameObjectField != null ? gameObjectField.name : base.name; } set { if (gameObjectField != null) gameObjectField.name = value; else base.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();

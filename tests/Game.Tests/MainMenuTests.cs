@@ -62,5 +62,15 @@ namespace Game.Tests
             Assert.False(File.Exists(Path.Combine(dir, "SaveFile1.es3")));
             Assert.False(MainMenuManager.instance.miniSaveSlots[0].slotIconImage.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void ChoosingALanguageTranslatesTheMenuAndIsKept()
+        {
+            BootClean(false);
+            Assert.True(Host.Click("Language Spanish"));
+            Assert.Equal("Spanish", I2.Loc.LocalizationManager.CurrentLanguage);
+            Assert.Equal("Jugar", MainMenuManager.instance.playButtonText.text);
+            Assert.Equal(1, PlayerPrefs.GetInt("LanguageIndex"));
+        }
     }
 }
