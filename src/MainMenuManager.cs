@@ -116,18 +116,6 @@ public class MainMenuManager : MonoBehaviour
         AudioManager2.instance.PlaySound("Click");
     }
 
-    public void ToggleDeleteAlert_Off()
-    {
-        deleteAlertGO.SetActive(false);
-    }
-
-    // The alert's confirm button: deletes the selected slot and closes the alert.
-    public void ConfirmDeleteSlot()
-    {
-        if (saveSlot.currMiniSaveSlot != null) saveSlot.DeleteThisSlot();
-        deleteAlertGO.SetActive(false);
-    }
-
     public void UpdatePlayButtonText()
     {
         if (playButtonText == null) return;

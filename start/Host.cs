@@ -41,7 +41,7 @@ namespace Start
 
         public static GameObject Find(string name) => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
 
-        /// <summary>Clicks a UI object as the pointer would: down, up and click to its handlers.</summary>
+        /// <summary>Clicks a UI object as the pointer would (enter, down, up, click).</summary>
         public static bool Click(string name)
         {
             GameObject go = Find(name);
@@ -52,11 +52,7 @@ namespace Start
 
         public static void Click(GameObject go)
         {
-            var data = new PointerEventData(EventSystem.current);
-            foreach (var h in go.GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(data);
-            foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-            foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-            foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+            EventSystem.Click(go);
             Engine.Frame(FrameTime);
         }
 

@@ -8,9 +8,9 @@ using UnityEngine;
 namespace Start
 {
     /// <summary>
-    /// What a scene file would hold, done in code: serialized fields get the values the engine's
-    /// deserialization gives (empty arrays, lists, strings and serializable classes, blank art), and
-    /// null references get the scene's object of that type or, for engine parts, a new child with it.
+    /// What a scene file would hold, done in code: null references get the scene's object of that
+    /// type or, for engine parts, a new child with it, and art gets a blank placeholder. Empty arrays,
+    /// lists and strings come from the engine's AddComponent, as deserialization gives them.
     /// </summary>
     public static class Wiring
     {
@@ -66,19 +66,16 @@ namespace Start
                 object v = f.GetValue(target);
                 if (v is UnityEngine.Object uo ? uo != null : v != null)
                 {
-                    if (depth < 4 && v != null && !(v is UnityEngine.Object) && f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute))) Wire(v, depth + 1);
+                    if (depth < 4 && !(v is UnityEngine.Object) && f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute))) Wire(v, depth + 1);
                     continue;
                 }
-                object n = Make(f.FieldType, target as Component, f.Name, depth);
+                object n = Make(f.FieldType, target as Component, f.Name);
                 if (n != null) f.SetValue(target, n);
             }
         }
 
-        static object Make(Type t, Component owner, string name, int depth)
+        static object Make(Type t, Component owner, string name)
         {
-            if (t == typeof(string)) return "";
-            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
             if (t == typeof(GameObject)) return owner != null ? Child(owner, name, null).gameObject : null;
             if (typeof(Component).IsAssignableFrom(t))
             {
@@ -92,13 +89,6 @@ namespace Start
             if (t == typeof(Texture2D) || t == typeof(Texture)) return new Texture2D(1, 1);
             if (t == typeof(AudioClip)) return new AudioClip();
             if (t == typeof(Mesh)) return new Mesh();
-            if (typeof(UnityEngine.Object).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.IsValueType || typeof(Delegate).IsAssignableFrom(t)) return null;
-            if (depth < 4 && (t.IsDefined(typeof(SerializableAttribute)) || t.Namespace == "UnityEngine.Events") && t.GetConstructor(Type.EmptyTypes) != null)
-            {
-                object o = Activator.CreateInstance(t);
-                Wire(o, depth + 1);
-                return o;
-            }
             return null;
         }
 

@@ -119,9 +119,8 @@ namespace UnityEngine
             if (t.IsValueType)
             {
                 if (t.Namespace == "UnityEngine" || !t.IsDefined(typeof(SerializableAttribute), false)) return v;
-                object boxed = v;
-                CopyFields(v, boxed, map);
-                return boxed;
+                CopyFields(v, v, map); // v is a fresh box of the struct: its reference fields are copied in place
+                return v;
             }
             if (t.IsDefined(typeof(SerializableAttribute), true) || typeof(Events.UnityEventBase).IsAssignableFrom(t))
             {

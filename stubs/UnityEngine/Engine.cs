@@ -14,6 +14,7 @@ namespace UnityEngine
         internal static int currentScene = 0;
         internal static readonly List<GameObject> allObjects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<MonoBehaviour> toStart = new List<MonoBehaviour>();
         static readonly List<(MonoBehaviour mb, string method, float due, float rate)> invokes = new List<(MonoBehaviour, string, float, float)>();
         static readonly List<(Object o, float due)> destroyQueue = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -59,7 +60,6 @@ namespace UnityEngine
             RunCoroutines(false);
             CallAll("LateUpdate");
             RunCoroutines(true);
-            Physics.SyncTriggers();
             RunDestroys();
             LoadPendingScene();
             Input.EndFrame();
@@ -130,10 +130,20 @@ namespace UnityEngine
                 if (mb.started && mb.isActiveAndEnabled && FindMethod(mb.GetType(), message) != null) Send(mb, message);
         }
 
+        /// <summary>Start for the behaviours enabled since the last call; one disabled again waits for its next OnEnable.</summary>
         static void RunStarts()
         {
-            foreach (MonoBehaviour mb in ActiveBehaviours())
+            MonoBehaviour[] due = toStart.ToArray();
+            toStart.Clear();
+            foreach (MonoBehaviour mb in due)
                 if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Send(mb, "Start"); }
+        }
+
+        static void Enabled(Behaviour b)
+        {
+            b.enabledCalled = true;
+            if (b is MonoBehaviour mb && !mb.started) toStart.Add(mb);
+            Send(b, "OnEnable");
         }
 
         internal static void Wake(Component c)
@@ -145,12 +155,12 @@ namespace UnityEngine
                 Send(b, "Awake");
                 if (b.destroyed || !b.gameObject.activeInHierarchy) return;
             }
-            if (b.enabled && !b.enabledCalled) { b.enabledCalled = true; Send(b, "OnEnable"); }
+            if (b.enabled && !b.enabledCalled) Enabled(b);
         }
 
         internal static void SetEnabledState(Behaviour b, bool on)
         {
-            if (on) { if (!b.enabledCalled) { b.enabledCalled = true; Send(b, "OnEnable"); } }
+            if (on) { if (!b.enabledCalled) Enabled(b); }
             else if (b.enabledCalled) { b.enabledCalled = false; Send(b, "OnDisable"); }
         }
 

@@ -383,7 +383,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends trigger and collision messages to both sides of each pair that started, kept or stopped touching.</summary>
-        internal static void SyncTriggers()
+        static void SyncTriggers()
         {
             colliders.RemoveAll(c => c.destroyed);
             var now = new HashSet<(Collider, Collider)>();
