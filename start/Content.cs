@@ -42,6 +42,8 @@ namespace Start
                     block.gameObject.layer = LayerMask.NameToLayer("Solid");
                     block.GetComponent<MeshRenderer>().sharedMaterial = block.mat = new Material((Shader)null) { name = "Grass" };
                     block.spawnGrass = false;
+                    block.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+                    new GameObject("Top").transform.SetParent(block.transform, false);
                     biomeBlocks = new[] { block };
                 }
                 return biomeBlocks;

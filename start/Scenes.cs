@@ -10,10 +10,11 @@ namespace Start
     {
         public const int SaveSlots = 4;
 
-        static void Common()
+        static GameObject Common()
         {
             var cam = Wiring.Spawn(typeof(Camera), typeof(AudioListener), typeof(EventSystem));
             cam[0].tag = "MainCamera";
+            return cam[0];
         }
 
         public static void BuildMainMenu()
@@ -39,13 +40,14 @@ namespace Start
 
         public static void BuildGame()
         {
-            Common();
+            GameScene.Build(Common());
             Wiring.Activate();
         }
 
         public static void BuildHouse()
         {
             Common();
+            HouseScene.Build();
             Wiring.Activate();
         }
     }

@@ -35,6 +35,15 @@ namespace Start
             return list;
         }
 
+        /// <summary>One object holding several components, such as the player.</summary>
+        public static GameObject SpawnOne(string name, params Type[] types)
+        {
+            GameObject go = Spawn(types[0])[0];
+            go.name = name;
+            foreach (Type t in types.Skip(1)) go.AddComponent(t);
+            return go;
+        }
+
         /// <summary>Wires what was spawned, then moves it out of the holder so that it wakes as a loaded scene does.</summary>
         public static void Activate()
         {
@@ -50,7 +59,7 @@ namespace Start
             foreach (Component c in go.GetComponentsInChildren<Component>(true).ToList()) Wire(c, 0);
         }
 
-        static bool IsUi(Type t) => t == typeof(RectTransform) || t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro" || t.Namespace == "UnityEngine.EventSystems" || t == typeof(Canvas) || t == typeof(CanvasGroup);
+        static bool IsUi(Type t) => t == typeof(RectTransform) || t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro" || t.Namespace == "UnityEngine.EventSystems" || t == typeof(Canvas) || t == typeof(CanvasGroup) || t == typeof(ProgressBarPro);
 
         static IEnumerable<FieldInfo> Serialized(Type type)
         {
@@ -89,6 +98,10 @@ namespace Start
             if (t == typeof(Texture2D) || t == typeof(Texture)) return new Texture2D(1, 1);
             if (t == typeof(AudioClip)) return new AudioClip();
             if (t == typeof(Mesh)) return new Mesh();
+            if (t == typeof(UnityEngine.Audio.AudioMixer)) return new UnityEngine.Audio.AudioMixer();
+            if (t == typeof(UnityEngine.Audio.AudioMixerGroup)) return new UnityEngine.Audio.AudioMixerGroup();
+            if (t == typeof(UnityEngine.Rendering.VolumeProfile))
+                return new UnityEngine.Rendering.VolumeProfile { components = { ScriptableObject.CreateInstance<UnityEngine.Rendering.Universal.ColorAdjustments>(), ScriptableObject.CreateInstance<UnityEngine.Rendering.Universal.Bloom>() } };
             return null;
         }
 
@@ -109,6 +122,7 @@ namespace Start
             if (type == null || typeof(Transform).IsAssignableFrom(type)) return type == null ? go.transform : go.AddComponent(type);
             Component c = go.AddComponent(type);
             if (c is Renderer r) r.sharedMaterial = new Material((Shader)null);
+            if (c is UnityEngine.Rendering.Volume v) v.profile = (UnityEngine.Rendering.VolumeProfile)Make(typeof(UnityEngine.Rendering.VolumeProfile), null, name);
             Wire(c, 1);
             return c;
         }

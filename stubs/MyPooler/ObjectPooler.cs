@@ -38,7 +38,9 @@ namespace MyPooler
 
         GameObject Make(Pool p)
         {
-            GameObject go = Instantiate(p.prefab, transform);
+            Transform parent = transform.Find(p.tag);
+            if (parent == null) { parent = new GameObject(p.tag).transform; parent.SetParent(transform, false); }
+            GameObject go = Instantiate(p.prefab, parent);
             go.SetActive(false);
             return go;
         }

@@ -1,0 +1,29 @@
+using System.Linq;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class IslandTests
+    {
+        [Fact]
+        public void NewGameGeneratesTheFirstIslandAndItsPropsGrow()
+        {
+            NewGame.Start();
+            Assert.Equal("Scene_Game", Host.ActiveScene);
+            var island = IslandsManager.instance.currIsleParentGenerator;
+            Assert.Equal("Meadow", island.name);
+            Assert.Equal(4, island.isleGenerators.Count);
+            Assert.True(island.isleGenerators.Take(2).All(part => part.unlocked && part.blocks.Count == 9 && part.transform.position.y == 0));
+            Assert.True(island.isleGenerators.Skip(2).All(part => !part.unlocked && part.transform.position.y == -200));
+            Assert.True(FirstPersonControllerPosition().y >= 12);
+
+            int props = island.propsInIslandParent.childCount;
+            Host.Run(10f);
+            Assert.True(island.propsInIslandParent.childCount > props);
+        }
+
+        static Vector3 FirstPersonControllerPosition() => TelviVel.FirstPersonController.FirstPersonController.instance.transform.position;
+    }
+}

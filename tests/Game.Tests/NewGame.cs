@@ -1,0 +1,23 @@
+using System.IO;
+using Start;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// <summary>Starts a new game from the main menu's first slot, as the player does, in a fresh save folder.</summary>
+    public static class NewGame
+    {
+        public static string Start()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "GameTests", Path.GetRandomFileName());
+            Application.SetPersistentDataPath(dir);
+            Host.Boot();
+            Host.Run(0.5f);
+            Host.Click("SaveSlot1");
+            Host.Run(0.5f);
+            Host.Click(Object.FindObjectOfType<UI_SaveFile>().gameObject);
+            Host.Run(3f);
+            return dir;
+        }
+    }
+}
