@@ -152,6 +152,7 @@ public class Typer : MonoBehaviour
 
 	private void Update()
 	{
+		if (currentWordBank != null) CheckInput();
 	}
 
 	private void UpdateTimeTimer()

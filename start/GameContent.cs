@@ -6,7 +6,7 @@ namespace Start
     /// <summary>The island game's plainest content: items, the first biome and its island parts, props and prefabs.</summary>
     public static class GameContent
     {
-        public const int ItemCount = 300;
+        public const int ItemCount = 320;
         static ItemInfo[] items;
         static ItemPrefab itemPrefab;
         static ArchipelagoInfo archipelago;

@@ -50,7 +50,6 @@ namespace Start
             objects.Get<SaveDataGarden>().objectPoolerTrans = pooler.transform;
             objects.Get<ItemList>().itemPrefab = GameContent.ItemPrefab;
             objects.Get<ItemList>().itemList = GameContent.Items;
-            objects.Get<ItemList>().itemsTypes = GameContent.ItemsTypes;
             objects.Get<ArchipelagoManager>().blocksList = Content.BiomeBlocks;
             objects.Get<ArchipelagoManager>().archipelagosInfoList = new[] { GameContent.Archipelago };
             objects.Get<ArchipelagoManager>().isleParentGeneratorPrefab = GameContent.IsleParent;
@@ -75,6 +74,7 @@ namespace Start
             SetupWorld(objects, player);
             SetupAmbience(objects, player);
             objects.Get<BuildingManager>().BuildingPartReferences = new List<BuildingPart>(Builds.Parts);
+            objects.Get<ItemList>().itemsTypes = GameContent.ItemsTypes;
         }
 
         // Each area's content and wiring, in its own file.
