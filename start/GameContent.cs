@@ -11,6 +11,7 @@ namespace Start
         static ItemPrefab itemPrefab;
         static ArchipelagoInfo archipelago;
         static IsleParentGenerator isleParent;
+        static LetterInSea lastLetter;
 
         /// <summary>Every item the code names by index exists; each is a material unless a job's content says more.</summary>
         public static ItemInfo[] Items
@@ -28,6 +29,12 @@ namespace Start
                     }).ToArray();
                     items[1].itemName = "Wood";
                     items[2].itemName = "Stone";
+                    ItemInfo bell = items[171];
+                    bell.itemName = "Bell";
+                    bell.itemType = ItemInfo.ItemType.Artifact;
+                    bell.artifactIndex = 4;
+                    bell.artifactEfficiency = 0.5f;
+                    bell.onPickupEvent.AddListener(bell.ActivateArtifact);
                 }
                 return items;
             }
@@ -133,6 +140,21 @@ namespace Start
                     Wiring.WireTree(isleParent.gameObject);
                 }
                 return isleParent;
+            }
+        }
+
+        /// <summary>The last letter, floating in the sea once the final is reached.</summary>
+        public static LetterInSea LastLetter
+        {
+            get
+            {
+                if (lastLetter == null)
+                {
+                    lastLetter = Content.Prefab("LastLetter", typeof(SphereCollider), typeof(LetterInSea)).GetComponent<LetterInSea>();
+                    lastLetter.letterInfo = Items[170];
+                    Items[170].itemType = ItemInfo.ItemType.Note;
+                }
+                return lastLetter;
             }
         }
 

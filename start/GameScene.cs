@@ -48,15 +48,21 @@ namespace Start
             pooler.pools.Add(new ObjectPooler.Pool { tag = "ItemPrefab", prefab = GameContent.ItemPrefab.gameObject, size = 1 });
             pooler.pools.Add(new ObjectPooler.Pool { tag = "creditOrbPrefab", prefab = Content.Prefab("CreditOrb", typeof(SphereCollider), typeof(CreditOrb)), size = 1 });
             objects.Get<SaveDataGarden>().objectPoolerTrans = pooler.transform;
+            objects.Get<SaveDataGarden>().letterInSea = GameContent.LastLetter;
             objects.Get<ItemList>().itemPrefab = GameContent.ItemPrefab;
             objects.Get<ItemList>().itemList = GameContent.Items;
             objects.Get<ArchipelagoManager>().blocksList = Content.BiomeBlocks;
             objects.Get<ArchipelagoManager>().archipelagosInfoList = new[] { GameContent.Archipelago };
             objects.Get<ArchipelagoManager>().isleParentGeneratorPrefab = GameContent.IsleParent;
+            objects.Get<InventoryManager>().itemsInInv = new int[GameContent.ItemCount];
+            objects.Get<InventoryManager>().itemesPickedInTotal = new int[GameContent.ItemCount];
+            objects.Get<CraftManager>().craftedTimesList = new int[GameContent.ItemCount];
+            objects.Get<ResearchManager>().recipesUnlocked = new int[100];
             objects.Get<UpgradesData>().skillsTiers = new int[100];
             objects.Get<UpgradesData>().skillsUnlocked = new bool[100];
             objects.Get<ArtifactsManager>().artifactsInUseList = new ItemInfo[13];
             objects.Get<GameStats>().statsArray = new int[5];
+            objects.Get<GameStats>().achievementsUnlocked = new bool[90];
             player.GetComponent<PlayerGarden>().levelXPCurve = AnimationCurve.Linear(0, 10, 100, 1000);
             var tabs = Wiring.Spawn(typeof(UnityEngine.UI.HorizontalLayoutGroup), typeof(UnityEngine.UI.HorizontalLayoutGroup));
             objects.Get<PauseUI>().settingCategoryChangeList = new[] { Under<UI_SettingChangeCat>(tabs[0]) };
@@ -75,6 +81,13 @@ namespace Start
             SetupAmbience(objects, player);
             objects.Get<BuildingManager>().BuildingPartReferences = new List<BuildingPart>(Builds.Parts);
             objects.Get<ItemList>().itemsTypes = GameContent.ItemsTypes;
+            var prefabs = Content.Prefabs.Cast<Transform>().ToList();
+            var props = prefabs.Select(t => t.GetComponent<PropConfig>()).Where(p => p != null).ToArray();
+            for (int i = 0; i < props.Length; i++) props[i].propIndex = i;
+            objects.Get<SaveDataGarden>().propsReferenceList = props;
+            var creatures = prefabs.Select(t => t.GetComponent<CreatureProperties>()).Where(c => c != null).ToArray();
+            for (int i = 0; i < creatures.Length; i++) creatures[i].creatureIndex = i;
+            objects.Get<SaveDataGarden>().creatureReferenceList = creatures;
         }
 
         // Each area's content and wiring, in its own file.

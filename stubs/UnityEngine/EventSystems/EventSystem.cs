@@ -109,7 +109,11 @@ namespace UnityEngine.EventSystems
         {
             List<T> handlers = Handlers<T>(target);
             foreach (T h in handlers)
-                if (!(h is Object o) || o != null) functor(h, eventData);
+                if (!(h is Object o) || o != null)
+                {
+                    try { functor(h, eventData); }
+                    catch (System.Exception ex) { Engine.Report(ex, h as Object); }
+                }
             return handlers.Count > 0;
         }
 
