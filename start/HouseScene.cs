@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Pathfinding;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -8,20 +10,21 @@ namespace Start
     /// <summary>The house-and-dungeon scene [2]: its root objects and content.</summary>
     public static class HouseScene
     {
-        /// <summary>Map pixels: '#' floor, 'D' door, 'S' sculpture, 'G' disk and monster, 'E' exit, 'B' battery, 'C' chest, 'F' search spot, 'P' pills, 'O' soft cotton; anything else is no floor.</summary>
-        const string Codes = "#DSGEBCFPO";
-        static Color Code(char c) => new Color(Codes.IndexOf(c) / 10f, 1, 1);
+        /// <summary>Map pixels: '#' floor, 'D' door, 'S' sculpture, 'G' disk and monster, 'E' exit, 'B' battery, 'C' chest, 'F' search spot, 'P' pills, 'O' soft cotton,
+        /// 'K' computer, 'R' disk pipe, 'H' phone, 'T' trash, 'X' spikes; anything else is no floor.</summary>
+        const string Codes = "#DSGEBCFPOKRHTX";
+        static Color Code(char c) => new Color(Codes.IndexOf(c) / 20f, 1, 1);
 
         public static void Build()
         {
-            Camera common = Object.FindObjectsOfType<Camera>(true).First();
+            Camera common = Object.FindObjectsOfType<Camera>(true).First(c => c.CompareTag("MainCamera"));
             common.tag = "Untagged";
             common.enabled = false;
 
             var roots = Wiring.Spawn(typeof(UI_GameState), typeof(UI_StartingItemManager), typeof(GameManager), typeof(HouseManager), typeof(FadeManager), typeof(LoadingScreenBG),
                 typeof(DungeonGenerator), typeof(DungeonMonsterManager), typeof(CharacterInput), typeof(MSMoveObjects), typeof(AmbientSoundsManager), typeof(AudioManager2),
                 typeof(ItemList), typeof(MyPooler.ObjectPooler), typeof(ShowMonsterDialogue), typeof(CameraShake), typeof(FlashScreen), typeof(DungeonEvolver), typeof(JumpScareManager),
-                typeof(PlayerStates), typeof(Typer), typeof(Flashlight), typeof(MainMenu), typeof(PlayerMovement));
+                typeof(PlayerStates), typeof(Typer), typeof(DialogueManager), typeof(MainMenu), typeof(PlayerMovement));
 
             // The shared Interactable reads the island's player and crosshair managers: here they only wake.
             foreach (var t in new[] { typeof(PlayerGarden), typeof(InteractManager), typeof(InventoryManager) }) ((Behaviour)Wiring.Spawn(t)[0].GetComponent(t)).enabled = false;
@@ -40,7 +43,14 @@ namespace Start
             interact.distanceToSee = 3;
             interact.interactableLayer = LayerMask.GetMask("Interact");
             new GameObject("SeeEnemyView", typeof(BoxCollider), typeof(PlayerSeeEnemyView)).transform.SetParent(cam.transform, false);
-            new GameObject("SeeEnemies", typeof(BoxCollider), typeof(PlayerSeeEnemies)).transform.SetParent(roots.Get<Flashlight>().transform, false);
+            var flashlight = new GameObject("Flashlight", typeof(Flashlight));
+            flashlight.transform.SetParent(cam.transform, false);
+            var seeEnemies = new GameObject("SeeEnemies", typeof(BoxCollider), typeof(PlayerSeeEnemies));
+            seeEnemies.transform.SetParent(flashlight.transform, false);
+            seeEnemies.GetComponent<BoxCollider>().isTrigger = true;
+            seeEnemies.GetComponent<BoxCollider>().center = new Vector3(0, 0, 7.5f);
+            seeEnemies.GetComponent<BoxCollider>().size = new Vector3(6, 4, 15);
+            seeEnemies.GetComponent<PlayerSeeEnemies>().hitLayers = LayerMask.GetMask("Monster", "Solid");
 
             var mental = player.GetComponent<PlayerMental>();
             mental.soundSprites = Enumerable.Range(0, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
@@ -48,25 +58,45 @@ namespace Start
             mental.mixer_Blind = new AudioMixerGroup();
             player.GetComponent<PlayerHealth>().heartPrefab = Prefab<UI_Heart>("Heart");
 
-            roots.Get<DungeonEvolver>().perksActive = new int[10];
+            roots.Get<DungeonEvolver>().perksActive = new int[19];
             roots.Get<DungeonMonsterManager>().curveMaxEnemies = AnimationCurve.Linear(0, 1, 1000, 3);
             var states = roots.Get<PlayerStates>();
             states.playerStatesOnList = new int[4];
             states.playerStateInfos = Enumerable.Range(0, 4).Select(i => ScriptableObject.CreateInstance<PlayerStateInfo>()).ToArray();
             states.playerStatePrefab = Prefab<PlayerState>("PlayerState");
             roots.Get<Typer>().enemyHeartPrefab = player.GetComponent<PlayerHealth>().heartPrefab;
-            roots.Get<AmbientSoundsManager>().ambienceSounds = new[] { new GameObject("Ambience", typeof(AudioSource), typeof(AmbienceSound)).GetComponent<AmbienceSound>() };
-            roots.Get<AmbientSoundsManager>().ambienceSounds[0].transform.SetParent(roots.Get<AmbientSoundsManager>().transform, false);
+            var ambience = roots.Get<AmbientSoundsManager>();
+            ambience.ambienceSounds = new[] { "Dungeon", "HerNear" }.Select(n => new GameObject(n, typeof(AudioSource), typeof(AmbienceSound)).GetComponent<AmbienceSound>()).ToArray();
+            foreach (AmbienceSound sound in ambience.ambienceSounds) sound.transform.SetParent(ambience.transform, false);
             roots.Get<HouseManager>().pricePanelPrefab = Prefab<PricePanel>("PricePanel");
+
+            var dialogue = roots.Get<DialogueManager>();
+            dialogue.dialogueGroup = Ui<RectTransform>("DialogueGroup", dialogue.transform).gameObject;
+            dialogue.dialogueText = Ui<TextMeshProUGUI>("DialogueText", dialogue.dialogueGroup.transform);
+            dialogue.option1Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Option1", dialogue.dialogueGroup.transform));
+            dialogue.option2Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Option2", dialogue.dialogueGroup.transform));
+            dialogue.keys1Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Keys", dialogue.option1Text.transform.parent));
+            dialogue.keys2Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Keys", dialogue.option2Text.transform.parent));
 
             var items = roots.Get<UI_StartingItemManager>();
             items.initialItemButton = Prefab<UI_InitialItemButton>("InitialItemButton");
             items.startingItmeArray.Add(Item(1, "Lantern"));
             items.startingItmeArray.Add(Item(2, "Pills"));
+            GameObject lantern = Wiring.Spawn(typeof(Interactable_Item))[0];
+            (lantern.name, lantern.tag, lantern.transform.position) = ("Lantern", "Drag", new Vector3(0, 1.5f, -28.5f));
+            lantern.AddComponent<BoxCollider>();
+            lantern.GetComponent<Interactable_Item>().itemInfo = items.startingItmeArray[0];
 
             Dungeon(roots.Get<DungeonGenerator>(), roots.Get<MyPooler.ObjectPooler>());
             foreach (GameObject go in prefabs) Wiring.WireTree(go);
             prefabs.Clear();
+        }
+
+        static T Ui<T>(string name, Transform parent) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
         static ItemInfo Item(int id, string name)
@@ -110,6 +140,122 @@ namespace Start
             return pickup;
         }
 
+        /// <summary>A monster: it hears on the Enemy layer and is seen on the Monster layer.</summary>
+        static T Monster<T>(string name) where T : Component
+        {
+            T monster = Prefab<T>(name, typeof(SphereCollider), typeof(Rigidbody), typeof(Seeker), typeof(Enemy_HearSound), typeof(Enemy_Modifiers));
+            monster.gameObject.layer = LayerMask.NameToLayer("Enemy");
+            monster.GetComponent<SphereCollider>().radius = 0.3f;
+            monster.GetComponent<Rigidbody>().useGravity = false;
+            var look = new GameObject("Look", typeof(SphereCollider), typeof(PlayerLookEnemy)) { layer = LayerMask.NameToLayer("Monster") };
+            look.GetComponent<SphereCollider>().radius = 0.3f;
+            look.GetComponent<SphereCollider>().isTrigger = true;
+            look.transform.SetParent(monster.transform, false);
+            Wiring.WireTree(monster.gameObject);
+            prefabs.Remove(monster.gameObject);
+            return monster;
+        }
+
+        static PlaySoundFromArray Sounds(Component owner)
+        {
+            var sounds = new GameObject("Sounds", typeof(AudioSource), typeof(PlaySoundFromArray)).GetComponent<PlaySoundFromArray>();
+            sounds.transform.SetParent(owner.transform, false);
+            sounds.audioClips = new[] { new AudioClip() };
+            sounds.sfx = sounds.GetComponent<AudioSource>();
+            return sounds;
+        }
+
+        /// <summary>The jobs that pay the wage and the props around them; the sculpture, printer and power generator are placed by the dungeon generator.</summary>
+        static IEnumerable<(char, RoomInfo.Prop)> HouseJobs(DungeonGenerator generator)
+        {
+            var disk = Pickup<Interactable_PickupDisc>("Disk");
+            disk.GetComponent<BoxCollider>().size = Vector3.one * 0.5f;
+            disk.GetComponent<BoxCollider>().isTrigger = true;
+            disk.GetComponent<Interactable>().onInteractEvent.AddListener(disk.TryPickup);
+            disk.floppyDiskInfo = ScriptableObject.CreateInstance<FloppyDiskInfo>();
+            (disk.floppyDiskInfo.possibleNames, disk.floppyDiskInfo.sufix, disk.floppyDiskInfo.minUsage) = (new[] { "Ledger" }, new[] { "Pro" }, new Vector2(50, 50));
+            disk.floppyDiskInfo.perks_Good = new[] { Perk(7, "More photos") };
+            disk.floppyDiskInfo.perks_Bad = new[] { Perk(2, "Louder steps") };
+
+            var pipe = Pickup<DiskPipe>("DiskPipe");
+            pipe.GetComponent<Interactable>().onInteractEvent.AddListener(pipe.ButtonPress);
+            pipe.diskList = new[] { disk.gameObject };
+            pipe.diskSpawnpoint = new GameObject("DiskSpawnpoint").transform;
+            pipe.diskSpawnpoint.SetParent(pipe.transform, false);
+            pipe.diskSpawnpoint.localPosition = new Vector3(0, 0, 1);
+
+            var pc = Pickup<PC>("Computer");
+            pc.GetComponent<Interactable>().onInteractEvent.AddListener(() => pc.ToggleState());
+            pc.GetComponent<BoxCollider>().center = new Vector3(-0.25f, 0, 0);
+            pc.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1, 1);
+            pc.detectRange = 1.5f;
+            pc.sfx_Alert = Child<AmbienceSound>(pc, "Alert", typeof(AudioSource));
+            pc.floppyDiskButtonPrefab = Prefab<UI_FloppyDisk>("FloppyDiskButton", typeof(RectTransform), typeof(UnityEngine.UI.Button));
+            pc.floppyDiskButtonPrefab.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(pc.floppyDiskButtonPrefab.ClickDisk);
+            pc.installButton = Child<UnityEngine.UI.Button>(pc, "InstallButton", typeof(RectTransform));
+            pc.installButton.onClick.AddListener(pc.InstallButton);
+            var tower = Child<PC_Tower>(pc, "Tower", typeof(BoxCollider), typeof(Interactable));
+            tower.gameObject.layer = pc.gameObject.layer;
+            tower.transform.localPosition = new Vector3(0.25f, 0, 0);
+            tower.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1, 1);
+            tower.pc = pc;
+            tower.GetComponent<Interactable>().onInteractEvent.AddListener(() => tower.TryLoadDisks(true));
+            tower.GetComponent<Interactable>().onInteractUpEvent.AddListener(() => tower.TryLoadDisks(false));
+
+            var printer = Pickup<Printer>("Printer");
+            printer.GetComponent<Interactable>().onInteractEvent.AddListener(printer.ToggleState);
+            printer.detectRange = 1.5f;
+            Child<Printer_Tab>(printer, "Tab").printer = printer;
+            generator.printerPrefab = printer.gameObject;
+
+            var power = Pickup<Generator>("PowerGenerator");
+            power.generatorOn = true;
+            power.ambienceSound = Child<AmbienceSound>(power, "Hum", typeof(AudioSource));
+            power.GetComponent<Interactable>().onInteractEvent.AddListener(() => power.TryRepair(true));
+            power.GetComponent<Interactable>().onInteractUpEvent.AddListener(() => power.TryRepair(false));
+            generator.generatorPrefab = power.gameObject;
+
+            var relic = Pickup<Relic>("Relic");
+            relic.breakBar = Child<UnityEngine.UI.Image>(Child<RectTransform>(relic, "BreakCanvas"), "BreakBar");
+            relic.GetComponent<Interactable>().onInteractEvent.AddListener(() => relic.TryBreak(true));
+            relic.GetComponent<Interactable>().onInteractUpEvent.AddListener(() => relic.TryBreak(false));
+            relic.smokePrefab = Content.Prefab("Smoke");
+            generator.sculpturePrefab = relic.gameObject;
+
+            var phone = Pickup<Phone>("Phone");
+            phone.minMaxTimer = new Vector2(10, 20);
+            phone.GetComponent<Interactable>().onInteractEvent.AddListener(phone.PickupCall);
+
+            var trash = Pickup<Trash>("Trash");
+            trash.sfx_papers = Sounds(trash);
+            trash.GetComponent<Interactable>().onInteractEvent.AddListener(() => trash.TryClean(true));
+            trash.GetComponent<Interactable>().onInteractUpEvent.AddListener(() => trash.TryClean(false));
+
+            var spikes = Pickup<Spikes>("Spikes");
+            spikes.GetComponent<BoxCollider>().isTrigger = true;
+            spikes.GetComponent<BoxCollider>().size = new Vector3(0.8f, 1, 0.8f);
+            spikes.breakBar = Child<UnityEngine.UI.Image>(Child<RectTransform>(spikes, "BreakCanvas"), "BreakBar");
+            spikes.smokePrefab = relic.smokePrefab;
+            spikes.GetComponent<Interactable>().onInteractEvent.AddListener(() => spikes.TryBreak(true));
+            spikes.GetComponent<Interactable>().onInteractUpEvent.AddListener(() => spikes.TryBreak(false));
+
+            return new[] { ('K', Prop(pc.gameObject)), ('R', Prop(pipe.gameObject)), ('H', Prop(phone.gameObject)), ('T', Prop(trash.gameObject)), ('X', Prop(spikes.gameObject)) };
+        }
+
+        static FloppyDiskPerksInfo Perk(int index, string description)
+        {
+            var perk = ScriptableObject.CreateInstance<FloppyDiskPerksInfo>();
+            (perk.indexPerk, perk.perkDescription) = (index, description);
+            return perk;
+        }
+
+        static T Child<T>(Component parent, string name, params System.Type[] more) where T : Component
+        {
+            var go = new GameObject(name, more.Append(typeof(T)).Distinct().ToArray());
+            go.transform.SetParent(parent.transform, false);
+            return go.GetComponent<T>();
+        }
+
         static RoomInfo.Prop Prop(GameObject prefab) => new RoomInfo.Prop { prefab = prefab, randomRotation = 0 };
 
         static void Dungeon(DungeonGenerator generator, MyPooler.ObjectPooler pooler)
@@ -121,22 +267,23 @@ namespace Start
             ground.GetComponent<BoxCollider>().size = new Vector3(1, 0.5f, 1);
             GameObject ceiling = Content.Prefab("Ceiling"), wall = Content.Prefab("Wall", typeof(BoxCollider));
             wall.layer = solid;
+            wall.GetComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
 
             var door = Pickup<DungeonDoor>("Door");
             door.GetComponent<Interactable>().onInteractEvent.AddListener(door.TryOpenDoor);
             door.keyQuantitiesPool = new[] { new DungeonDoor.KeyQuantity { keysQuantity = 1 } };
             door.boxColl = door.GetComponent<BoxCollider>();
 
-            var exit = Prefab<Interactable_Exit>("Exit", typeof(BoxCollider), typeof(Interactable));
-            exit.gameObject.layer = LayerMask.NameToLayer("Interact");
+            var exit = Pickup<Interactable_Exit>("Exit");
             exit.GetComponent<BoxCollider>().isTrigger = true;
             exit.keysItemInfoArray = new[] { Item(3, "Brass Key") };
-            exit.keysIcons = new[] { new GameObject("KeyIcon") };
-            exit.keysIcons[0].transform.SetParent(exit.transform, false);
+            exit.keysIcons = new[] { Child<Transform>(exit, "KeyIcon").gameObject };
             exit.GetComponent<Interactable>().onInteractEvent.AddListener(exit.TryExit);
 
             var key = Pickup<Interactable_Item>("Key", typeof(ItemPrefab), typeof(Rigidbody));
             key.gameObject.layer = 0;
+            key.coll.isTrigger = true;
+            key.rb.useGravity = false;
             key.itemInfo = exit.keysItemInfoArray[0];
             key.tag = "Drag";
             pooler.pools.Add(new MyPooler.ObjectPooler.Pool { tag = "ItemPrefab", prefab = key.gameObject, size = 2 });
@@ -151,7 +298,7 @@ namespace Start
             chest.interactable.onInteractEvent.AddListener(chest.TryOpenChest);
             chest.onCompleteEvent.AddListener(chest.UnlockChest);
             chest.wordBank = ScriptableObject.CreateInstance<WordBank>();
-            chest.wordBank.originalWords = new System.Collections.Generic.List<string> { "Rot", "limb" };
+            chest.wordBank.originalWords = new List<string> { "Rot", "limb" };
             chest.minMaxCoins_Small = new Vector2(1, 3);
 
             var search = Pickup<Interactable_Search>("SearchSpot");
@@ -164,24 +311,24 @@ namespace Start
             cotton.gameObject.layer = 0;
             cotton.tag = "Drag";
             cotton.itemInfo = Item(7, "Soft Cotton");
-            var use = new GameObject("Use", typeof(Consumable)).GetComponent<Consumable>();
-            use.transform.SetParent(cotton.transform, false);
+            var use = Child<Consumable>(cotton, "Use");
             use.consumableInfo = ScriptableObject.CreateInstance<ConsumableInfo>();
             use.consumableInfo.onUseEvent.AddListener(use.consumableInfo.ConsumableUse_SoftCotton);
 
             RoomInfo.Prop Spot<T>(string name) where T : Component => Prop(Prefab<T>(name).gameObject);
             var room = ScriptableObject.CreateInstance<RoomInfo>();
-            room.mapHeight = 3;
+            room.mapHeight = 2;
             room.doorPrefab = door.gameObject;
-            room.possibleMaps = new[] { Map("S#D#G", "#####", "DBCFD", "#####", "SPEOG") };
+            room.possibleMaps = new[] { Map("S#D#GX#", "#######", "DBCFDKR", "#######", "SPEOGHT") };
             room.terrainArray = Codes.Select(c => new RoomInfo.MapPixel { pixel = Code(c), prefabGround = ground, prefabCeiling = ceiling, prefabWall_Bottom = wall, prefabWall_Mid = wall, prefabWall_Top = wall }).ToArray();
             room.pixelsProps = new[] { ('D', Spot<DoorSpawnpoint>("DoorSpawnpoint")), ('S', Spot<SculptureSpawnpoint>("SculptureSpawnpoint")), ('G', Spot<DiskSpawnpoint>("DiskSpawnpoint")),
                 ('G', Spot<MonsterSpawnpoint>("MonsterSpawnpoint")), ('E', Prop(exit.gameObject)), ('B', Prop(battery.gameObject)), ('C', Prop(chest.gameObject)), ('F', Prop(search.gameObject)),
-                ('P', Prop(pills.gameObject)), ('O', Prop(cotton.gameObject)) }
+                ('P', Prop(pills.gameObject)), ('O', Prop(cotton.gameObject)) }.Concat(HouseJobs(generator))
                 .Select(p => new RoomInfo.MapPixelProp { pixel = Code(p.Item1), probToSpawnInTile = 1, propsArray = new[] { p.Item2 } }).ToArray();
 
             var roomGenerator = Content.Prefab("Room", typeof(RoomGenerator));
             new GameObject("MeshCombiner", typeof(MeshCombiner)).transform.SetParent(roomGenerator.transform, false);
+            new GameObject("GeneratorLight", typeof(GeneratorLight)).transform.SetParent(roomGenerator.transform, false);
             prefabs.Add(roomGenerator);
             generator.roomGeneratorPrefab = roomGenerator.GetComponent<RoomGenerator>();
             generator.GENERATE_DUNGEON = false;
@@ -193,9 +340,24 @@ namespace Start
                 roomTypes = new[] { new DungeonGenerator.TypesOfRooms { rooms = new[] { new DungeonGenerator.Room { roomInfo = room } } } },
             }).ToArray();
             generator.randomDoorsTextArray = new[] { "Almost there" };
-            generator.sculpturePrefab = Content.Prefab("Sculpture");
-            generator.printerPrefab = Content.Prefab("Printer");
-            generator.generatorPrefab = Content.Prefab("Generator");
+            generator.dungeonLevels[2].spawnRed = generator.dungeonLevels[2].spawnPink = true;
+            generator.herPrefab = Monster<EnemyAI_Her>("Her").gameObject;
+            var her = generator.herPrefab.GetComponent<EnemyAI_Her>();
+            her.GetComponent<Enemy_HearSound>().onHearSoundEvent.AddListener(her.GoToSoundPos);
+            her.GetComponentInChildren<PlayerLookEnemy>(true).onPlayerSeeEnemyEvent.AddListener(her.CapturedByCamera);
+            (her.playerLayer, her.hitLayers, her.playSoundFromArray, her.PS_ScreamAttackMode) = (LayerMask.GetMask("Player"), LayerMask.GetMask("Player", "Solid"), Sounds(her), Sounds(her));
+            her.target = null;
+            her.AS_Cry = Child<AmbienceSound>(her, "Cry", typeof(AudioSource));
+
+            var pink = Monster<EnemyAI_Pink>("Pink");
+            generator.pinkPrefab = pink.gameObject;
+            pink.GetComponentInChildren<PlayerLookEnemy>(true).onPlayerSeeEnemyEvent.AddListener(pink.CapturedByCamera);
+            (pink.playerLayer, pink.hitLayers, pink.playSoundFromArray, pink.sfx_SawPlayer) = (LayerMask.GetMask("Player"), LayerMask.GetMask("Player", "Solid"), Sounds(pink), Sounds(pink));
+            pink.dialogueInfo = ScriptableObject.CreateInstance<DialogueInfo>();
+            var hug = new DialogueInfo.DialogueLine { dialogueLine = "Stay with me.", option1 = "Hug her", option2 = "Pay her", optionKeys2 = 2 };
+            hug.onOption1Event.AddListener(() => DialogueManager.instance.NPC_Clown_MoveButton());
+            hug.onOption2Event.AddListener(() => { Object.FindObjectOfType<EnemyAI_Pink>().DontTakeHug(); DialogueManager.instance.DisableDialogue(); });
+            pink.dialogueInfo.dialogueLines = new[] { hug };
         }
     }
 }

@@ -160,6 +160,14 @@ namespace UnityEngine
                 Delegate n = part;
                 if (part.Target is Object o && map.TryGetValue(o, out Object m))
                     n = Delegate.CreateDelegate(part.GetType(), m, part.Method);
+                else if (part.Target != null && part.Target.GetType().IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
+                {
+                    // A listener closing over objects of the hierarchy (a call with an argument) gets a closure over the copies.
+                    object closure = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(part.Target, null);
+                    foreach (FieldInfo f in closure.GetType().GetFields())
+                        if (f.GetValue(closure) is Object co && map.TryGetValue(co, out Object cm)) f.SetValue(closure, cm);
+                    n = Delegate.CreateDelegate(part.GetType(), closure, part.Method);
+                }
                 result = Delegate.Combine(result, n);
             }
             return result;

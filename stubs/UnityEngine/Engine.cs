@@ -261,7 +261,7 @@ namespace UnityEngine
 
         static void Step(Coroutine c)
         {
-            c.waiting = null; c.waitUntil = 0;
+            c.waiting = null; c.waitUntil = 0; c.frame = Time.frameCount;
             while (c.stack.Count > 0 && !c.done)
             {
                 IEnumerator top = c.stack.Peek();
@@ -290,7 +290,7 @@ namespace UnityEngine
             if (w is CustomYieldInstruction y) return !y.keepWaiting;
             if (w is Coroutine other && other != c) return other.done;
             if (w is AsyncOperation op) return op.isDone;
-            return true;
+            return Time.frameCount > c.frame; // a yield resumes in a later frame, never in the one it was made in
         }
 
         static void RunCoroutines(bool endOfFrame)

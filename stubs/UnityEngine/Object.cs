@@ -265,6 +265,7 @@ namespace UnityEngine
         internal object waiting;
         internal float waitUntil;
         internal bool done;
+        internal int frame;
     }
     public class YieldInstruction { }
     public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }

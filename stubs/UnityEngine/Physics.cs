@@ -388,14 +388,18 @@ namespace UnityEngine
             colliders.RemoveAll(c => c.destroyed);
             var now = new HashSet<(Collider, Collider)>();
             Collider[] live = colliders.Where(c => c.Live).ToArray();
-            foreach (Collider a in live.Where(c => c.Dynamic))
+            // Bodies and bounds once a step: looking them up for every pair made large scenes slow.
+            var body = live.ToDictionary(c => c, c => c.attachedRigidbody);
+            var box = live.ToDictionary(c => c, c => c.bounds);
+            foreach (Collider a in live.Where(c => body[c] != null || c is CharacterController))
             {
-                Bounds ab = a.bounds; ab.extents += Vector3.one * 0.01f;
+                Bounds ab = box[a]; ab.extents += Vector3.one * 0.01f;
                 foreach (Collider b in live)
                 {
-                    if (a == b || (b.Dynamic && b.id < a.id) || !(a.isTrigger || b.isTrigger) && !(a.attachedRigidbody != null || b.attachedRigidbody != null)) continue;
-                    if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
-                    if (ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer)) || !b.bounds.Intersects(ab)) continue;
+                    if (a == b || !box[b].Intersects(ab)) continue;
+                    if (((body[b] != null || b is CharacterController) && b.id < a.id) || !(a.isTrigger || b.isTrigger) && !(body[a] != null || body[b] != null)) continue;
+                    if (body[a] != null && body[a] == body[b]) continue;
+                    if (ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
                     if (a.isTrigger || b.isTrigger ? Overlap(a, b) : true) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             }

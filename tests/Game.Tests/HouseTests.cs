@@ -1,0 +1,309 @@
+using System.IO;
+using System.Linq;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class HouseTests
+    {
+        static void OpenHouse()
+        {
+            Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "GameTests", Path.GetRandomFileName()));
+            Host.Boot();
+            Random.InitState(7);
+            Object.FindObjectOfType<MainMenu>().OpenScene(2);
+            Host.Run(0.5f);
+            Engine.errors.Clear();
+        }
+
+        static void EnterDungeon(params int[] perks)
+        {
+            OpenHouse();
+            foreach (int perk in perks) DungeonEvolver.instance.AddPerk(perk);
+            UI_GameState.instance.StartRun();
+            Host.Run(3f);
+            Input.SetAxis("Mouse Y", -45);
+            Host.Run(0.1f);
+        }
+
+        /// <summary>Stands the player in front of a prop; EnterDungeon tilted the view 45 degrees down.</summary>
+        static void Face(Transform prop) => Face(prop.position);
+
+        static void Face(Vector3 prop)
+        {
+            PlayerMovement.instance.TpPlayer(prop + new Vector3(0, 0.8f, -1.2f));
+            Host.Run(0.1f);
+        }
+
+        static void Hold(KeyCode key, float seconds)
+        {
+            Input.PressKey(key);
+            Host.Run(seconds);
+            Input.ReleaseKey(key);
+            Host.Run(0.1f);
+        }
+
+        [Fact]
+        public void RunGoesFromMenuThroughANightToTheHouseAndTheNextNight()
+        {
+            OpenHouse();
+            var ui = UI_GameState.instance;
+            Assert.Equal("Scene_House", Host.ActiveScene);
+            Assert.Equal(UI_GameState.GameState.MainMenu, ui.gameState);
+            Assert.False(PlayerMovement.instance.enabled);
+
+            ui.StartRun_Button();
+            Host.Run(0.1f);
+            Host.Tap(KeyCode.E);
+            Assert.Equal("Lantern", MSMoveObjects.instance.tempObject.name);
+            ui.StartDungeon_Button();
+            Host.Run(4f);
+            Assert.Equal(UI_GameState.GameState.InGame, ui.gameState);
+            Assert.Equal(1, GameManager.instance.nightsPlayed);
+            Assert.Equal(3, DungeonGenerator.instance.roomsSpawned.Count);
+            Assert.True(PlayerMovement.instance.enabled);
+
+            Host.Tap(KeyCode.Escape);
+            Assert.Equal(UI_GameState.GameState.IsPause, ui.gameState);
+            Assert.Equal(0f, Time.timeScale);
+            Host.Tap(KeyCode.Escape);
+            Assert.Equal(UI_GameState.GameState.InGame, ui.gameState);
+            Assert.Equal(1f, Time.timeScale);
+
+            ui.ToggleDayFinished();
+            Assert.Equal("The Halls", ui.nextDayText.text);
+            Host.Run(6f);
+            Assert.Equal(1, DungeonGenerator.instance.currLevel);
+
+            var house = HouseManager.instance;
+            house.AddWageMoney(10);
+            JumpScareManager.instance.SetMainMenu();
+            Host.Run(0.1f);
+            Assert.Equal(UI_GameState.GameState.Management, ui.gameState);
+            Assert.Equal("$20", house.totalMoneyText.text);
+            PricePanel food = house.pricePanelTrans.GetComponentsInChildren<PricePanel>().Single(p => p.effect == "Food");
+            food.ToggleSelected();
+            Assert.Equal("$0", house.totalMoneyText.text);
+
+            house.GoToSleep();
+            Assert.InRange(house.stat_Hunger, 130, 149);
+            Assert.InRange(PlayerMental.instance.maxMental, 80, 90);
+            Host.Run(4.5f);
+            Assert.Equal(UI_GameState.GameState.InGame, ui.gameState);
+            Assert.Equal(1, house.stat_currentDay);
+            Assert.Equal(2, GameManager.instance.nightsPlayed);
+            Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
+        }
+
+        [Fact]
+        public void LevelMapBuildsRoomsWithDoorsAndAnExitThatKeysOpenToTheNextLevel()
+        {
+            EnterDungeon();
+            var dungeon = DungeonGenerator.instance;
+            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 15), new Vector3(15, 0, 15) }, dungeon.roomsSpawned.Select(r => r.transform.position).OrderBy(p => p.x).ThenBy(p => p.z));
+            Assert.All(dungeon.roomsSpawned, r => Assert.Equal(35, r.groundTilesList.Count));
+            Assert.All(dungeon.roomsSpawned, r => Assert.Equal(24 * 2, r.terrainTrans.Cast<Transform>().Count(t => t.name.StartsWith("Wall"))));
+            Assert.Equal(9, dungeon.dungeonDoorsList.Count);
+            Assert.Equal(6, DungeonMonsterManager.instance.monsterSpawnpoints.Count);
+            Assert.True(PlayerMovement.instance.enabled);
+
+            var exit = Object.FindObjectsOfType<Interactable_Exit>().First();
+            Assert.False(exit.canGoExit);
+            var key = Object.FindObjectsOfType<Interactable_Item>().First(i => i.itemInfo.itemID == 3);
+            key.transform.position = exit.transform.position;
+            Host.Run(0.1f);
+            Assert.True(exit.canGoExit);
+            Assert.Empty(exit.keysNeededList);
+
+            Face(exit.transform);
+            Host.Tap(KeyCode.E);
+            Assert.Equal(1, dungeon.currLevel);
+            Host.Run(3f);
+            Assert.Equal(3, dungeon.roomsSpawned.Count);
+            Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
+        }
+
+        [Fact]
+        public void DungeonPlayerMovesInteractsFightsAndUsesItems()
+        {
+            EnterDungeon();
+            var player = PlayerMovement.instance;
+            var mental = PlayerMental.instance;
+            Transform room = DungeonGenerator.instance.roomsSpawned.First(r => r.transform.position == Vector3.zero).propTrans;
+            T Prop<T>() where T : Component => room.GetComponentsInChildren<T>().First();
+            Assert.True(mental.currMental < mental.maxMental);
+
+            player.TpPlayer(new Vector3(0, 0.8f, -1));
+            Input.PressKey(KeyCode.D);
+            Host.Run(0.3f);
+            Input.ReleaseKey(KeyCode.D);
+            Assert.True(player.transform.position.x > 1);
+            Assert.True(mental.totalSoundIntensity >= 16);
+
+            Face(Prop<Interactable_PickupBattery>().transform);
+            Host.Tap(KeyCode.E);
+            Assert.Equal(1, Flashlight.instance.batteries);
+            Flashlight.instance.DoPhoto();
+            Flashlight.instance.RechargeCamera();
+            Assert.Equal(Flashlight.instance.maxPhotos, Flashlight.instance.charge);
+
+            float maxMental = mental.maxMental;
+            Face(Prop<Interactable_PickupPills>().transform);
+            Host.Tap(KeyCode.E);
+            Assert.True(mental.maxMental > maxMental);
+
+            PlayerHealth.instance.money = 1;
+            DungeonDoor door = Object.FindObjectsOfType<DungeonDoor>().First(d => Vector3.Distance(d.transform.position, new Vector3(-3, 0, 0.2f)) < 0.1f);
+            Face(door.transform);
+            Host.Tap(KeyCode.E);
+            Assert.Equal(0, PlayerHealth.instance.money);
+            Assert.False(door.boxColl.enabled);
+
+            var chest = Prop<Interactable_Chest>();
+            Face(chest.transform);
+            Host.Tap(KeyCode.E);
+            Assert.True(Typer.instance.isTyping);
+            for (int i = 0; i < 7; i++)
+            {
+                char c = Typer.instance.currentWord[Typer.instance.currLeterIndex];
+                Input.TypeText(c.ToString());
+                Host.Tap((KeyCode)c);
+            }
+            Host.Run(0.5f);
+            Assert.False(Typer.instance.isTyping);
+            Face(chest.transform);
+            Host.Tap(KeyCode.E);
+            Assert.False(chest.interactable.canInteract);
+
+            Face(Prop<Interactable_Search>().transform);
+            int batteries = Object.FindObjectsOfType<Interactable_PickupBattery>().Length;
+            Input.PressKey(KeyCode.E);
+            Host.Run(2.2f);
+            Input.ReleaseKey(KeyCode.E);
+            Host.Run(0.1f);
+            Assert.InRange(Object.FindObjectsOfType<Interactable_PickupBattery>().Length - batteries, 2, 3);
+            Assert.False(player.inActivity);
+
+            Face(Prop<Consumable>().transform);
+            Host.Tap(KeyCode.E);
+            Input.PressKey(KeyCode.Mouse0);
+            Host.Run(1.2f);
+            Input.ReleaseKey(KeyCode.Mouse0);
+            Assert.True(PlayerStates.instance.GetState_Bool(0));
+            float noise = mental.totalSoundIntensity;
+            mental.AddSoundIntensity(player.transform.position, 16);
+            Assert.Equal(noise + 4, mental.totalSoundIntensity);
+            Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
+        }
+
+        [Fact]
+        public void MonstersFleePhotosHuntNoiseAttackAndTalk()
+        {
+            OpenHouse();
+            DungeonGenerator.instance.currLevel = 2;
+            UI_GameState.instance.StartRun();
+            Host.Run(3f);
+            var her = DungeonGenerator.instance.herEnemyAI;
+            var player = PlayerMovement.instance;
+            player.TpPlayer(new Vector3(-2, 0.8f, 1));
+            player.transform.rotation = Quaternion.Euler(0, 90, 0);
+            her.transform.position = new Vector3(2, 0.5f, 1);
+            Host.Run(0.1f);
+
+            Flashlight.instance.DoPhoto();
+            Host.Run(0.5f);
+            Assert.True(her.rage > 0);
+            Assert.NotEqual(new Vector3(2, 0.5f, 1), her.transform.position);
+
+            her.transform.position = new Vector3(2, 0.5f, 1);
+            PlayerMental.instance.AddSoundIntensity(player.transform.position, 16);
+            Assert.Equal(new Vector3(-2, 0, 1), her.targetPos);
+            Host.Run(4f);
+            Assert.Equal("JumpScare_Her_Attack_1", JumpScareManager.instance.anim.currentState);
+            JumpScareManager.instance.SetMainMenu();
+            Assert.Equal(UI_GameState.GameState.Management, UI_GameState.instance.gameState);
+
+            var dialogue = DialogueManager.instance;
+            dialogue.SetupDialogue(Object.FindObjectOfType<EnemyAI_Pink>().dialogueInfo);
+            Assert.Equal("Hug her", dialogue.option1Text.text);
+            Assert.Equal("2", dialogue.keys2Text.text);
+            for (int i = 0; i < 5; i++) dialogue.SelectOption1();
+            Assert.False(dialogue.dialogueGroup.activeSelf);
+            Assert.Equal(EnemyAI_Pink.State.Move, Object.FindObjectOfType<EnemyAI_Pink>().state);
+            Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
+        }
+
+        [Fact]
+        public void HouseJobsPayTheWageAndThePowerBreaksAndIsRepaired()
+        {
+            EnterDungeon(18, 18);
+            var house = HouseManager.instance;
+            Transform room = DungeonGenerator.instance.roomsSpawned.First(r => r.transform.position == Vector3.zero).propTrans;
+            T Prop<T>() where T : Component => room.GetComponentsInChildren<T>().First();
+
+            foreach (DiskPipe pipe in Object.FindObjectsOfType<DiskPipe>().Take(2))
+            {
+                Face(pipe.transform);
+                Host.Tap(KeyCode.E);
+                Host.Run(3.2f);
+                Face(Object.FindObjectOfType<Interactable_PickupDisc>().transform);
+                Host.Tap(KeyCode.E);
+            }
+            Assert.Equal(2, PlayerInventory.instance.floppyDiskInInv.Count);
+
+            var pc = Prop<PC>();
+            Face(Prop<PC_Tower>().transform);
+            Hold(KeyCode.E, 3.2f);
+            Host.Run(1.5f);
+            Assert.Equal(2, pc.FD_UnusedButtonList.Count);
+            Face(pc.transform.position - new Vector3(0.25f, 0, 0));
+            Host.Tap(KeyCode.E);
+            foreach (UI_FloppyDisk disk in pc.FD_UnusedButtonList.ToList()) Host.Click(disk.gameObject);
+            Assert.True(pc.installButton.interactable);
+            Host.Click(pc.installButton.gameObject);
+            pc.TryLoading(true);
+            Host.Run(10.5f);
+            Assert.True(pc.pcIsDone);
+            Assert.Equal(10, house.stat_wage);
+
+            var power = Object.FindObjectOfType<Generator>();
+            power.cooldownToBreak = 0;
+            Host.Run(0.1f);
+            Assert.All(Object.FindObjectsOfType<GeneratorLight>(), l => Assert.False(l.lightGO.activeSelf));
+            Face(power.transform);
+            Hold(KeyCode.E, 10.2f);
+            Assert.True(power.generatorOn);
+            Assert.All(Object.FindObjectsOfType<GeneratorLight>(), l => Assert.True(l.lightGO.activeSelf));
+
+            var printer = Object.FindObjectOfType<Printer>();
+            Face(printer.transform);
+            Host.Tap(KeyCode.E);
+            printer.GetComponentInChildren<Printer_Tab>().SendThisToPrint();
+            Host.Run(20.5f);
+            Assert.Equal(20, house.stat_wage);
+
+            var phone = Prop<Phone>().GetComponent<Interactable>();
+            for (int i = 0; i < 60 && !phone.canInteract; i++) Host.Run(0.5f);
+            Face(phone.transform);
+            Host.Tap(KeyCode.E);
+            Host.Run(9.5f);
+            Assert.Equal(30, house.stat_wage);
+
+            Face(Prop<Trash>().transform);
+            Hold(KeyCode.E, 5.2f);
+            Assert.Equal(35, house.stat_wage);
+
+            PlayerMovement.instance.TpPlayer(Prop<Spikes>().transform.position + new Vector3(0, 0.8f, 0));
+            Host.Run(0.1f);
+            Assert.Equal(11, PlayerHealth.instance.currHealth);
+
+            var relic = Object.FindObjectOfType<Relic>();
+            Face(relic.transform);
+            Hold(KeyCode.E, 2.2f);
+            Assert.True(relic.perksToSelect.activeSelf);
+            Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
+        }
+    }
+}
