@@ -64,9 +64,8 @@ public class SteamIntegration : MonoBehaviour
 
     private void OnDisable()
     {
-        // Shutdown runs on disable, so any disabled instance, including a destroyed duplicate,
-        // shuts Steam down.
-        SteamClient.Shutdown();
+        // Only the kept instance shuts Steam down; a destroyed duplicate must not.
+        if (instance == this) SteamClient.Shutdown();
     }
 
     public void UnlockAchievement(string ID, int ach_Index)
