@@ -17,8 +17,7 @@ public class MineManager : MonoBehaviour
     [Space]
     public int currFloor;
     /// <summary>
-    /// One entry per five floors; entry n set to 1 unlocks floor n*5. Entry 0 is never set by
-    /// descending.
+    /// One entry per five floors; entry n set to 1 unlocks floor (n+1)*5.
     /// </summary>
     public int[] checkpointsArray;
 
@@ -202,11 +201,11 @@ public class MineManager : MonoBehaviour
         bool newZone = false;
 
         // Every fifth floor counted from 1 (floors 5, 10, 15...) unlocks a checkpoint: floor 10
-        // sets entry 2. The array must have more than floor/5 entries.
+        // sets entry 1, as UpdateFloorButtons reads it. The array must have floor/5 entries.
         if ((currFloor + 1) % 5 == 0)
         {
             AudioManager2.instance.PlaySound("Mine_NewCheckpoint");
-            checkpointsArray[(currFloor + 1) / 5] = 1;
+            checkpointsArray[(currFloor + 1) / 5 - 1] = 1;
             newZone = true;
         }
 

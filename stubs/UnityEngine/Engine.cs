@@ -314,7 +314,7 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour mb, string method, float time, float rate)
         {
-            if (FindMethod(mb.GetType(), method) == null) { Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + method + " couldn't be called."); return; }
+            if (FindMethod(mb.GetType(), method)?.GetParameters().Length != 0) { Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + method + " couldn't be called."); return; }
             invokes.Add((mb, method, Time.time + time, rate));
         }
         internal static void CancelInvoke(MonoBehaviour mb, string method) => invokes.RemoveAll(i => ReferenceEquals(i.mb, mb) && (method == null || i.method == method));
