@@ -134,7 +134,8 @@ namespace EasyBuildSystem.Features.Runtime.Buildings.Placer
 
         void ClearPreview()
         {
-            if (preview != null) Destroy(preview.gameObject);
+            // Hidden at once: the destroy waits for the frame's end, and a dismantle in between must not aim at it.
+            if (preview != null) { preview.gameObject.SetActive(false); Destroy(preview.gameObject); }
             preview = null;
             previewValid = false;
         }
