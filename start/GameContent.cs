@@ -106,6 +106,7 @@ namespace Start
                     part.blocksArray_Base = new[] { new IslePartInfo.BlockGroup { blockGroupPrefabs = new[] { template } } };
                     part.blockTypes_Base = part.blockTypes_Extra = part.blockTypes_Sand = new[] { new IslePartInfo.BlockTypeIndex { blockTypeIndex = 0 } };
                     part.heightToBeSand = -100;
+                    part.probMoreHeightBaseBlock = 0;
 
                     var biome = ScriptableObject.CreateInstance<BiomeInfo>();
                     biome.biomeName = "Meadow";

@@ -13,8 +13,14 @@ namespace Start
         static bool booted;
         static int logRead;
 
+        /// <summary>Starts the program: what a previous start in this process left (objects kept across scenes, held keys, time scale) is cleared first.</summary>
         public static void Boot()
         {
+            foreach (Transform root in Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null && t != Content.Prefabs).ToList()) Object.DestroyImmediate(root.gameObject);
+            foreach (KeyCode key in System.Enum.GetValues(typeof(KeyCode))) Input.ReleaseKey(key);
+            Input.SetAxis("Mouse X", 0);
+            Input.SetAxis("Mouse Y", 0);
+            Time.timeScale = 1;
             if (!booted)
             {
                 booted = true;

@@ -9,7 +9,8 @@ namespace Start
 {
     /// <summary>
     /// What a scene file would hold, done in code: null references get the scene's object of that
-    /// type or, for engine parts, a new child with it, and art gets a blank placeholder. Empty arrays,
+    /// type or, for engine parts, a new child with it, and art gets a blank placeholder; fields hidden
+    /// from the inspector are left to the game. Empty arrays,
     /// lists and strings come from the engine's AddComponent, as deserialization gives them.
     /// </summary>
     public static class Wiring
@@ -48,7 +49,7 @@ namespace Start
         public static void Activate()
         {
             foreach (GameObject go in made) WireTree(go);
-            foreach (GameObject go in made) go.transform.SetParent(null, false);
+            foreach (GameObject go in made) if (go.transform.parent == holder.transform) go.transform.SetParent(null, false);
             made.Clear();
         }
 
@@ -65,7 +66,7 @@ namespace Start
         {
             for (Type k = type; k != null && k.Assembly != typeof(UnityEngine.Object).Assembly && k != typeof(object); k = k.BaseType)
                 foreach (FieldInfo f in k.GetFields(Fields | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.Name.Contains("k__BackingField")) yield return f;
+                    if (!f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector)) && !f.Name.Contains("k__BackingField")) yield return f;
         }
 
         public static void Wire(object target, int depth)

@@ -1,0 +1,177 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using TelviVel.FirstPersonController;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Start
+{
+    /// <summary>Player area (J04-J07): movement and camera, interaction, breaking resources, inventory and status.</summary>
+    public static partial class GameScene
+    {
+        public const int Axe = 26, Berry = 27;
+        static KeyTip keyTip;
+        static UI_Tool toolCard;
+        static UI_InvSlot invSlot;
+        static UI_ItemPopup itemPopup;
+        static UI_ChatlogPopup chatlogPopup;
+        static StatusTimer statusTimer;
+        static CanvasDamage creditsText;
+        static CrystalShard crystalShard;
+
+        static T PlayerUiPrefab<T>(string name) where T : Component
+        {
+            var go = Content.Prefab(name, typeof(RectTransform), typeof(T));
+            Wiring.WireTree(go);
+            return go.GetComponent<T>();
+        }
+
+        static CrystalShard CrystalShardPrefab()
+        {
+            var shard = Content.Prefab("CrystalShard", typeof(SphereCollider), typeof(Rigidbody), typeof(CrystalShard)).GetComponent<CrystalShard>();
+            shard.sphereCollider = shard.GetComponent<SphereCollider>();
+            shard.sphereCollider.isTrigger = true;
+            Wiring.WireTree(shard.gameObject);
+            return shard;
+        }
+
+        /// <summary>An axe (tool 0, two more damage a hit) and a berry (stamina, and faster walking for 3 s).</summary>
+        static void PlayerItems()
+        {
+            ItemInfo axe = GameContent.Items[Axe], berry = GameContent.Items[Berry];
+            (axe.itemName, axe.itemType, axe.isTool, axe.toolIndex, axe.efficiency, axe.canEquip) = ("Axe", ItemInfo.ItemType.Tool, true, 0, 2, true);
+            (berry.itemName, berry.itemType, berry.canEat, berry.foodStamina, berry.effectID, berry.power, berry.duration) = ("Berry", ItemInfo.ItemType.Consumable, true, 10, 8, 0.5f, 3);
+        }
+
+        /// <summary>The chest that breaks into stone and the sea barrel that breaks into some of what the player holds.</summary>
+        static void PlayerLoot()
+        {
+            IsleParentGenerator isle = GameContent.IsleParent;
+            if (isle.tresureChest != null) return;
+            var chest = Content.Prefab("TresureChest", typeof(BoxCollider), typeof(PropConfig), typeof(Interactable), typeof(TresureChest)).GetComponent<TresureChest>();
+            chest.propName = "Chest";
+            var stone = new TresureChest.ItemDrop { itemInfo = GameContent.Items[2] };
+            chest.biomeGroups = new[] { new TresureChest.GroupBiome { biomeName = "Meadow", health = 10, itemPool = new[] { new TresureChest.ItemDropGroup { quantityToSpawn = new Vector2(2, 2), itemPool = new[] { stone } } } } };
+            isle.tresureChest = chest.GetComponent<PropConfig>();
+            var barrel = Content.Prefab("BarrelInSea", typeof(SphereCollider), typeof(Interactable), typeof(BarrelInSea)).GetComponent<BarrelInSea>();
+            isle.partGenerator.seaBarrelGO = barrel.gameObject;
+            foreach ((Component loot, UnityEngine.Events.UnityAction hit) in new (Component, UnityEngine.Events.UnityAction)[] { (chest, chest.DamageChest), (barrel, barrel.BreakJar) })
+            {
+                loot.gameObject.layer = LayerMask.NameToLayer("Interact");
+                var use = loot.GetComponent<Interactable>();
+                (use.interactHint, use.keyInteract, use.keyInteract2) = ("Break", "Click", "");
+                use.onInteractEvent.AddListener(hit);
+                Wiring.WireTree(loot.gameObject);
+            }
+        }
+
+        static UI_Tool ToolCard()
+        {
+            var tool = Content.Prefab("ToolCard", typeof(RectTransform), typeof(UI_HotbarSlot), typeof(UI_Tool)).GetComponent<UI_Tool>();
+            tool.hotbarSlot = tool.GetComponent<UI_HotbarSlot>();
+            tool.hotbarSlot.UITool = tool;
+            Wiring.WireTree(tool.gameObject);
+            return tool;
+        }
+
+        /// <summary>The island's tree is clicked to break it and drops two of its wood.</summary>
+        static void PlayerTree()
+        {
+            TakeOutResource tree = Content.BiomeBlocks[0].propToSpawn.SelectMany(prop => prop.itemPrefabs).First(prop => prop.propName == "Tree");
+            if (tree.GetComponent<Interactable>() != null) return;
+            var use = tree.gameObject.AddComponent<Interactable>();
+            (use.interactHint, use.keyInteract, use.keyInteract2) = ("Chop", "Click", "");
+            use.onInteractEvent.AddListener(tree.TryTakeOut);
+            tree.itemPoolGroups[0].quantityToSpawn = new Vector2(2, 2);
+            // Drops land on the ground, where the player's reach picks them up.
+            int coin = LayerMask.NameToLayer("Coin");
+            GameContent.ItemPrefab.gameObject.layer = coin;
+            GameContent.ItemPrefab.GetComponent<SphereCollider>().isTrigger = false;
+            GameContent.ItemPrefab.GetComponent<SphereCollider>().radius = 0.2f;
+            Physics.IgnoreLayerCollision(coin, coin);
+            Physics.IgnoreLayerCollision(coin, LayerMask.NameToLayer("Player"));
+        }
+
+        static GameObject PlayerPanel(Component parent, string name, bool active = true)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            go.SetActive(active);
+            return go;
+        }
+
+        static GameObject PlayerButton(GameObject parent, string name, UnityEngine.Events.UnityAction action)
+        {
+            GameObject go = PlayerPanel(parent.transform, name);
+            go.AddComponent<Button>().onClick.AddListener(action);
+            return go;
+        }
+
+        static partial void SetupPlayer(List<GameObject> objects, GameObject player)
+        {
+            var controller = player.GetComponent<FirstPersonController>();
+            controller.characterController = player.GetComponent<CharacterController>();
+            controller.characterController.center = new Vector3(0, 1, 0);
+            player.GetComponent<PlayerGarden>().characterController = controller.characterController;
+            var cameraControl = controller.cameraTransform.GetComponent<CameraController>();
+            cameraControl.transform.localPosition = new Vector3(0, 1.6f, 0);
+            cameraControl.cam = cameraControl.GetComponentInChildren<Camera>(true);
+            cameraControl.bodyTransform = player.transform;
+            cameraControl.cameraRoot = cameraControl.transform;
+            PlayerTree();
+            PlayerLoot();
+            var interact = objects.Get<InteractManager>();
+            interact.transform.SetParent(cameraControl.cam.transform, false);
+            interact.distanceToSee = 5;
+            interact.interactableLayer = LayerMask.GetMask("Interact", "Build", "BuildPart", "Enemy", "Solid");
+            interact.interactableLayer_BuilderGlasses = LayerMask.GetMask("Build", "BuildPart");
+            interact.interactableLayer_IslandBlocks = LayerMask.GetMask("Solid");
+            interact.keyTipPrefab = keyTip ??= PlayerUiPrefab<KeyTip>("KeyTip");
+            interact.keyTipsParent = Under<VerticalLayoutGroup>(interact.gameObject).transform;
+            interact.keyImageList = player.GetComponent<CharacterInput>().actionsList.Select(a => a.actionName).Append("ClickMouseWheel")
+                .Select(name => new InteractManager.KeyInfo { keyInteractionName = name, keyIcon = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) }).ToArray();
+            var garden = player.GetComponent<PlayerGarden>();
+            garden.canvasDamage = creditsText ??= PlayerUiPrefab<CanvasDamage>("CanvasDamage");
+            garden.crystalShard = crystalShard ??= CrystalShardPrefab();
+            var inventory = objects.Get<InventoryManager>();
+            inventory.toolIndex = -1;
+            PlayerItems();
+            inventory.hotbarGO = PlayerPanel(inventory, "Hotbar");
+            inventory.hotbarHorizontalGroup = Under<HorizontalLayoutGroup>(inventory.hotbarGO);
+            var tools = objects.Get<ToolsManager>();
+            tools.toolsParent = inventory.hotbarHorizontalGroup.transform;
+            tools.toolPrefab = toolCard ??= ToolCard();
+            inventory.invSlotPrefab = invSlot ??= PlayerUiPrefab<UI_InvSlot>("InvSlot");
+            inventory.itemPopupPrefab = itemPopup ??= PlayerUiPrefab<UI_ItemPopup>("ItemPopup");
+            inventory.chatlogPopupPrefab = chatlogPopup ??= PlayerUiPrefab<UI_ChatlogPopup>("ChatlogPopup");
+            var categories = Under<HorizontalLayoutGroup>(inventory.gameObject).gameObject;
+            inventory.invCategoryChangeList = System.Enum.GetNames(typeof(ItemInfo.ItemType)).Select((type, i) =>
+            {
+                var category = Under<UI_InvCategoryChange>(categories);
+                (category.gameObject.name, category.catIndex) = ("Category " + type, i);
+                return category;
+            }).ToArray();
+            inventory.selectedItemDescText = Under<TextMeshProUGUI>(Under<VerticalLayoutGroup>(inventory.gameObject).gameObject);
+            inventory.actionButton_Equip = PlayerButton(inventory.gameObject, "Equip", inventory.ActionButton_Equip);
+            inventory.actionButton_Eat = PlayerButton(inventory.gameObject, "Eat", inventory.ActionButton_Eat);
+            var status = objects.Get<StatusManager>();
+            status.statusTimerPrefab = statusTimer ??= PlayerUiPrefab<StatusTimer>("StatusTimer");
+            for (int i = 0; i < status.statusList.Length; i++) status.statusList[i].statusIndex = i;
+            var pause = objects.Get<PauseUI>();
+            pause.replaceKeyGroup = PlayerPanel(pause, "ReplaceKeyGroup", false);
+            pause.keyBindingsInSettings = player.GetComponent<CharacterInput>().actionsList.Select((action, i) => new PauseUI.KeyBindingSetting
+            {
+                keyTittleName = action.actionName, keySaveName = "Key_" + action.actionName, defaultKeyValueIndex = (int)action.actionKey, save_keyValueIndex = (int)action.actionKey,
+                keyText = Under<TextMeshProUGUI>(PlayerButton(pause.gameObject, "Key " + action.actionName, () => pause.TryChangeKey(i)))
+            }).ToArray();
+            var modeChoice = objects.Get<HoldClickModeAtStart>();
+            modeChoice.groupClickGO = PlayerPanel(modeChoice, "GroupClickMode", false);
+            PlayerButton(modeChoice.groupClickGO, "HoldClickOn", modeChoice.ToggleHoldClick_On);
+            PlayerButton(modeChoice.groupClickGO, "HoldClickOff", modeChoice.ToggleHoldClick_Off);
+            modeChoice.groupChillGO = PlayerPanel(modeChoice, "GroupChillMode", false);
+            PlayerButton(modeChoice.groupChillGO, "ChillOn", modeChoice.ToggleChill_On);
+            PlayerButton(modeChoice.groupChillGO, "ChillOff", modeChoice.ToggleChill_Off);
+        }
+    }
+}
