@@ -126,11 +126,12 @@ namespace Start
             {
                 if (isleParent == null)
                 {
-                    isleParent = Content.Prefab("IsleParentGenerator", typeof(IsleParentGenerator), typeof(SaveData_IPG)).GetComponent<IsleParentGenerator>();
+                    isleParent = Content.Prefab("IsleParentGenerator", typeof(IsleParentGenerator), typeof(SaveData_IPG), typeof(CropsTimeManager)).GetComponent<IsleParentGenerator>();
+                    isleParent.expansionLevel = 0;
                     isleParent.saveData_IPG = isleParent.GetComponent<SaveData_IPG>();
                     isleParent.saveData_IPG.IsleParentGenerator = isleParent;
                     isleParent.partGenerator = Content.Prefab("IsleGenerator", typeof(IsleGenerator)).GetComponent<IsleGenerator>();
-                    isleParent.cropsTimeManager = Child<CropsTimeManager>(isleParent, "CropsTimeManager");
+                    isleParent.cropsTimeManager = isleParent.GetComponent<CropsTimeManager>();
                     isleParent.vacuumsManager = Child<IPG_VacuumsManager>(isleParent, "VacuumsManager");
                     var monolith = Content.Prefab("Monolith", typeof(BoxCollider), typeof(PropConfig), typeof(Prop_BiomeEspansionManager)).GetComponent<Prop_BiomeEspansionManager>();
                     monolith.biomeExpansion = Child<Prop_BiomeExpansion>(monolith, "BiomeExpansion");

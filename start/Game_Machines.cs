@@ -267,9 +267,6 @@ namespace Start
                 Producers();
                 EnergyMachines();
             }
-            // Plots find the island's crop ticker among their parents.
-            IsleParentGenerator isle = GameContent.IsleParent;
-            if (isle.GetComponent<CropsTimeManager>() == null) isle.cropsTimeManager = isle.gameObject.AddComponent<CropsTimeManager>();
             var inventory = player.GetComponent<PlayerGardenInventory>();
             if (inventory.buildsNumberBuilt.Length < Builds.Parts.Count) Array.Resize(ref inventory.buildsNumberBuilt, Builds.Parts.Count);
         }

@@ -15,8 +15,8 @@ namespace Game.Tests
             var island = IslandsManager.instance.currIsleParentGenerator;
             Assert.Equal("Meadow", island.name);
             Assert.Equal(4, island.isleGenerators.Count);
-            Assert.True(island.isleGenerators.Take(2).All(part => part.unlocked && part.blocks.Count == 9 && part.transform.position.y == 0));
-            Assert.True(island.isleGenerators.Skip(2).All(part => !part.unlocked && part.transform.position.y == -200));
+            Assert.True(island.isleGenerators.Take(1).All(part => part.unlocked && part.blocks.Count == 9 && part.transform.position.y == 0));
+            Assert.True(island.isleGenerators.Skip(1).All(part => !part.unlocked && part.transform.position.y == -200));
             Assert.True(FirstPersonControllerPosition().y >= 12);
 
             int props = island.propsInIslandParent.childCount;

@@ -82,9 +82,9 @@ namespace Game.Tests
             Host.Click("CreditShopBuy");
             Assert.True(PlayerGarden.instance.credits == 900, Errors);
             Assert.Equal(1, UpgradesData.instance.skillsTiers[44]);
-            Assert.Equal(270, monolith.maxPoints);
+            Assert.Equal(180, monolith.maxPoints);
             Host.Click("CreditShopToggle");
-            Assert.Equal(300, monolith.maxPoints);
+            Assert.Equal(200, monolith.maxPoints);
         }
 
         [Fact]
@@ -96,9 +96,11 @@ namespace Game.Tests
             PlayerGarden.instance.credits = 1000;
             monolith.biomeExpansion.interactable.Interact();
             Host.Run(2f);
+            monolith.biomeExpansion.interactable.Interact();
+            Host.Run(2f);
             Assert.True(island.expansionLevel == 2, Errors);
             Assert.True(island.isleGenerators[2].unlocked);
-            Assert.Equal(700, PlayerGarden.instance.credits);
+            Assert.Equal(500, PlayerGarden.instance.credits);
 
             PlayerGarden.instance.transform.position = monolith.transform.position + Vector3.up;
             foreach (var part in monolith.biomeNextBuy.buyNextBiomeParts)
@@ -110,7 +112,7 @@ namespace Game.Tests
             Assert.True(island.nextBiomeBought, Errors);
             Assert.Equal(1, IslandsManager.instance.maxBiomeIndex);
             Assert.True(island.IPG_nextBiome.isleGenerators.Count == 4, Errors);
-            Assert.Equal(700 + 4 * 100, PlayerGarden.instance.credits);
+            Assert.Equal(500 + 4 * 100, PlayerGarden.instance.credits);
 
             var bundle = Object.FindObjectOfType<Prop_Bundle>();
             for (int hit = 0; hit < 5; hit++) bundle.interactable.Interact();
@@ -137,14 +139,17 @@ namespace Game.Tests
             PlayerGarden.instance.credits = 100;
             expansion.interactable.Interact();
             Host.Run(2f);
-            Assert.Equal((1, 100, 0), (expansion.isleParentGenerator.expansionLevel, expansion.currCreditsSpent, PlayerGarden.instance.credits));
+            Assert.Equal((0, 100, 0), (expansion.isleParentGenerator.expansionLevel, expansion.currCreditsSpent, PlayerGarden.instance.credits));
             PlayerGarden.instance.credits = 500;
             expansion.interactable.Interact();
             Host.Run(2f);
-            Assert.Equal((2, 0, 300, 400), (expansion.isleParentGenerator.expansionLevel, expansion.currCreditsSpent, PlayerGarden.instance.credits, expansion.maxPoints));
-            PlayerGarden.instance.credits = 400;
-            expansion.interactable.Interact();
-            Host.Run(2f);
+            Assert.Equal((1, 0, 400, 300), (expansion.isleParentGenerator.expansionLevel, expansion.currCreditsSpent, PlayerGarden.instance.credits, expansion.maxPoints));
+            for (int level = 2; level <= 3; level++)
+            {
+                PlayerGarden.instance.credits = 100 * (level + 1);
+                expansion.interactable.Interact();
+                Host.Run(2f);
+            }
             Assert.Equal(3, expansion.isleParentGenerator.expansionLevel);
             Assert.True(expansion.groupGO == null && !expansion.interactable.canInteract && expansion.biomeEspansionManager.gameObject.activeSelf);
 
