@@ -101,13 +101,7 @@ namespace Game.Tests
             plot.crops[0].currTicks = 2;
             plot.AddFertilizer_Structure(ItemList.instance.itemList[GameScene.Fertilizer]);
             Place<Build_SoilMiner>("SoilMiner", Vector3.right * 2).currCapacity = 12;
-            PauseUI.instance.SaveManually();
-            PauseUI.instance.Quit();
-            Host.Run(3f);
-            Host.Click("SaveSlot1");
-            Host.Run(0.5f);
-            Host.Click(Object.FindObjectOfType<UI_SaveFile>().gameObject);
-            Host.Run(1f);
+            NewGame.SaveQuitAndLoad();
 
             plot = Object.FindObjectOfType<Build_CropPlot>();
             Assert.Equal(GameScene.Seed, plot.crops[0].cropItemInfo.itemID);

@@ -19,5 +19,17 @@ namespace Game.Tests
             Host.Run(3f);
             return dir;
         }
+
+        /// <summary>Saves from the pause menu, quits to the main menu and loads slot 1 again.</summary>
+        public static void SaveQuitAndLoad()
+        {
+            PauseUI.instance.SaveManually();
+            PauseUI.instance.Quit();
+            Host.Run(3f);
+            Host.Click("SaveSlot1");
+            Host.Run(0.5f);
+            Host.Click(Object.FindObjectOfType<UI_SaveFile>().gameObject);
+            Host.Run(3f);
+        }
     }
 }

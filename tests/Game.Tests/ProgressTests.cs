@@ -179,13 +179,7 @@ namespace Game.Tests
             Place<Build_IslandCore>("IslandCore").interactable.Interact();
             Place<Build_TeleportPlatform>("TeleportPlatform").teleporterName = "Home";
             Host.Run(3f);
-            PauseUI.instance.SaveManually();
-            PauseUI.instance.Quit();
-            Host.Run(3f);
-            Host.Click("SaveSlot1");
-            Host.Run(0.5f);
-            Host.Click(Object.FindObjectOfType<UI_SaveFile>().gameObject);
-            Host.Run(3f);
+            NewGame.SaveQuitAndLoad();
 
             Assert.True(monolith == null);
             monolith = IslandsManager.instance.currIsleParentGenerator.currExpansionMonolith;

@@ -252,13 +252,7 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(outside, PlayerGarden.instance.transform.position) < 1);
             Assert.Empty(Engine.errors);
 
-            PauseUI.instance.SaveManually();
-            PauseUI.instance.Quit();
-            Host.Run(3f);
-            Host.Click("SaveSlot1");
-            Host.Run(0.5f);
-            Host.Click(Object.FindObjectOfType<UI_SaveFile>().gameObject);
-            Host.Run(3f);
+            NewGame.SaveQuitAndLoad();
             Assert.Equal(1, CaveManager.instance.caveBiomeIndex);
             Assert.Equal("Letterbox", CaveManager.instance.currCavePlayer.buildsParent.GetChild(0).GetComponent<GardenItem>().gardenItemInfo.name);
         }
