@@ -101,7 +101,7 @@ namespace Game.Tests
             plot.crops[0].currTicks = 2;
             plot.AddFertilizer_Structure(ItemList.instance.itemList[GameScene.Fertilizer]);
             Place<Build_SoilMiner>("SoilMiner", Vector3.right * 2).currCapacity = 12;
-            NewGame.SaveQuitAndLoad();
+            NewGame.SaveQuitAndLoad(1f);
 
             plot = Object.FindObjectOfType<Build_CropPlot>();
             Assert.Equal(GameScene.Seed, plot.crops[0].cropItemInfo.itemID);

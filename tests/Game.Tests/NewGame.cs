@@ -21,7 +21,7 @@ namespace Game.Tests
         }
 
         /// <summary>Saves from the pause menu, quits to the main menu and loads slot 1 again.</summary>
-        public static void SaveQuitAndLoad()
+        public static void SaveQuitAndLoad(float runAfter = 3f)
         {
             PauseUI.instance.SaveManually();
             PauseUI.instance.Quit();
@@ -29,7 +29,7 @@ namespace Game.Tests
             Host.Click("SaveSlot1");
             Host.Run(0.5f);
             Host.Click(Object.FindObjectOfType<UI_SaveFile>().gameObject);
-            Host.Run(3f);
+            Host.Run(runAfter);
         }
     }
 }
