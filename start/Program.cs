@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Start
@@ -8,10 +10,14 @@ namespace Start
     /// <summary>The program's start: boots the host and reads typed commands.</summary>
     public static class Program
     {
+        static string scene;
+        static readonly HashSet<UI_ChatlogPopup> chatRead = new HashSet<UI_ChatlogPopup>();
+        static Dictionary<TMPro.TMP_Text, string> shown = new Dictionary<TMPro.TMP_Text, string>();
+
         public static void Main(string[] args)
         {
             Host.Boot();
-            Console.WriteLine("Scene: " + Host.ActiveScene);
+            Report();
             string line;
             while ((line = Console.ReadLine()) != null && !Application.quitRequested)
             {
@@ -28,13 +34,42 @@ namespace Start
                         case "wait": Host.Run(F(p[1])); break;
                         case "click": Console.WriteLine(Host.Click(string.Join(" ", p.Skip(1))) ? "clicked" : "not found"); break;
                         case "scene": Console.WriteLine("Scene: " + Host.ActiveScene); break;
+                        case "call": Console.WriteLine(Call(p[1], p.Skip(2).ToArray())); break;
                         case "log": foreach (string l in Host.TakeLog()) Console.WriteLine(l); break;
                         case "quit": return;
                         default: Console.WriteLine("unknown command"); break;
                     }
                 }
                 catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException) { Console.WriteLine("bad command: " + e.Message); }
+                Report();
             }
+        }
+
+        /// <summary>Prints what the player would read: a scene change, new chat log lines and the texts on screen that changed.</summary>
+        static void Report()
+        {
+            bool loaded = Host.ActiveScene != scene;
+            if (loaded) Console.WriteLine("Scene: " + (scene = Host.ActiveScene));
+            foreach (UI_ChatlogPopup popup in UnityEngine.Object.FindObjectsOfType<UI_ChatlogPopup>().Where(chatRead.Add))
+                Console.WriteLine("Chat: " + popup.chatlogText.text);
+            var now = UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().ToDictionary(t => t, t => t.text);
+            if (!loaded)
+                foreach (var text in now.Where(t => !string.IsNullOrEmpty(t.Value) && (!shown.TryGetValue(t.Key, out string before) || before != t.Value) && !(t.Key.GetComponentInParent<UI_ChatlogPopup>() != null)))
+                    Console.WriteLine("Text " + text.Key.name + ": " + text.Value);
+            shown = now;
+        }
+
+        /// <summary>Calls a public method of the scene's object of that type, as a wired button or event would: "call Type.Method [arguments]"; an item is given by its ID.</summary>
+        static string Call(string target, string[] arguments)
+        {
+            string[] parts = target.Split('.');
+            var component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => m.GetType().Name == parts[0]);
+            MethodInfo method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == arguments.Length);
+            if (method == null) return "not found";
+            object result = method.Invoke(component, method.GetParameters().Select((x, i) => x.ParameterType == typeof(ItemInfo) ? ItemList.instance.itemList[int.Parse(arguments[i])]
+                : Convert.ChangeType(arguments[i], x.ParameterType, CultureInfo.InvariantCulture)).ToArray());
+            Host.Run(Host.FrameTime);
+            return result == null ? "called" : result.ToString();
         }
 
         static KeyCode Key(string s) => (KeyCode)Enum.Parse(typeof(KeyCode), s, true);
