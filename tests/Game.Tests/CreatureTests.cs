@@ -1,0 +1,261 @@
+using System.Linq;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CreatureTests
+    {
+        static IsleParentGenerator Start()
+        {
+            NewGame.Start();
+            Object.FindObjectOfType<HoldClickModeAtStart>().ToggleChill_On();
+            PauseUI.instance.save_creditsNumber = -1;
+            return IslandsManager.instance.currIsleParentGenerator;
+        }
+
+        static T Spawn<T>(Component prefab, IsleParentGenerator isle) where T : Component
+        {
+            Vector3 pos = PlayerGarden.instance.transform.position + PlayerGarden.instance.transform.forward * 2;
+            GameObject go = Object.Instantiate(prefab.gameObject, pos, Quaternion.identity);
+            go.transform.SetParent(isle.creaturesInIsland);
+            return go.GetComponent<T>();
+        }
+
+        static T Place<T>(string build, IsleParentGenerator isle, Vector3 offset) where T : Component
+        {
+            GardenItemInfo info = Builds.Parts.First(p => p.GetGeneralSettings.Identifier == build).GetGeneralSettings.gardenItemInfo;
+            GameObject go = Object.Instantiate(info.prefabToPlace, isle.isleGenerators[0].blocks[4].transform.position + Vector3.up * 2 + offset, Quaternion.identity);
+            go.transform.SetParent(isle.buildsInIsland);
+            go.GetComponent<GardenItem>().PlaceItemToWorld(isle);
+            return go.GetComponent<T>();
+        }
+
+        static void Hold(int item, int quantity)
+        {
+            ItemInfo info = ItemList.instance.itemList[item];
+            Host.Run(0.1f);
+            foreach (ItemInfo other in ToolsManager.instance.extraItemsInHand.ToList()) InventoryManager.instance.UnequipItem(other);
+            InventoryManager.instance.AddItemToInv(info, quantity, false);
+            InventoryManager.instance.EquipItemFromScript(info);
+            Host.Run(0.1f);
+            Host.Tap(KeyCode.Alpha1);
+            Host.Run(0.1f);
+        }
+
+        static int Got(int item) => InventoryManager.instance.itemsInInv[item] + Object.FindObjectsOfType<ItemPrefab>().Where(i => i.itemInfo != null && i.itemInfo.itemID == item).Sum(i => i.quantity);
+
+        static string Errors => string.Join("\n", Engine.errors);
+
+        [Fact]
+        public void CreaturesSpawnAndWanderAreKilledForLootAndCreditsCapturedAndMilked()
+        {
+            IsleParentGenerator isle = Start();
+            isle.expansionLevel = 1; // the first island gets creatures once expanded
+            Host.Run(20f);
+            Creature_Animal[] animals = isle.creaturesInIsland.GetComponentsInChildren<Creature_Animal>();
+            Assert.True(animals.Length > 0, Errors);
+            Vector3[] before = animals.Select(a => a.transform.position).ToArray();
+            Host.Run(10f);
+            Assert.Contains(animals, a => a != null && a.transform.position != before[System.Array.IndexOf(animals, a)]);
+
+            var cow = Spawn<EnemyHealth>(GameScene.Creatures.Cow, isle);
+            Host.Run(1.5f);
+            cow.interactable.Interact2();
+            cow.interactable.Interact();
+            Assert.Equal(4, cow.currHealth);
+            int credits = PlayerGarden.instance.credits;
+            for (int i = 0; i < 4; i++) cow.interactable.Interact();
+            Host.Run(3f);
+            Assert.True(cow == null);
+            Assert.Equal(credits + 8, PlayerGarden.instance.credits);
+            Assert.True(Got(GameScene.Creatures.Meat) >= 1, Errors);
+            Assert.Equal(1, Got(GameScene.Creatures.Milk));
+
+            var bug = Spawn<Creature_Bug>(GameScene.Creatures.ButterflyBug, isle);
+            Host.Run(0.1f);
+            bug.interactable.Interact();
+            Host.Run(0.1f);
+            Assert.True(bug != null);
+            Hold(GameScene.Creatures.Net, 1);
+            bug.interactable.Interact();
+            Host.Run(0.1f);
+            Assert.True(bug == null);
+            Assert.Equal(1, InventoryManager.instance.itemsInInv[GameScene.Creatures.Butterfly]);
+        }
+
+        [Fact]
+        public void CreatureMachinesHatchCloneOfferSlayAndTrap()
+        {
+            IsleParentGenerator isle = Start();
+            PauseUI.instance.save_maxCreatures = -1;
+            foreach (Transform wild in isle.creaturesInIsland) Object.Destroy(wild.gameObject);
+            var incubator = Place<Build_Incubator>("Incubator", isle, new Vector3(-6, 0, -6));
+            Hold(GameScene.Creatures.Egg, 1);
+            incubator.interactable.Interact();
+            Host.Run(2.5f);
+            incubator.interactable.Interact();
+            Assert.Equal(1, isle.creaturesInIsland.childCount);
+            Assert.Equal(0, InventoryManager.instance.itemsInInv[GameScene.Creatures.Egg]);
+
+            var cloner = Place<Build_Cloner>("Cloner", isle, new Vector3(6, 0, -6));
+            Hold(GameScene.Creatures.CowItem, 1);
+            cloner.interactable.Interact();
+            Hold(GameScene.Creatures.ClonerFuel, 2);
+            cloner.interactable.Interact();
+            Host.Run(5f);
+            Assert.Equal(3, isle.creaturesInIsland.childCount);
+            Assert.Equal(0, InventoryManager.instance.itemsInInv[GameScene.Creatures.ClonerFuel]);
+
+            var offerings = Place<Build_CauldronOfferings>("CauldronOfferings", isle, new Vector3(-6, 0, 6));
+            Hold(GameScene.Creatures.CowItem, 1);
+            offerings.interactable.Interact();
+            var spirits = Place<Build_CauldronSpirits>("CauldronSpirits", isle, new Vector3(6, 0, 6));
+            Hold(GameScene.Creatures.CowItem, 1);
+            spirits.interactable.Interact();
+            Host.Run(2.5f);
+            Assert.True(Got(GameScene.Creatures.Bone) >= 2 && Got(GameScene.Creatures.Meat) >= 1 && Got(GameScene.Creatures.Soul) == 2, Errors);
+
+            foreach (Transform creature in isle.creaturesInIsland) Object.Destroy(creature.gameObject);
+            var slayer = Place<Build_SlayerManual>("SlayerManual", isle, Vector3.zero);
+            var trapper = Place<Build_Trapper>("Trapper", isle, new Vector3(0, 0, 12));
+            slayer.interactable.Interact();
+            var slain = Spawn<EnemyHealth>(GameScene.Creatures.Cow, isle);
+            slain.transform.position = slayer.transform.position + Vector3.right;
+            var trapped = Spawn<EnemyHealth>(GameScene.Creatures.Cow, isle);
+            trapped.transform.position = trapper.transform.position + Vector3.right;
+            int credits = PlayerGarden.instance.credits;
+            Host.Run(3f);
+            Assert.True(slain == null && trapped == null, Errors);
+            Assert.Equal(credits + 8, PlayerGarden.instance.credits);
+            Assert.Equal(9, slayer.energy);
+            Assert.True(Got(GameScene.Creatures.CowItem) >= 1, Errors);
+        }
+
+        static void Shoot(int weapon)
+        {
+            ItemInfo item = ItemList.instance.itemList[weapon];
+            item.onHotbarSelectEvent.Invoke();
+            item.onLeftClickEvent.Invoke();
+            item.onHotbarDeselectEvent.Invoke();
+        }
+
+        [Fact]
+        public void WeaponShotsMoveHitPropsAndCreaturesAndRunTheirModifiers()
+        {
+            IsleParentGenerator isle = Start();
+            TakeOutResource tree = isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>().First();
+            foreach (IsleGenerator part in isle.isleGenerators) part.enabled = false;
+            foreach (Transform wild in isle.creaturesInIsland.Cast<Transform>().Concat(isle.propsInIslandParent.Cast<Transform>()))
+                if (wild != tree.transform) Object.Destroy(wild.gameObject);
+            Transform player = PlayerGarden.instance.transform;
+            player.position = isle.isleGenerators[0].blocks.OrderBy(b => b.transform.position.y).Last().transform.position + Vector3.up * 2;
+            Host.Run(0.5f);
+            Vector3 feet = player.position;
+            tree.transform.position = feet - player.forward * 3;
+            var cow = Spawn<EnemyHealth>(GameScene.Creatures.Cow, isle);
+            cow.transform.position = feet + player.forward;
+            cow.GetComponent<Creature_Animal>().enabled = false;
+            Host.Run(0.5f);
+            Shoot(GameScene.Creatures.Wand);
+            ProjectileMovement bolt = Object.FindObjectsOfType<ProjectileMovement>().Single();
+            Assert.Equal(player.forward * 10, bolt.rb.velocity);
+            Host.Run(0.5f);
+            Assert.True(bolt == null);
+            Assert.Equal(3, cow.currHealth);
+
+            tree.transform.position = feet + player.forward;
+            cow.transform.position += player.right * 3;
+            Shoot(GameScene.Creatures.Wand);
+            Host.Run(0.6f);
+            Assert.Equal(3, tree.currHealth);
+
+            tree.transform.position = feet - player.forward * 3;
+            Shoot(GameScene.Creatures.BombStaff);
+            Host.Run(0.2f);
+            Assert.Equal(1, cow.currHealth);
+            Shoot(GameScene.Creatures.SummonStaff);
+            Shoot(GameScene.Creatures.SeedStaff);
+            Host.Run(0.2f);
+            Assert.Contains(isle.creaturesInIsland.GetComponentsInChildren<EnemyHealth>(), c => c != cow && Vector3.Distance(c.transform.position, feet) < 1);
+            Assert.Contains(isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>(), p => Vector3.Distance(p.transform.position, feet) < 1);
+
+            player.position += Vector3.up * 4;
+            Vector3 start = player.position;
+            Shoot(GameScene.Creatures.TeleportStaff);
+            Host.Run(5f);
+            Assert.True(Vector3.Distance(start, player.position) > 2, Errors);
+        }
+
+        [Fact]
+        public void PetFollowsAndStaysSummonsAreCappedBreakPropsAndExpire()
+        {
+            IsleParentGenerator isle = Start();
+            Transform player = PlayerGarden.instance.transform;
+            player.position = isle.isleGenerators[0].blocks[4].transform.position + Vector3.up * 2;
+            TakeOutResource tree = isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>().First();
+            foreach (Transform wild in isle.creaturesInIsland.Cast<Transform>().Concat(isle.propsInIslandParent.Cast<Transform>()))
+                if (wild != tree.transform) Object.Destroy(wild.gameObject);
+            tree.transform.position = player.position - player.forward * 3;
+            Host.Run(0.2f);
+            InventoryManager.instance.AddItemToInv(ItemList.instance.itemList[GameScene.Creatures.DogItem], 1, false);
+            ItemList.instance.itemList[GameScene.Creatures.DogItem].onRightClickEvent.Invoke();
+            Pet dog = isle.creaturesInIsland.GetComponentsInChildren<Pet>().Single();
+            Host.Run(0.5f);
+            Vector3 sat = dog.transform.position;
+            player.position += player.forward * 2.5f;
+            Host.Run(3f);
+            Assert.True(Vector3.Distance(sat, dog.transform.position) > 0.3f && Vector3.Distance(dog.transform.position, player.position) < 2.2f, Errors);
+            dog.GetComponent<Interactable>().Interact();
+            UI_PetManager.instance.SetState_Stay();
+            Vector3 stayed = dog.transform.position;
+            player.position -= player.forward * 2.5f;
+            Host.Run(2f);
+            Assert.True(dog.stay && Vector3.Distance(stayed, dog.transform.position) < 0.5f);
+
+            ItemInfo summon = ItemList.instance.itemList[GameScene.Creatures.WorkerSummon];
+            InventoryManager.instance.AddItemToInv(summon, 7, false);
+            for (int i = 0; i < 6; i++) summon.onRightClickEvent.Invoke();
+            Assert.Equal(5, SummonsManager.instance.summonsInWorld.Count);
+            UpgradesData.instance.skillsTiers[43] = 1;
+            summon.onRightClickEvent.Invoke();
+            Assert.Equal(6, SummonsManager.instance.summonsInWorld.Count);
+            Assert.Equal(1, InventoryManager.instance.itemsInInv[GameScene.Creatures.WorkerSummon]);
+            tree.transform.position = player.position + player.forward * 3 + Vector3.up * 0.5f;
+            Host.Run(5f);
+            Assert.True(tree == null || tree.currHealth < tree.health, Errors);
+            Host.Run(16f);
+            Assert.Empty(SummonsManager.instance.summonsInWorld);
+            Assert.Empty(Object.FindObjectsOfType<PetAI_MinionWorker>());
+        }
+
+        [Fact]
+        public void SummonsAndIslandCreaturesAreSavedAndLoaded()
+        {
+            IsleParentGenerator isle = Start();
+            ItemInfo summon = ItemList.instance.itemList[GameScene.Creatures.WorkerSummon];
+            InventoryManager.instance.AddItemToInv(summon, 2, false);
+            summon.onRightClickEvent.Invoke();
+            summon.onRightClickEvent.Invoke();
+            Spawn<EnemyHealth>(GameScene.Creatures.Cow, isle);
+            Host.Run(2f);
+            string[] creatures = isle.creaturesInIsland.Cast<Transform>().Select(t => t.name).ToArray();
+            Assert.NotEmpty(creatures);
+            PauseUI.instance.SaveManually();
+            PauseUI.instance.Quit();
+            Host.Run(3f);
+            Host.Click("SaveSlot1");
+            Host.Run(0.5f);
+            Host.Click(Object.FindObjectOfType<UI_SaveFile>().gameObject);
+            Host.Run(1f);
+
+            Assert.Equal("Scene_Game", Host.ActiveScene);
+            PetAI_MinionWorker[] workers = Object.FindObjectsOfType<PetAI_MinionWorker>();
+            Assert.Equal(2, workers.Length);
+            Assert.All(workers, w => Assert.InRange(w.summonTimeAlive, 15, 18.1f));
+            var loaded = IslandsManager.instance.currIsleParentGenerator.creaturesInIsland.Cast<Transform>().Select(t => t.name).ToList();
+            Assert.All(creatures.GroupBy(n => n), kind => Assert.True(loaded.Count(n => n == kind.Key) >= kind.Count(), kind.Key));
+        }
+    }
+}
