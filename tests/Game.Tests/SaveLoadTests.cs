@@ -18,7 +18,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SavedGameLoadsFromItsSlotWithTheBellsOfflineCredits()
+        public void GameIsAutoSavedAndSavedAndLoadsFromItsSlotWithTheBellsOfflineCredits()
         {
             string dir = NewGame.Start();
             PlayerGarden.instance.credits = 1234;
@@ -26,6 +26,12 @@ namespace Game.Tests
             InventoryManager.instance.AddItemToInv(ItemList.instance.itemList[171], 1);
             DayNightCycle.instance.days = 3;
             Vector3[] blocks = IslandsManager.instance.currIsleParentGenerator.isleGenerators[0].blocks.Select(b => b.position).ToArray();
+            PauseUI.instance.save_AutoSave = 1;
+            PauseUI.instance.save_autoSaveNewFile = 0;
+            PauseUI.instance.timeToAutoSave = 599.9f;
+            Host.Run(0.5f);
+            Assert.Equal(1234, new ES3File("SaveFile1.es3").Load<int>("PlayerGarden.instance.credits"));
+            PlayerGarden.instance.credits = 1234;
             PauseUI.instance.SaveManually();
             var save = new ES3File("SaveFile1.es3");
             save.Save("Artifact.bell.ticks", DateTime.UtcNow.AddHours(-1).Ticks);
