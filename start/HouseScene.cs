@@ -14,6 +14,9 @@ namespace Start
         /// 'K' computer, 'R' disk pipe, 'H' phone, 'T' trash, 'X' spikes; anything else is no floor.</summary>
         const string Codes = "#DSGEBCFPOKRHTX";
         static Color Code(char c) => new Color(Codes.IndexOf(c) / 20f, 1, 1);
+        /// <summary>The house scripts take layer 9 (the island's Interact layer) for the player.</summary>
+        const int PlayerLayer = 1 << 9;
+        static GameObject[] monsters;
 
         public static void Build()
         {
@@ -30,7 +33,11 @@ namespace Start
             foreach (var t in new[] { typeof(PlayerGarden), typeof(InteractManager), typeof(InventoryManager) }) ((Behaviour)Wiring.Spawn(t)[0].GetComponent(t)).enabled = false;
             GameObject player = roots.Get<PlayerMovement>().gameObject;
             player.name = "Player";
-            player.layer = LayerMask.NameToLayer("Player");
+            player.layer = 9;
+            // The PC and printer look for the player on the layer named Player.
+            var detect = new GameObject("Detect", typeof(SphereCollider)) { layer = LayerMask.NameToLayer("Player") };
+            (detect.GetComponent<SphereCollider>().isTrigger, detect.GetComponent<SphereCollider>().radius) = (true, 0.1f);
+            detect.transform.SetParent(player.transform, false);
             var controller = player.GetComponent<PlayerMovement>().cc = player.GetComponent<CharacterController>();
             controller.radius = 0.3f;
             controller.height = 1.6f;
@@ -42,7 +49,10 @@ namespace Start
             var interact = cam.GetComponent<PlayerInteract>();
             interact.distanceToSee = 3;
             interact.interactableLayer = LayerMask.GetMask("Interact");
-            new GameObject("SeeEnemyView", typeof(BoxCollider), typeof(PlayerSeeEnemyView)).transform.SetParent(cam.transform, false);
+            var seeView = new GameObject("SeeEnemyView", typeof(BoxCollider), typeof(PlayerSeeEnemyView));
+            seeView.transform.SetParent(cam.transform, false);
+            (seeView.GetComponent<BoxCollider>().isTrigger, seeView.GetComponent<BoxCollider>().center, seeView.GetComponent<BoxCollider>().size) = (true, new Vector3(0, 0, 7), new Vector3(6, 4, 15));
+            seeView.GetComponent<PlayerSeeEnemyView>().hitLayers = LayerMask.GetMask("Monster", "Solid");
             var flashlight = new GameObject("Flashlight", typeof(Flashlight));
             flashlight.transform.SetParent(cam.transform, false);
             var seeEnemies = new GameObject("SeeEnemies", typeof(BoxCollider), typeof(PlayerSeeEnemies));
@@ -60,13 +70,15 @@ namespace Start
 
             roots.Get<DungeonEvolver>().perksActive = new int[19];
             roots.Get<DungeonMonsterManager>().curveMaxEnemies = AnimationCurve.Linear(0, 1, 1000, 3);
+            monsters = monsters ?? Monsters();
+            (roots.Get<DungeonMonsterManager>().npc_Clown, roots.Get<DungeonMonsterManager>().enemyPrefabs) = (monsters[0], monsters.Skip(1).ToArray());
             var states = roots.Get<PlayerStates>();
             states.playerStatesOnList = new int[4];
             states.playerStateInfos = Enumerable.Range(0, 4).Select(i => ScriptableObject.CreateInstance<PlayerStateInfo>()).ToArray();
             states.playerStatePrefab = Prefab<PlayerState>("PlayerState");
             roots.Get<Typer>().enemyHeartPrefab = player.GetComponent<PlayerHealth>().heartPrefab;
             var ambience = roots.Get<AmbientSoundsManager>();
-            ambience.ambienceSounds = new[] { "Dungeon", "HerNear" }.Select(n => new GameObject(n, typeof(AudioSource), typeof(AmbienceSound)).GetComponent<AmbienceSound>()).ToArray();
+            ambience.ambienceSounds = new[] { "Dungeon", "HerNear", "YellowNear" }.Select(n => new GameObject(n, typeof(AudioSource), typeof(AmbienceSound)).GetComponent<AmbienceSound>()).ToArray();
             foreach (AmbienceSound sound in ambience.ambienceSounds) sound.transform.SetParent(ambience.transform, false);
             roots.Get<HouseManager>().pricePanelPrefab = Prefab<PricePanel>("PricePanel");
 
@@ -189,6 +201,7 @@ namespace Start
             pc.GetComponent<BoxCollider>().center = new Vector3(-0.25f, 0, 0);
             pc.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1, 1);
             pc.detectRange = 1.5f;
+            pc.enemyAI_GreenPrefab = monsters[4].GetComponent<EnemyAI_Green>();
             pc.sfx_Alert = Child<AmbienceSound>(pc, "Alert", typeof(AudioSource));
             pc.floppyDiskButtonPrefab = Prefab<UI_FloppyDisk>("FloppyDiskButton", typeof(RectTransform), typeof(UnityEngine.UI.Button));
             pc.floppyDiskButtonPrefab.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(pc.floppyDiskButtonPrefab.ClickDisk);
@@ -340,24 +353,63 @@ namespace Start
                 roomTypes = new[] { new DungeonGenerator.TypesOfRooms { rooms = new[] { new DungeonGenerator.Room { roomInfo = room } } } },
             }).ToArray();
             generator.randomDoorsTextArray = new[] { "Almost there" };
-            generator.dungeonLevels[2].spawnRed = generator.dungeonLevels[2].spawnPink = true;
+            generator.dungeonLevels[2].spawnRed = generator.dungeonLevels[2].spawnPink = generator.dungeonLevels[3].spawnGreen = true;
             generator.herPrefab = Monster<EnemyAI_Her>("Her").gameObject;
             var her = generator.herPrefab.GetComponent<EnemyAI_Her>();
             her.GetComponent<Enemy_HearSound>().onHearSoundEvent.AddListener(her.GoToSoundPos);
             her.GetComponentInChildren<PlayerLookEnemy>(true).onPlayerSeeEnemyEvent.AddListener(her.CapturedByCamera);
-            (her.playerLayer, her.hitLayers, her.playSoundFromArray, her.PS_ScreamAttackMode) = (LayerMask.GetMask("Player"), LayerMask.GetMask("Player", "Solid"), Sounds(her), Sounds(her));
+            (her.playerLayer, her.hitLayers, her.playSoundFromArray, her.PS_ScreamAttackMode) = (PlayerLayer, PlayerLayer | LayerMask.GetMask("Solid"), Sounds(her), Sounds(her));
             her.target = null;
             her.AS_Cry = Child<AmbienceSound>(her, "Cry", typeof(AudioSource));
 
             var pink = Monster<EnemyAI_Pink>("Pink");
             generator.pinkPrefab = pink.gameObject;
             pink.GetComponentInChildren<PlayerLookEnemy>(true).onPlayerSeeEnemyEvent.AddListener(pink.CapturedByCamera);
-            (pink.playerLayer, pink.hitLayers, pink.playSoundFromArray, pink.sfx_SawPlayer) = (LayerMask.GetMask("Player"), LayerMask.GetMask("Player", "Solid"), Sounds(pink), Sounds(pink));
+            (pink.playerLayer, pink.hitLayers, pink.playSoundFromArray, pink.sfx_SawPlayer) = (PlayerLayer, PlayerLayer | LayerMask.GetMask("Solid"), Sounds(pink), Sounds(pink));
             pink.dialogueInfo = ScriptableObject.CreateInstance<DialogueInfo>();
             var hug = new DialogueInfo.DialogueLine { dialogueLine = "Stay with me.", option1 = "Hug her", option2 = "Pay her", optionKeys2 = 2 };
             hug.onOption1Event.AddListener(() => DialogueManager.instance.NPC_Clown_MoveButton());
-            hug.onOption2Event.AddListener(() => { Object.FindObjectOfType<EnemyAI_Pink>().DontTakeHug(); DialogueManager.instance.DisableDialogue(); });
+            hug.onOption2Event.AddListener(() => { Object.FindObjectOfType<EnemyAI_Pink>().DontTakeHug(); if (!PlayerMovement.instance.inActivity) DialogueManager.instance.DisableDialogue(); });
             pink.dialogueInfo.dialogueLines = new[] { hug };
+        }
+
+        /// <summary>The clown, then the monsters the manager may spawn: bat, rat, yellow, green, skull, watcher.</summary>
+        static GameObject[] Monsters()
+        {
+            int solid = LayerMask.GetMask("Solid");
+            var clown = Monster<EnemyAI_Clown>("Clown");
+            clown.GetComponent<Rigidbody>().useGravity = true;
+            (clown.hitLayer, clown.target) = (PlayerLayer | solid, null);
+            clown.dialogueInfo = ScriptableObject.CreateInstance<DialogueInfo>();
+            var balloon = new DialogueInfo.DialogueLine { dialogueLine = "A balloon for you!", option1 = "Take it", option2 = "Pay him", optionKeys2 = 2 };
+            balloon.onOption1Event.AddListener(() => { Object.FindObjectOfType<EnemyAI_Clown>().TakeBalloon(); DialogueManager.instance.DisableDialogue(); });
+            balloon.onOption2Event.AddListener(() => { Object.FindObjectOfType<EnemyAI_Clown>().DontTakeBalloon(); if (!PlayerMovement.instance.inActivity) DialogueManager.instance.DisableDialogue(); });
+            clown.dialogueInfo.dialogueLines = new[] { balloon };
+
+            var bat = Monster<EnemyAI_Bat>("Bat");
+            bat.GetComponent<Enemy_HearSound>().onHearSoundEvent.AddListener(bat.GoToSoundPos);
+            (bat.playerLayer, bat.hitLayers, bat.target) = (PlayerLayer, PlayerLayer | solid, null);
+
+            var rat = Monster<EnemyAI_Rat>("Rat");
+            (rat.GetComponent<Rigidbody>().useGravity, rat.playerLayer, rat.sfx_Idle.clip, rat.target) = (true, PlayerLayer, new AudioClip(), null);
+
+            var yellow = Monster<EnemyAI_Yellow>("Yellow");
+            yellow.GetComponentInChildren<PlayerLookEnemy>(true).onPlayerSeeEnemyEvent.AddListener(yellow.ChangeToAttackMode);
+            (yellow.playerLayer, yellow.hitLayers, yellow.playSoundFromArray) = (PlayerLayer, PlayerLayer | solid, Sounds(yellow));
+
+            // The green reads the look timer on its own object: it is seen there.
+            var green = Monster<EnemyAI_Green>("Green");
+            green.gameObject.layer = LayerMask.NameToLayer("Monster");
+            Wiring.Wire(green.gameObject.AddComponent<PlayerLookEnemy>(), 0);
+            (green.playerLayer, green.playSoundFromArray) = (PlayerLayer, Sounds(green));
+
+            var skull = Monster<EnemyAI_Skull>("Skull");
+            (skull.GetComponent<SphereCollider>().isTrigger, skull.hitLayers) = (true, PlayerLayer | solid);
+            skull.GetComponentInChildren<PlayerLookEnemy>(true).onPlayerSeeEnemyEvent.AddListener(skull.PlayerSawEnemy);
+
+            var watcher = Monster<EnemyAI_Watcher>("Watcher");
+            (watcher.playerLayer, watcher.onSeePlayerSentences, watcher.destroyParticles) = (PlayerLayer, new[] { "I see you" }, Content.Prefab("Smoke"));
+            return new[] { clown.gameObject, bat.gameObject, rat.gameObject, yellow.gameObject, green.gameObject, skull.gameObject, watcher.gameObject };
         }
     }
 }

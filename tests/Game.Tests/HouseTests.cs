@@ -222,18 +222,78 @@ namespace Game.Tests
             Assert.Equal(new Vector3(-2, 0, 1), her.targetPos);
             Host.Run(4f);
             Assert.Equal("JumpScare_Her_Attack_1", JumpScareManager.instance.anim.currentState);
-            JumpScareManager.instance.SetMainMenu();
-            Assert.Equal(UI_GameState.GameState.Management, UI_GameState.instance.gameState);
-
+            Object.Destroy(her.gameObject);
+            player.TpPlayer(new Vector3(-2, 0.8f, 16));
+            var health = PlayerHealth.instance;
+            var said = ShowMonsterDialogue.instance.monsterDialogueText;
             var dialogue = DialogueManager.instance;
-            dialogue.SetupDialogue(Object.FindObjectOfType<EnemyAI_Pink>().dialogueInfo);
-            Assert.Equal("Hug her", dialogue.option1Text.text);
+
+            float hp = health.currHealth;
+            var bat = Spawn<EnemyAI_Bat>(1);
+            PlayerMental.instance.AddSoundIntensity(player.transform.position, 16);
+            Assert.Equal(new Vector3(-2, 0, 16), bat.targetPos);
+            Meets(bat, 3, () => health.currHealth < hp);
+            Meets(Spawn<EnemyAI_Rat>(1), 0.5f, r => r.sfx_Idle.isPlaying && Vector3.Scale(r.transform.position, new Vector3(1, 0, 1)) != new Vector3(1, 0, 16));
+            hp = health.currHealth;
+            Meets(Spawn<EnemyAI_Skull>(-1.5f), 0.1f, () => health.currHealth < hp);
+
+            var yellow = Spawn<EnemyAI_Yellow>(1);
+            Flashlight.instance.DoPhoto();
+            Meets(yellow, 0.1f, y => y.state == EnemyAI_Yellow.State.Attack && y.rage == 1 && said.text == "HIDE", false);
+            Meets(yellow, 3, y => y.anim.currentState == "Attack_1" && JumpScareManager.instance.anim.currentState == "JumpScare_Her_Attack_1");
+
+            var pc = DungeonGenerator.instance.roomsSpawned.First(r => r.transform.position == new Vector3(0, 0, 15)).GetComponentInChildren<PC>();
+            var green = pc.enemyAI_Green = Spawn<EnemyAI_Green>(1);
+            pc.TryLoading(true);
+            Meets(green, 3, g => g.modelRender.activeSelf && JumpScareManager.instance.anim.currentState == "JumpScare_Her_Attack_2", false);
+            pc.TryLoading(false);
+            Meets(green, 1, g => g.state == EnemyAI_Green.State.Stop && !g.modelRender.activeSelf);
+
+            var watcher = Spawn<EnemyAI_Watcher>(3);
+            Meets(watcher, 0.2f, w => w != null, false);
+            watcher.timer_canFollowPlayer = 0;
+            Meets(watcher, 0.2f, w => w == null && said.text == "I see you");
+
+            health.money = 0;
+            Meets(Spawn<EnemyAI_Clown>(2), 3, () => dialogue.dialogueGroup.activeSelf && dialogue.option1Text.text == "Take it" && player.inActivity);
+            dialogue.SelectOption2();
+            Assert.True(player.inActivity && dialogue.dialogueGroup.activeSelf);
+            dialogue.SelectOption1();
+            Assert.False(player.inActivity || dialogue.dialogueGroup.activeSelf);
+
+            var pink = Object.FindObjectOfType<EnemyAI_Pink>();
+            typeof(EnemyAI_Pink).GetField("_cooldownAttack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(pink, 0f);
+            pink.transform.position = new Vector3(2, 0.5f, 16);
+            Meets(pink, 3, p => p.state == EnemyAI_Pink.State.Hugging && dialogue.dialogueText.text == "Stay with me." && player.inActivity, false);
             Assert.Equal("2", dialogue.keys2Text.text);
             for (int i = 0; i < 5; i++) dialogue.SelectOption1();
             Assert.False(dialogue.dialogueGroup.activeSelf);
-            Assert.Equal(EnemyAI_Pink.State.Move, Object.FindObjectOfType<EnemyAI_Pink>().state);
+            Assert.Equal(EnemyAI_Pink.State.Move, pink.state);
+            JumpScareManager.instance.SetMainMenu();
+            Assert.Equal(UI_GameState.GameState.Management, UI_GameState.instance.gameState);
             Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
         }
+
+        /// <summary>A monster from the manager's list, placed in the second room's clear row after its Start has picked its own spot.</summary>
+        static T Spawn<T>(float x) where T : Component
+        {
+            var manager = DungeonMonsterManager.instance;
+            T monster = Object.Instantiate(manager.enemyPrefabs.Append(manager.npc_Clown).Select(p => p.GetComponent<T>()).First(m => m != null), DungeonGenerator.instance.dungeonGroup.transform);
+            Host.Run(0.05f);
+            monster.transform.position = new Vector3(x, 0.5f, 16);
+            monster.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            return monster;
+        }
+
+        /// <summary>Runs until the monster meets the condition, for at most the given seconds, then removes it unless kept.</summary>
+        static void Meets<T>(T monster, float seconds, System.Func<T, bool> condition, bool remove = true) where T : Component
+        {
+            for (float t = 0; t < seconds && !condition(monster); t += 0.05f) Host.Run(0.05f);
+            Assert.True(condition(monster), typeof(T).Name);
+            if (remove && monster != null) Object.Destroy(monster.gameObject);
+        }
+
+        static void Meets<T>(T monster, float seconds, System.Func<bool> condition, bool remove = true) where T : Component => Meets(monster, seconds, m => condition(), remove);
 
         [Fact]
         public void HouseJobsPayTheWageAndThePowerBreaksAndIsRepaired()
