@@ -10,7 +10,7 @@ namespace Start
     /// <summary>Player area (J04-J07): movement and camera, interaction, breaking resources, inventory and status.</summary>
     public static partial class GameScene
     {
-        public const int Axe = 26, Berry = 27;
+        public const int Axe = 26, Berry = 27, SoilBag = 28, BlockTurner = 29;
         static KeyTip keyTip;
         static UI_Tool toolCard;
         static UI_InvSlot invSlot;
@@ -19,6 +19,7 @@ namespace Start
         static StatusTimer statusTimer;
         static CanvasDamage creditsText;
         static CrystalShard crystalShard;
+        static Block soilBlock;
 
         static T PlayerUiPrefab<T>(string name) where T : Component
         {
@@ -42,6 +43,33 @@ namespace Start
             ItemInfo axe = GameContent.Items[Axe], berry = GameContent.Items[Berry];
             (axe.itemName, axe.itemType, axe.isTool, axe.toolIndex, axe.efficiency, axe.canEquip) = ("Axe", ItemInfo.ItemType.Tool, true, 0, 2, true);
             (berry.itemName, berry.itemType, berry.canEat, berry.foodStamina, berry.effectID, berry.power, berry.duration) = ("Berry", ItemInfo.ItemType.Consumable, true, 10, 8, 0.5f, 3);
+        }
+
+        /// <summary>Island blocks answer the look ray; a soil bag (hand tool 5) turns a block into the other material of
+        /// its type and a block turner (hand tool 6) turns it by 45 degrees, one item a use, chosen on the hotbar. Made once.</summary>
+        static Block PlayerBlockTools()
+        {
+            if (soilBlock != null) return soilBlock;
+            Block grass = Content.BiomeBlocks[0];
+            var use = grass.gameObject.AddComponent<Interactable>();
+            (use.interactHint, use.keyInteract, use.keyInteract2) = ("", "", "");
+            grass.particlesChangeBlockMat = Content.Prefab("Particle_ChangeBlockMat", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            Block soil = Object.Instantiate(grass, grass.transform.parent);
+            soil.name = "Block_Soil";
+            soil.GetComponent<MeshRenderer>().sharedMaterial = soil.mat = new Material((Shader)null) { name = "Soil" };
+            soil.soilMaterials = new[] { new Block.SoilMaterial { itemInfo = GameContent.Items[2] } };
+            GameContent.Archipelago.islands[0].biomeInfo.blockTypes = new[] { new BiomeInfo.BlockType { blockTypeIndex = 0, blockMaterials = new[] { 0, 1 } } };
+            ItemInfo soilBag = GameContent.Items[SoilBag], turner = GameContent.Items[BlockTurner];
+            (soilBag.itemName, turner.itemName) = ("Soil Bag", "Block Turner");
+            foreach ((ItemInfo item, int tool) in new[] { (soilBag, 5), (turner, 6) })
+            {
+                (item.itemType, item.canEquip) = (ItemInfo.ItemType.Tool, true);
+                item.onHotbarSelectEvent.AddListener(() => item.SetupHandTool(tool));
+                item.onHotbarDeselectEvent.AddListener(() => item.ResetHandTool(tool));
+            }
+            // The backpack and build icons, which the inventory and build menu keys need, come out with the first pickup.
+            foreach (ItemInfo item in GameContent.Items) item.onPickupEvent.AddListener(() => InvAlertNewItem.instance.ToggleBackpack(true));
+            return soilBlock = soil;
         }
 
         /// <summary>The chest that breaks into stone and the sea barrel that breaks into some of what the player holds.</summary>
@@ -137,6 +165,7 @@ namespace Start
             var inventory = objects.Get<InventoryManager>();
             inventory.toolIndex = -1;
             PlayerItems();
+            objects.Get<ArchipelagoManager>().blocksList = new[] { Content.BiomeBlocks[0], PlayerBlockTools() };
             inventory.hotbarGO = PlayerPanel(inventory, "Hotbar");
             inventory.hotbarHorizontalGroup = Under<HorizontalLayoutGroup>(inventory.hotbarGO);
             var tools = objects.Get<ToolsManager>();

@@ -93,8 +93,19 @@ namespace Game.Tests
             Assert.Equal((int)KeyCode.J, PlayerPrefs.GetInt("Key_Jump"));
         }
 
+        // Equips as a click in the inventory would, inside a frame.
+        static System.Collections.IEnumerator EquipInAFrame(params int[] ids)
+        {
+            yield return null;
+            foreach (int id in ids)
+            {
+                InventoryManager.instance.AddItemToInv(Item(id), 1);
+                InventoryManager.instance.EquipItemFromScript(Item(id));
+            }
+        }
+
         [Fact]
-        public void LookingAtAnInteractableShowsItsKeyTipsAndItsKeysRunItsEvents()
+        public void LookingAtAnInteractableShowsItsKeyTipsItsKeysRunItsEventsAndHandToolsChangeAndTurnBlocks()
         {
             var player = Begin();
             Back(player, new Vector3(0, 30, 0), 2.5f);
@@ -113,6 +124,29 @@ namespace Game.Tests
             Assert.Equal((1, 0), (opened, picked));
             Host.Tap(KeyCode.Mouse0);
             Assert.Equal((1, 1), (opened, picked));
+
+            // Hand tools on the hotbar: key 1 takes a soil bag that changes the block underfoot, one a use; the wheel takes a turner that rotates it.
+            Object.Destroy(box.gameObject);
+            var inventory = InventoryManager.instance;
+            inventory.StartCoroutine(EquipInAFrame(GameScene.SoilBag, GameScene.BlockTurner));
+            Input.SetAxis("Mouse Y", -100);
+            Host.Run(0.1f);
+            Host.Tap(KeyCode.Alpha1);
+            var interact = InteractManager.instance;
+            var block = interact.interactable.GetComponent<Block>();
+            Assert.Equal((5, "Change block material"), (interact.playerHoldingToolIndex, interact.keyTipsParent.GetComponentInChildren<KeyTip>().tipText.text));
+            Host.Tap(KeyCode.Mouse0);
+            Host.Tap(KeyCode.Mouse0);
+            Assert.Equal((1, "Soil", 0), (block.blockIndex, block.GetComponent<MeshRenderer>().sharedMaterial.name, inventory.itemsInInv[GameScene.SoilBag]));
+
+            Input.SetAxis("Mouse ScrollWheel", -1);
+            Host.Run(Host.FrameTime);
+            Assert.Equal(6, interact.playerHoldingToolIndex);
+            float yaw = block.transform.eulerAngles.y;
+            Host.Tap(KeyCode.Mouse0);
+            Host.Run(1.2f);
+            Assert.Equal((yaw + 45) % 360, block.transform.eulerAngles.y, 1);
+            Assert.Equal(0, inventory.itemsInInv[GameScene.BlockTurner]);
         }
 
         [Fact]
@@ -173,8 +207,6 @@ namespace Game.Tests
             Host.Run(0.1f);
             Assert.Contains("Berry <color=grey><i>+3", string.Join("\n", inventory.itemPopupParent.GetComponentsInChildren<UI_ItemPopup>().Select(popup => popup.itemNameText.text)));
 
-            // The backpack icon, which the inventory key needs, is shown when a game holding items loads.
-            InvAlertNewItem.instance.ToggleBackpack(true);
             Host.Tap(KeyCode.Tab);
             Assert.Equal(1, PlayerGarden.instance.inMenu);
             Assert.Equal(new[] { "Berry" }, Slots());
