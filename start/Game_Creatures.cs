@@ -10,13 +10,13 @@ namespace Start
     {
         public static class Creatures
         {
-            public const int Meat = 200, Butterfly = 201, Milk = 202, CowItem = 203, Soul = 204, Egg = 25, Net = 44, Bone = 63, ClonerFuel = 117;
-            public const int Wand = 210, BombStaff = 211, SummonStaff = 212, SeedStaff = 213, TeleportStaff = 214, WorkerSummon = 215, DogItem = 216;
+            public const int Meat = 200, Butterfly = 201, Milk = 202, CowItem = 203, Soul = 204, Shell = 205, Goo = 206, Egg = 25, Net = 44, Bone = 63, ClonerFuel = 117;
+            public const int Wand = 210, BombStaff = 211, SummonStaff = 212, SeedStaff = 213, TeleportStaff = 214, WorkerSummon = 215, DogItem = 216, CrafterSummon = 217, SlayerSummon = 218, BeetleStaff = 219;
             static EnemyHealth cow, chicken;
             static Creature_Bug butterfly;
-            static PetAI_MinionWorker worker;
+            static EnemyHealth turtle, slime, zombie, bat;
             static Pet dog;
-            static bool machinesMade, weaponsMade;
+            static bool machinesMade, weaponsMade, summonsMade, wildMade;
 
             /// <summary>The creature machines: cloner, cauldrons, incubator, slayer and trapper.</summary>
             public static void Machines()
@@ -113,6 +113,23 @@ namespace Start
                 staff.weaponInfo.projectileInfo.destroyAfterTime = 10;
                 staff.onLeftClickEvent.RemoveListener(staff.ShootWeapon);
                 staff.onLeftClickEvent.AddListener(staff.ShootWeapon_SetPlayerState_MovingBySpell);
+
+                GameObject beetleBolt = Weapon(BeetleStaff, "BeetleStaff", 0, true, typeof(ProjectileMod_SpawnGO));
+                var beetle = Summon<PetAI_SandBeattle>("SandBeetle", 0, "Interact");
+                beetle.summonTimeAlive = 5;
+                beetleBolt.GetComponent<ProjectileMod_SpawnGO>().itemToSpawn = beetle.gameObject;
+                Wire(beetleBolt, beetleBolt.GetComponent<ProjectileMod_SpawnGO>().SummonObject);
+
+                var turret = Builds.Make<Weapon>("Turret", Builds.Cost((2, 5)), null, typeof(WeaponStats), typeof(Weapon_NearEnemy));
+                turret.startWithCooldown = true;
+                WeaponStats stats = turret.weaponStats;
+                (stats.stat_Duration, stats.stat_Damage, stats.stat_Lifetime, stats.stat_Cooldown, stats.stat_ProjectileQuantity, stats.stat_BulletScale, stats.stat_Pierce) =
+                    (AnimationCurve.Constant(0, 1, 1), AnimationCurve.Constant(0, 1, 1), AnimationCurve.Constant(0, 1, 1.5f), AnimationCurve.Constant(0, 1, 1), AnimationCurve.Constant(0, 1, 1), AnimationCurve.Constant(0, 1, 1), AnimationCurve.Constant(0, 1, 1));
+                var hole = Content.Prefab("BlackHole", typeof(WeaponProjectileData), typeof(WeaponProjectile_DestroyAfterTime), typeof(WeaponEffect_BlackHole)).GetComponent<WeaponEffect_BlackHole>();
+                hole.GetComponent<WeaponProjectile_DestroyAfterTime>().projectileData = hole.GetComponent<WeaponProjectileData>();
+                (hole.interactMask, hole.particleSystems, hole.detachChildren) = (LayerMask.GetMask("Interact"), new ParticleSystem[0], new Transform[0]);
+                turret.GetComponent<Weapon_NearEnemy>().projectile = hole.gameObject;
+                Builds.On(turret.onShootEvent, turret.GetComponent<Weapon_NearEnemy>(), "ShootProjectile");
             }
 
             /// <summary>A bolt that runs its modifier where it hits the ground, then breaks.</summary>
@@ -123,37 +140,38 @@ namespace Start
                 hit.onWallCollEvent.AddListener(bullet.GetComponent<ProjectileMod_Destroy>().DestroyProjectile);
             }
 
-            /// <summary>A summoned worker: it flies to props near the player and breaks them until its time runs out.</summary>
-            public static PetAI_MinionWorker Worker
+            /// <summary>A summon: it flies by the player until its time runs out; a click sends it away.</summary>
+            static T Summon<T>(string name, int item, string sees) where T : Component
             {
-                get
-                {
-                    if (worker == null)
-                    {
-                        worker = Body("Worker", typeof(Animator), typeof(CreatureProperties), typeof(SummonInfo), typeof(PetAI_MinionWorker)).GetComponent<PetAI_MinionWorker>();
-                        worker.creatureProperties = worker.GetComponent<CreatureProperties>();
-                        worker.summonInfo = worker.GetComponent<SummonInfo>();
-                        worker.interactable = worker.GetComponent<Interactable>();
-                        worker.interactable.onInteractEvent.AddListener(worker.DoKillByHand);
-                        worker.summonInfo.onSaveGameEvent.AddListener(worker.SaveData);
-                        worker.summonInfo.onLoadGameEvent.AddListener(worker.LoadData);
-                        worker.GetComponent<Rigidbody>().drag = 5;
-                        worker.GetComponent<SphereCollider>().isTrigger = true;
-                        worker.speed = 3000;
-                        worker.summonTimeAlive = worker.summonTimeAliveTotal = 20;
-                        worker.minMaxIdle = new Vector2(0.5f, 1);
-                        worker.groundMask = LayerMask.GetMask("Solid", "Floor", "Build");
-                        worker.propDetectionMask = LayerMask.GetMask("Solid", "Interact");
-                        worker.itemDetectionMask = LayerMask.GetMask("Solid", "Coin");
-                        worker.skill_breakThings = true;
-                        Wiring.WireTree(worker.gameObject);
-                        ItemInfo item = Item(WorkerSummon, "Worker Summon", ItemInfo.ItemType.Summon);
-                        item.summonGO = worker.gameObject;
-                        item.canRightClick = true;
-                        item.onRightClickEvent.AddListener(item.Summon);
-                    }
-                    return worker;
-                }
+                T summon = Body(name, typeof(Animator), typeof(CreatureProperties), typeof(SummonInfo), typeof(T)).GetComponent<T>();
+                summon.GetComponent<Rigidbody>().drag = 5;
+                summon.GetComponent<SphereCollider>().isTrigger = true;
+                Wiring.WireTree(summon.gameObject);
+                var info = summon.GetComponent<SummonInfo>();
+                var values = new (string, object)[] { ("creatureProperties", summon.GetComponent<CreatureProperties>()), ("summonInfo", info), ("interactable", summon.GetComponent<Interactable>()),
+                    ("speed", 3000f), ("summonTimeAlive", 20f), ("summonTimeAliveTotal", 20f), ("minMaxIdle", new Vector2(0.5f, 1)), ("groundMask", (LayerMask)LayerMask.GetMask("Solid", "Floor", "Build")),
+                    ("propDetectionMask", (LayerMask)LayerMask.GetMask("Solid", sees)), ("itemDetectionMask", (LayerMask)LayerMask.GetMask("Solid", "Coin")) };
+                foreach (var (field, value) in values) typeof(T).GetField(field)?.SetValue(summon, value);
+                Builds.On(summon.GetComponent<Interactable>().onInteractEvent, summon, "DoKillByHand");
+                Builds.On(summon.GetComponent<Interactable>().onLookAtEvent, summon, "UpdateTypeTip");
+                Builds.On(info.onSaveGameEvent, summon, "SaveData");
+                Builds.On(info.onLoadGameEvent, summon, "LoadData");
+                if (item == 0) return summon;
+                ItemInfo summonItem = Item(item, name + " Summon", ItemInfo.ItemType.Summon);
+                summonItem.summonGO = summon.gameObject;
+                summonItem.canRightClick = true;
+                summonItem.onRightClickEvent.AddListener(summonItem.Summon);
+                return summon;
+            }
+
+            /// <summary>The summons: a worker breaks props near the player, a crafter speeds up the workbenches, a slayer hits creatures.</summary>
+            public static void Summons()
+            {
+                if (summonsMade) return;
+                summonsMade = true;
+                Summon<PetAI_MinionWorker>("Worker", WorkerSummon, "Interact").skill_breakThings = true;
+                Summon<PetAI_MinionCrafter>("Crafter", CrafterSummon, "Build");
+                Summon<PetAI_Slayer>("Slayer", SlayerSummon, "Enemy");
             }
 
             /// <summary>A dog: it follows the player, or stays when told to in its menu.</summary>
@@ -300,25 +318,96 @@ namespace Start
                         net.isTool = net.canEquip = true;
                         net.toolIndex = 5;
                         net.efficiency = 10;
-
-                        Block block = Content.BiomeBlocks[0];
-                        block.creatureToSpawn = block.creatureToSpawnNight = new[] { new Block.Creature { itemPrefab = Cow.gameObject }, new Block.Creature { itemPrefab = Chicken.gameObject }, new Block.Creature { itemPrefab = butterfly.gameObject } };
-                        GameContent.IsleParent.partGenerator.minMaxTimeToSpawnCreature = new Vector2(4, 20);
                     }
                     return butterfly;
                 }
             }
+
+            /// <summary>A creature that hurts the player it touches and is hit with a click.</summary>
+            static EnemyHealth Hostile(string name, float health, params Type[] types)
+            {
+                EnemyHealth enemy = Creature(name, health, Item(Goo, "Goo"), types);
+                enemy.interactable.onInteractEvent.AddListener(enemy.DamageEnemy);
+                var hit = new GameObject("HitPlayer", typeof(SphereCollider), typeof(HitDamagePlayer));
+                hit.transform.SetParent(enemy.transform, false);
+                hit.GetComponent<SphereCollider>().isTrigger = true;
+                hit.GetComponent<SphereCollider>().radius = 0.6f;
+                hit.GetComponent<SphereCollider>().center = new Vector3(0, 0.4f, 0);
+                enemy.GetComponent<Rigidbody>().drag = 5;
+                Builds.On(enemy.onHitEvent, enemy.GetComponent(types[0]), "ResetRB");
+                if (types.Contains(typeof(Creature_DeSpawnAtTime)))
+                {
+                    var despawn = enemy.GetComponent<Creature_DeSpawnAtTime>();
+                    despawn.timeToDespawn = DayNightCycle.TimeOfDay.Day;
+                    despawn.delayToDestroy = new Vector2(0.5f, 1.5f);
+                }
+                return enemy;
+            }
+
+            /// <summary>The wild creatures: by day cows, chickens, butterflies and turtles; by night also slimes, zombies and bats; zombies and bats leave at daybreak.</summary>
+            public static void Wild()
+            {
+                if (wildMade) return;
+                wildMade = true;
+                turtle = Animal("Turtle", 8, Item(Meat, "Meat", ItemInfo.ItemType.Consumable), typeof(InteractWithTurtle));
+                var shell = turtle.GetComponent<InteractWithTurtle>();
+                shell.shellInfo = Item(Shell, "Shell");
+                (shell.interactable, shell.enemyHealth, shell.creature_Animal) = (turtle.interactable, turtle, turtle.GetComponent<Creature_Animal>());
+                turtle.interactable.keyInteract2 = "Interact";
+                turtle.interactable.onInteract2Event.AddListener(shell.InteractDropItem);
+                turtle.interactable.onLookAtEvent.AddListener(shell.UpdateKeyTips);
+                turtle.onDeathEvent.AddListener(shell.ACH_KillTurtle);
+
+                slime = Hostile("Slime", 3, typeof(Creature_Slime));
+                slime.onDeathEvent.AddListener(slime.ACH_KillSlime);
+                var jump = slime.GetComponent<Creature_Slime>();
+                (jump.groundMask, jump.speed, jump.minMaxWaitToIdle) = (LayerMask.GetMask("Solid", "Floor", "Build"), 1500, new Vector2(1, 3));
+                jump.checkGroundTrans.localPosition = new Vector3(0, 0.1f, 0.3f);
+                zombie = Hostile("Zombie", 6, typeof(Creature_Zombie), typeof(Creature_DeSpawnAtTime));
+                var walk = zombie.GetComponent<Creature_Zombie>();
+                (walk.groundMask, walk.playerMask, walk.speed, walk.minMaxWaitToIdle) = (LayerMask.GetMask("Solid", "Floor", "Build"), LayerMask.GetMask("Player"), 1500, new Vector2(1, 3));
+                walk.checkGroundTrans.localPosition = new Vector3(0, 0.1f, 0.3f);
+                bat = Hostile("Bat", 2, typeof(Creature_Bat), typeof(Creature_DeSpawnAtTime));
+                var fly = bat.GetComponent<Creature_Bat>();
+                (fly.groundMask, fly.playerMask, fly.speed, fly.minMaxWaitToIdle, fly.interactable) = (LayerMask.GetMask("Solid", "Floor", "Build"), LayerMask.GetMask("Player"), 1500, new Vector2(1, 3), bat.interactable);
+                bat.GetComponent<Rigidbody>().useGravity = false;
+
+                Block block = Content.BiomeBlocks[0];
+                GameObject[] day = { Cow.gameObject, Chicken.gameObject, ButterflyBug.gameObject, turtle.gameObject };
+                block.creatureToSpawn = day.Select(c => new Block.Creature { itemPrefab = c }).ToArray();
+                block.creatureToSpawnNight = day.Append(slime.gameObject).Append(zombie.gameObject).Append(bat.gameObject).Select(c => new Block.Creature { itemPrefab = c }).ToArray();
+                GameContent.IsleParent.partGenerator.minMaxTimeToSpawnCreature = new Vector2(4, 20);
+            }
+
+            public static EnemyHealth Turtle { get { Wild(); return turtle; } }
+            public static EnemyHealth Slime { get { Wild(); return slime; } }
+            public static EnemyHealth Zombie { get { Wild(); return zombie; } }
+            public static EnemyHealth Bat { get { Wild(); return bat; } }
         }
 
         static partial void SetupCreatures(List<GameObject> objects, GameObject player)
         {
-            _ = Creatures.ButterflyBug;
+            Creatures.Wild();
             Creatures.Machines();
             Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemy"), LayerMask.NameToLayer("Player"));
             Creatures.Weapons();
-            _ = Creatures.Worker;
+            Creatures.Summons();
             _ = Creatures.Dog;
             objects.Get<GameStats>().creaturesKilledInTotal = new int[64];
+            PetAI_Fly bird = objects.Get<PetAI_Fly>();
+            bird.gameObject.layer = LayerMask.NameToLayer("Enemy");
+            bird.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+            var body = bird.gameObject.AddComponent<Rigidbody>();
+            (body.useGravity, body.drag) = (false, 5);
+            bird.gameObject.AddComponent<Animator>();
+            var pet = bird.gameObject.AddComponent<Pet>();
+            pet.compatibleFoods = new ItemInfo[0];
+            pet.onStayEvent.AddListener(bird.Action_Stay);
+            pet.onFollowEvent.AddListener(bird.Action_Follow);
+            bird.interactable = bird.gameObject.AddComponent<Interactable>();
+            bird.interactable.keyInteract = "Click";
+            bird.interactable.onInteractEvent.AddListener(bird.InteractWithPet);
+            (bird.speed, bird.minMaxIdle, bird.groundMask, bird.itemDetectionMask) = (1500, new Vector2(1, 3), LayerMask.GetMask("Solid", "Floor", "Build"), LayerMask.GetMask("Solid", "Coin"));
         }
     }
 }

@@ -49,7 +49,7 @@ namespace Game.Tests
         static string Errors => string.Join("\n", Engine.errors);
 
         [Fact]
-        public void CreaturesSpawnAndWanderAreKilledForLootAndCreditsCapturedAndMilked()
+        public void CreaturesSpawnWanderAreKilledCapturedMilkedAndRobbedAndHostilesHurtThePlayerByNight()
         {
             IsleParentGenerator isle = Start();
             isle.expansionLevel = 1; // the first island gets creatures once expanded
@@ -83,6 +83,35 @@ namespace Game.Tests
             Host.Run(0.1f);
             Assert.True(bug == null);
             Assert.Equal(1, InventoryManager.instance.itemsInInv[GameScene.Creatures.Butterfly]);
+
+            var turtle = Spawn<EnemyHealth>(GameScene.Creatures.Turtle, isle);
+            Host.Run(0.5f);
+            turtle.interactable.Interact2();
+            Assert.Equal(5, turtle.health);
+            Host.Run(2.5f);
+            Assert.True(turtle == null && Got(GameScene.Creatures.Shell) == 1, Errors);
+
+            Transform player = PlayerGarden.instance.transform;
+            player.position = isle.isleGenerators[0].blocks[4].transform.position + Vector3.up * 2;
+            foreach (IsleGenerator part in isle.isleGenerators) part.enabled = false;
+            isle.structuresInIslandParent.gameObject.SetActive(false);
+            foreach (Transform wild in isle.creaturesInIsland.Cast<Transform>().Concat(isle.propsInIslandParent.Cast<Transform>()).Concat(Object.FindObjectsOfType<ItemPrefab>().Select(i => i.transform)))
+                Object.Destroy(wild.gameObject);
+            DayNightCycle.instance.time = 0.9f;
+            EnemyHealth[] hostiles = { GameScene.Creatures.Zombie, GameScene.Creatures.Slime, GameScene.Creatures.Bat };
+            foreach (EnemyHealth kind in hostiles)
+            {
+                float health = PlayerGarden.instance.statCurrHealth;
+                EnemyHealth hostile = Spawn<EnemyHealth>(kind, isle);
+                hostile.transform.position = player.position + player.right * 1.8f;
+                for (int i = 0; i < 20 && PlayerGarden.instance.statCurrHealth == health; i++) Host.Run(0.25f);
+                Assert.True(PlayerGarden.instance.statCurrHealth == health - 10, kind.name + Errors);
+                Object.Destroy(hostile.gameObject);
+            }
+            hostiles = hostiles.Select(kind => Spawn<EnemyHealth>(kind, isle)).ToArray();
+            DayNightCycle.instance.time = 0.5f;
+            Host.Run(2f);
+            Assert.True(hostiles[0] == null && hostiles[1] != null && hostiles[2] == null);
         }
 
         [Fact]
@@ -142,7 +171,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WeaponShotsMoveHitPropsAndCreaturesAndRunTheirModifiers()
+        public void WeaponShotsMoveHitAndRunTheirModifiersAndATurretFiresBlackHoles()
         {
             IsleParentGenerator isle = Start();
             TakeOutResource tree = isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>().First();
@@ -180,20 +209,30 @@ namespace Game.Tests
             Host.Run(0.2f);
             Assert.Contains(isle.creaturesInIsland.GetComponentsInChildren<EnemyHealth>(), c => c != cow && Vector3.Distance(c.transform.position, feet) < 1);
             Assert.Contains(isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>(), p => Vector3.Distance(p.transform.position, feet) < 1);
+            Shoot(GameScene.Creatures.BeetleStaff);
+            Host.Run(0.3f);
+            PetAI_SandBeattle beetle = Object.FindObjectOfType<PetAI_SandBeattle>();
+            Assert.NotNull(beetle);
+            var turret = Place<Weapon>("Turret", isle, Vector3.zero);
+            cow.transform.position = turret.transform.position + player.forward * 1.5f;
+            Host.Run(2.5f);
+            Assert.True(cow == null && Object.FindObjectsOfType<WeaponEffect_BlackHole>().Length == 1, Errors);
 
             player.position += Vector3.up * 4;
             Vector3 start = player.position;
             Shoot(GameScene.Creatures.TeleportStaff);
             Host.Run(5f);
             Assert.True(Vector3.Distance(start, player.position) > 2, Errors);
+            Assert.True(beetle == null);
         }
 
         [Fact]
-        public void PetFollowsAndStaysSummonsAreCappedBreakPropsAndExpire()
+        public void PetsFollowAndStaySummonsAreCappedWorkFightAndExpire()
         {
             IsleParentGenerator isle = Start();
             Transform player = PlayerGarden.instance.transform;
             player.position = isle.isleGenerators[0].blocks[4].transform.position + Vector3.up * 2;
+            isle.structuresInIslandParent.gameObject.SetActive(false);
             TakeOutResource tree = isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>().First();
             foreach (Transform wild in isle.creaturesInIsland.Cast<Transform>().Concat(isle.propsInIslandParent.Cast<Transform>()))
                 if (wild != tree.transform) Object.Destroy(wild.gameObject);
@@ -214,6 +253,22 @@ namespace Game.Tests
             Host.Run(2f);
             Assert.True(dog.stay && Vector3.Distance(stayed, dog.transform.position) < 0.5f);
 
+            BottlesManager.instance.notesAlreadyInInv.Add(153);
+            PetManager.instance.UpdateFirstPetState();
+            PetAI_Fly bird = PetManager.instance.firstPet;
+            Host.Run(2f);
+            Assert.True(Vector3.Distance(bird.transform.position, player.position) < 4, Errors);
+            bird.interactable.Interact();
+            Host.Run(1f);
+            Vector3 perch = bird.transform.position;
+            player.position += player.forward * 4;
+            Host.Run(1f);
+            Assert.True(bird.GetComponent<Pet>().stay && bird.landed && bird.transform.position == perch);
+            bird.interactable.Interact();
+            Host.Run(2f);
+            Assert.True(Vector3.Distance(bird.transform.position, player.position) < 4);
+            player.position -= player.forward * 4;
+
             ItemInfo summon = ItemList.instance.itemList[GameScene.Creatures.WorkerSummon];
             InventoryManager.instance.AddItemToInv(summon, 7, false);
             for (int i = 0; i < 6; i++) summon.onRightClickEvent.Invoke();
@@ -228,6 +283,26 @@ namespace Game.Tests
             Host.Run(16f);
             Assert.Empty(SummonsManager.instance.summonsInWorld);
             Assert.Empty(Object.FindObjectsOfType<PetAI_MinionWorker>());
+
+            foreach (int helper in new[] { GameScene.Creatures.CrafterSummon, GameScene.Creatures.SlayerSummon })
+            {
+                InventoryManager.instance.AddItemToInv(ItemList.instance.itemList[helper], 1, false);
+                ItemList.instance.itemList[helper].onRightClickEvent.Invoke();
+            }
+            player.position += player.forward * 5; // the summons take off to follow
+            InventoryManager.instance.AddItemToInv(ItemList.instance.itemList[1], 10, false);
+            var bench = Place<Build_Craft>("Workbench", isle, player.forward * 5 + player.right * 3);
+            Host.Run(0.2f);
+            bench.interactable.Interact();
+            Host.Click(CraftManager.instance.craftRecipeParent.GetComponentInChildren<UI_CraftRecipe>().gameObject);
+            Host.Click("CraftMore");
+            Host.Click("CraftStart");
+            CraftManager.instance.CloseMenu();
+            var cow = Spawn<EnemyHealth>(GameScene.Creatures.Cow, isle);
+            cow.transform.position = player.position - player.right * 2;
+            Host.Run(2.5f); // the bench alone takes 4 s for the two planks
+            Assert.True(bench.targetGoesToThisItem.GetComponent<PetAI_MinionCrafter>() != null && CraftManager.instance.craftedTimesList[64] == 2, Errors);
+            Assert.True(cow == null);
         }
 
         [Fact]
