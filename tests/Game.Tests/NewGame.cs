@@ -4,13 +4,14 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    /// <summary>Starts a new game from the main menu's first slot, as the player does, in a fresh save folder.</summary>
+    /// <summary>Starts a new game from the main menu's first slot, as the player does, in a fresh save folder and with a fixed random seed.</summary>
     public static class NewGame
     {
         public static string Start()
         {
             string dir = Path.Combine(Path.GetTempPath(), "GameTests", Path.GetRandomFileName());
             Application.SetPersistentDataPath(dir);
+            Random.InitState(1);
             Host.Boot();
             Host.Run(0.5f);
             Host.Click("SaveSlot1");
