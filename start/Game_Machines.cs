@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.Events;
 using Object = UnityEngine.Object;
 
 namespace Start
@@ -41,11 +40,6 @@ namespace Start
             return prop;
         }
 
-        static void On(UnityEvent unityEvent, Component target, string method)
-        {
-            if (method != null && target.GetType().GetMethod(method, Type.EmptyTypes) != null) unityEvent.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, method));
-        }
-
         /// <summary>A build whose fields point at its own parts, with its events joined to the methods of the same names the inspector would pick.</summary>
         static T Machine<T>(string name, string interact, params Type[] parts) where T : Component
         {
@@ -54,18 +48,18 @@ namespace Start
                 if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(Transform) && field.GetValue(build) as Object == null && build.GetComponent(field.FieldType) is Component part && part != null) field.SetValue(build, part);
             var item = build.GetComponent<GardenItem>();
             var use = build.GetComponent<Interactable>();
-            On(use.onInteractEvent, build, interact);
-            On(use.onLookAtEvent, build, "UpdateKeyTips");
-            On(use.onNotLookAtEvent, build, "HideViewPanel");
-            On(item.onPlacedEvent, build, "SetBiome");
-            On(item.onSaveGameEvent, build, "SaveData");
-            On(item.onLoadGameEvent, build, "LoadData");
-            On(item.onBreakBuildEvent, build, typeof(T).GetMethod("DropItemsFromBreak") != null ? "DropItemsFromBreak" : "ReturnItemsToPlayer");
-            if (build.GetComponent<Build_ClickerReceiver>() is Build_ClickerReceiver receiver && receiver != null) On(receiver.onClickEvent, build, "TakeOutItemsFromClicker");
+            Builds.On(use.onInteractEvent, build, interact);
+            Builds.On(use.onLookAtEvent, build, "UpdateKeyTips");
+            Builds.On(use.onNotLookAtEvent, build, "HideViewPanel");
+            Builds.On(item.onPlacedEvent, build, "SetBiome");
+            Builds.On(item.onSaveGameEvent, build, "SaveData");
+            Builds.On(item.onLoadGameEvent, build, "LoadData");
+            Builds.On(item.onBreakBuildEvent, build, typeof(T).GetMethod("DropItemsFromBreak") != null ? "DropItemsFromBreak" : "ReturnItemsToPlayer");
+            if (build.GetComponent<Build_ClickerReceiver>() is Build_ClickerReceiver receiver && receiver != null) Builds.On(receiver.onClickEvent, build, "TakeOutItemsFromClicker");
             if (build.GetComponent<Build_ChargeByOthers>() is Build_ChargeByOthers charge && charge != null)
             {
-                On(charge.onChargeEvent, build, "ChargeByOthers");
-                On(charge.onFullChargeEvent, build, "ChargeFullByOthers");
+                Builds.On(charge.onChargeEvent, build, "ChargeByOthers");
+                Builds.On(charge.onFullChargeEvent, build, "ChargeFullByOthers");
             }
             Wiring.WireTree(build.gameObject);
             return build;
