@@ -69,20 +69,20 @@ namespace Start
         }
 
         /// <summary>A tree: a prop that drops wood when broken.</summary>
-        public static TakeOutResource Tree
+        public static TakeOutResource Tree => Resource("Tree", "Tree", Items[1]);
+
+        /// <summary>A prop that the player breaks for the given item.</summary>
+        public static TakeOutResource Resource(string prefabName, string propName, ItemInfo drop)
         {
-            get
-            {
-                var tree = Content.Prefab("Tree", typeof(BoxCollider), typeof(PropConfig), typeof(DoSimpleTween), typeof(MatTintColorMesh), typeof(TakeOutResource)).GetComponent<TakeOutResource>();
-                tree.gameObject.layer = LayerMask.NameToLayer("Interact");
-                tree.propName = "Tree";
-                tree.itemPoolGroups = new[] { new TakeOutResource.ItemDropGroup { itemPool = new[] { new TakeOutResource.ItemDrop { itemInfo = Items[1] } } } };
-                tree.propConfig = tree.GetComponent<PropConfig>();
-                tree.doSimpleTween = tree.GetComponent<DoSimpleTween>();
-                tree.matTintColorMesh = tree.GetComponent<MatTintColorMesh>();
-                Wiring.WireTree(tree.gameObject);
-                return tree;
-            }
+            var prop = Content.Prefab(prefabName, typeof(BoxCollider), typeof(PropConfig), typeof(DoSimpleTween), typeof(MatTintColorMesh), typeof(TakeOutResource)).GetComponent<TakeOutResource>();
+            prop.gameObject.layer = LayerMask.NameToLayer("Interact");
+            prop.propName = propName;
+            prop.itemPoolGroups = new[] { new TakeOutResource.ItemDropGroup { itemPool = new[] { new TakeOutResource.ItemDrop { itemInfo = drop } } } };
+            prop.propConfig = prop.GetComponent<PropConfig>();
+            prop.doSimpleTween = prop.GetComponent<DoSimpleTween>();
+            prop.matTintColorMesh = prop.GetComponent<MatTintColorMesh>();
+            Wiring.WireTree(prop.gameObject);
+            return prop;
         }
 
         public static ArchipelagoInfo Archipelago

@@ -73,15 +73,9 @@ namespace Start
 
         static GameObject FallenProp(string name, int item)
         {
-            var prop = Content.Prefab("Fallen" + name, typeof(BoxCollider), typeof(PropConfig), typeof(DoSimpleTween), typeof(MatTintColorMesh), typeof(TakeOutResource)).GetComponent<TakeOutResource>();
-            prop.gameObject.layer = LayerMask.NameToLayer("Interact");
-            prop.propName = name;
             GameContent.Items[item].itemName = name + " Fragment";
-            prop.itemPoolGroups = new[] { new TakeOutResource.ItemDropGroup { quantityToSpawn = new Vector2(1, 3), itemPool = new[] { new TakeOutResource.ItemDrop { itemInfo = GameContent.Items[item] } } } };
-            prop.propConfig = prop.GetComponent<PropConfig>();
-            prop.doSimpleTween = prop.GetComponent<DoSimpleTween>();
-            prop.matTintColorMesh = prop.GetComponent<MatTintColorMesh>();
-            Wiring.WireTree(prop.gameObject);
+            var prop = GameContent.Resource("Fallen" + name, name, GameContent.Items[item]);
+            prop.itemPoolGroups[0].quantityToSpawn = new Vector2(1, 3);
             return prop.gameObject;
         }
 

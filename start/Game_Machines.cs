@@ -28,15 +28,9 @@ namespace Start
         /// <summary>A prop broken for the given item, like the tree.</summary>
         static TakeOutResource Resource(string name, ItemInfo drop)
         {
-            var prop = Content.Prefab(name, typeof(BoxCollider), typeof(PropConfig), typeof(DoSimpleTween), typeof(MatTintColorMesh), typeof(TakeOutResource)).GetComponent<TakeOutResource>();
-            prop.gameObject.layer = LayerMask.NameToLayer("Interact");
-            prop.propName = name;
+            var prop = GameContent.Resource(name, name, drop);
             prop.health = prop.currHealth = 1;
-            prop.itemPoolGroups = new[] { new TakeOutResource.ItemDropGroup { quantityToSpawn = new Vector2(2, 2), itemPool = new[] { new TakeOutResource.ItemDrop { itemInfo = drop } } } };
-            prop.propConfig = prop.GetComponent<PropConfig>();
-            prop.doSimpleTween = prop.GetComponent<DoSimpleTween>();
-            prop.matTintColorMesh = prop.GetComponent<MatTintColorMesh>();
-            Wiring.WireTree(prop.gameObject);
+            prop.itemPoolGroups[0].quantityToSpawn = new Vector2(2, 2);
             return prop;
         }
 

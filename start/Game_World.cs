@@ -45,16 +45,7 @@ namespace Start
         }
 
         /// <summary>A prop that breaks into the given item, as the mine and the cave spawn them.</summary>
-        static TakeOutResource Rock(string name, ItemInfo drop)
-        {
-            var rock = Content.Prefab(name, typeof(BoxCollider), typeof(PropConfig), typeof(DoSimpleTween), typeof(MatTintColorMesh), typeof(TakeOutResource)).GetComponent<TakeOutResource>();
-            rock.gameObject.layer = LayerMask.NameToLayer("Interact");
-            rock.propName = name;
-            rock.itemPoolGroups = new[] { new TakeOutResource.ItemDropGroup { itemPool = new[] { new TakeOutResource.ItemDrop { itemInfo = drop } } } };
-            (rock.propConfig, rock.doSimpleTween, rock.matTintColorMesh) = (rock.GetComponent<PropConfig>(), rock.GetComponent<DoSimpleTween>(), rock.GetComponent<MatTintColorMesh>());
-            Wiring.WireTree(rock.gameObject);
-            return rock;
-        }
+        static TakeOutResource Rock(string name, ItemInfo drop) => GameContent.Resource(name, name, drop);
 
         static MineLadderExit LadderExit(string name, System.Func<MineLadderExit, UnityEngine.Events.UnityAction> exit)
         {
