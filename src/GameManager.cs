@@ -6,8 +6,6 @@ public class GameManager : MonoBehaviour
 {
     public static GameManager instance;
 
-    public int nightsPlayed;
-
     void Awake()
     {
         instance = this;
@@ -15,7 +13,6 @@ public class GameManager : MonoBehaviour
 
     public void InitNextNight()
     {
-        nightsPlayed++;
         DungeonGenerator.instance.currOpenedDoors = 0;
         DungeonGenerator.instance.ShowLevelName();
     }

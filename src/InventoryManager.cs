@@ -1535,8 +1535,7 @@ public class InventoryManager : MonoBehaviour
         {
             // Pickup popups show only with alerts enabled and with no menu or only the build menu
             // open; an item that already has a popup reuses it and resets its timer to 4 seconds.
-            // _excludeFromRecent keeps the item out of these recent-pickup popups.
-            if (!_excludeFromRecent && (PlayerGarden.instance.inMenu == -1 || PlayerGarden.instance.inMenu == 3))
+            if (PlayerGarden.instance.inMenu == -1 || PlayerGarden.instance.inMenu == 3)
             {
                 if (itemIDPopupList.Contains(itemID))
                 {

@@ -98,6 +98,7 @@ public class IsleParentGenerator : MonoBehaviour
     {
         if (propsInIslandParent.gameObject.activeInHierarchy)
         {
+            UpdateTimer_Chest();
         }
     }
 

@@ -92,7 +92,14 @@ public class ItemPrefab : MonoBehaviour, IPooledObject
         if (collected || itemInfo == null) return;
         collected = true;
 
-        InventoryManager.instance.AddItemToInv(itemInfo, quantity, true);
+        if (MineManager.instance != null && MineManager.instance.inMine)
+        {
+            InventoryManager.instance.AddItemToBackpack(itemInfo.itemID, quantity);
+        }
+        else
+        {
+            InventoryManager.instance.AddItemToInv(itemInfo, quantity, true);
+        }
         AudioManager2.instance.PlaySound("Item_Pickup");
         DiscardToPool();
     }

@@ -275,7 +275,7 @@ public class Shop : MonoBehaviour
         if (!shopDiscovered)
         {
             shopDiscovered = true;
-            GameStats.instance.AddStat((int)GameStats.gameStats.MerchantsFound, 1);
+            GameStats.instance.AddStats((int)GameStats.gameStats.MerchantsFound, 1);
         }
         switch (shopType)
         {

@@ -89,9 +89,6 @@ public class StatusManager : MonoBehaviour
             statusTimer.AddTimeToDestroy(_itemInfo.resetDurationUponEat, _itemInfo.duration + newTime);
         }
 
-        // Machines feeding the player (_byPlayer false) do not count for the eating achievements.
-        if (!_byPlayer) return;
-
         if (_itemInfo.isPotion)
         {
             SteamIntegration.instance.UnlockAchievement("First Sip", 22);

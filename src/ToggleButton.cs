@@ -31,7 +31,7 @@ public class ToggleButton : MonoBehaviour
             firstPersonController.movement.y = force;
             firstPersonController.TryToJump();
 
-            GameStats.instance.AddStat(8, 1);
+            GameStats.instance.AddStats(8, 1);
 
             // SFX
             AudioManager2.instance.PlaySound("ToggleButton");

@@ -43,7 +43,7 @@ public class ToggleButtonOneTime : MonoBehaviour
             firstPersonController.movement.y = force;
             firstPersonController.TryToJump();
 
-            GameStats.instance.AddStat(8, 1);
+            GameStats.instance.AddStats(8, 1);
 
             // SFX
             AudioManager2.instance.PlaySound("ToggleButtonOneTime");

@@ -61,7 +61,7 @@ namespace Start
             objects.Get<UpgradesData>().skillsTiers = new int[100];
             objects.Get<UpgradesData>().skillsUnlocked = new bool[100];
             objects.Get<ArtifactsManager>().artifactsInUseList = new ItemInfo[13];
-            objects.Get<GameStats>().statsArray = new int[5];
+            objects.Get<GameStats>().statsArray = new int[10];
             objects.Get<GameStats>().achievementsUnlocked = new bool[90];
             player.GetComponent<PlayerGarden>().levelXPCurve = AnimationCurve.Linear(0, 10, 100, 1000);
             var tabs = Wiring.Spawn(typeof(UnityEngine.UI.HorizontalLayoutGroup), typeof(UnityEngine.UI.HorizontalLayoutGroup));

@@ -82,6 +82,7 @@ namespace Start
             var stone = new TresureChest.ItemDrop { itemInfo = GameContent.Items[2] };
             chest.biomeGroups = new[] { new TresureChest.GroupBiome { biomeName = "Meadow", health = 10, itemPool = new[] { new TresureChest.ItemDropGroup { quantityToSpawn = new Vector2(2, 2), itemPool = new[] { stone } } } } };
             isle.tresureChest = chest.GetComponent<PropConfig>();
+            isle.minMaxTimeToSpawnChest = new Vector2(60, 180);
             var barrel = Content.Prefab("BarrelInSea", typeof(SphereCollider), typeof(Interactable), typeof(BarrelInSea)).GetComponent<BarrelInSea>();
             isle.partGenerator.seaBarrelGO = barrel.gameObject;
             foreach ((Component loot, UnityEngine.Events.UnityAction hit) in new (Component, UnityEngine.Events.UnityAction)[] { (chest, chest.DamageChest), (barrel, barrel.BreakJar) })

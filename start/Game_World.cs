@@ -45,7 +45,12 @@ namespace Start
         }
 
         /// <summary>A prop that breaks into the given item, as the mine and the cave spawn them.</summary>
-        static TakeOutResource Rock(string name, ItemInfo drop) => GameContent.Resource(name, name, drop);
+        static TakeOutResource Rock(string name, ItemInfo drop)
+        {
+            TakeOutResource rock = GameContent.Resource(name, name, drop);
+            rock.itemPoolGroups[0].quantityToSpawn = new Vector2(1, 1);
+            return rock;
+        }
 
         static MineLadderExit LadderExit(string name, System.Func<MineLadderExit, UnityEngine.Events.UnityAction> exit)
         {

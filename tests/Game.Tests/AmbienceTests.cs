@@ -4,15 +4,11 @@ using System.Linq;
 using Start;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
     public class AmbienceTests
     {
-        readonly ITestOutputHelper output;
-        public AmbienceTests(ITestOutputHelper o) { output = o; }
-
         static T Place<T>(string build) where T : Component
         {
             GameObject prefab = Builds.Parts.First(p => p.name == build).gameObject;
@@ -26,18 +22,6 @@ namespace Game.Tests
         {
             Host.Click("HoldClickOff");
             Host.Click("ChillOff");
-        }
-
-        static readonly string[] area = { "DayNightCycle", "Build_WeatherController", "UI_WeatherType", "AmbienceEventsManager", "AmbienceSound", "AmbientSoundsManager", "StarFromTheSky",
-            "MusicManager", "AudioManager2", "AudioLibrary", "Sound", "Build_Radio", "Build_Speaker", "TasksManager", "HoldClickModeAtStart", "GameStats", "PauseUI", "UI_SettingChangeCat",
-            "UI_SetLanguage", "MainMenuLanguage", "NoUIMode", "CameraMode", "RecordGif", "Build_Bed", "UI_BedManager", "FinalManager", "SteamIntegration", "Net_PlayerInfo" };
-
-        // The errors thrown through this area's scripts; other areas' content is theirs to finish.
-        List<string> Errors()
-        {
-            var errors = Engine.errors.Where(e => area.Any(name => e.Contains("/src/" + name + ".cs"))).ToList();
-            foreach (var e in errors.Distinct().Take(10)) output.WriteLine(e.Substring(0, System.Math.Min(e.Length, 900)));
-            return errors;
         }
 
         [Fact]
@@ -64,7 +48,7 @@ namespace Game.Tests
             Assert.Equal(1, tasks.taskIndex);
             Assert.Equal("<wave>Place a workbench</wave>", tasks.taskText.text);
             Assert.True(GameStats.instance.timeInIsland > 8f);
-            Assert.Empty(Errors());
+            Assert.Empty(Engine.errors);
         }
 
         [Fact]
@@ -108,7 +92,7 @@ namespace Game.Tests
             Assert.Equal(144, Application.targetFrameRate);
             Assert.Equal(-1, PauseUI.instance.save_shadows);
             Assert.Equal("Spanish", I2.Loc.LocalizationManager.CurrentLanguage);
-            Assert.Empty(Errors());
+            Assert.Empty(Engine.errors);
         }
 
         [Fact]
@@ -135,7 +119,7 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, CameraMode.instance.camToMove.localPosition);
             Assert.Equal(1f, Time.timeScale);
             // Opening the screenshots folder through System.Diagnostics.Process throws on Linux after the file is written.
-            Assert.All(Errors(), e => Assert.StartsWith("Win32Exception", e));
+            Assert.All(Engine.errors, e => Assert.StartsWith("Win32Exception", e));
             Engine.errors.Clear();
 
             PauseUI.instance.Toggle_GifOpenFolder();
@@ -143,7 +127,7 @@ namespace Game.Tests
             Host.Run(PauseUI.instance.save_GifDuration + 0.5f);
             Assert.Single(Directory.GetFiles(dir, "*.gif", SearchOption.AllDirectories));
             Assert.StartsWith("Saved in path", RecordGif.instance.progressText.text);
-            Assert.Empty(Errors());
+            Assert.Empty(Engine.errors);
         }
 
         [Fact]
@@ -163,7 +147,7 @@ namespace Game.Tests
             Host.Run(1.5f);
             Assert.True(cycle == null);
             Assert.Equal("Scene_Game", Host.ActiveScene);
-            Assert.Empty(Errors());
+            Assert.Empty(Engine.errors);
 
             Host.Run(1f);
             AnswerClickModePrompt();
@@ -178,7 +162,7 @@ namespace Game.Tests
             var save = new ES3File("SaveFile1.es3");
             Assert.True(save.Load<bool>("weReachedTheFinal", false));
             Assert.True(SteamIntegration.instance.AchievementState("Finally free"));
-            Assert.Empty(Errors());
+            Assert.Empty(Engine.errors);
         }
 
         [Fact]
@@ -209,7 +193,7 @@ namespace Game.Tests
             Assert.True(steam.AchievementState("Hunter"));
             steam.ClearAchievement("Next");
             Assert.False(steam.AchievementState("Next"));
-            Assert.Empty(Errors());
+            Assert.Empty(Engine.errors);
         }
 
         [Fact]
@@ -254,7 +238,7 @@ namespace Game.Tests
             Place<Build_Radio>("Radio").GetComponent<Interactable>().Interact();
             Host.Run(0.1f);
             Assert.NotSame(before, music.sfx_music.clip);
-            Assert.Empty(Errors());
+            Assert.Empty(Engine.errors);
         }
 
         [Fact]

@@ -61,7 +61,6 @@ namespace Game.Tests
             ui.StartDungeon_Button();
             Host.Run(4f);
             Assert.Equal(UI_GameState.GameState.InGame, ui.gameState);
-            Assert.Equal(1, GameManager.instance.nightsPlayed);
             Assert.Equal(3, DungeonGenerator.instance.roomsSpawned.Count);
             Assert.True(PlayerMovement.instance.enabled);
 
@@ -93,7 +92,6 @@ namespace Game.Tests
             Host.Run(4.5f);
             Assert.Equal(UI_GameState.GameState.InGame, ui.gameState);
             Assert.Equal(1, house.stat_currentDay);
-            Assert.Equal(2, GameManager.instance.nightsPlayed);
             Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
         }
 

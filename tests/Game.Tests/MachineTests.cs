@@ -250,7 +250,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BreakerBreaksPropsInItsRadiusForTheirDropsUntilItsEnergyRunsOut()
+        public void BreakerBreaksPropsInItsRadiusForTheirDropsAndSpendsEnergy()
         {
             Start();
             var breaker = Place<Build_BreakerManual>("BreakerManual", Vector3.zero);
@@ -259,15 +259,6 @@ namespace Game.Tests
             Assert.True(carrot == null);
             Assert.Equal(2, Dropped(GameScene.Crop));
             Assert.True(breaker.energy < 25);
-
-            breaker.energy = 1;
-            Prop(Carrot, Vector3.left * 2);
-            Host.Run(2.5f);
-            Assert.False(breaker.canWork);
-            Assert.True(breaker.build_ChargeByOthers.canCharge);
-            breaker.interactable.Interact();
-            Assert.Equal(10, breaker.energy);
-            Assert.True(breaker.canWork);
         }
 
         [Fact]

@@ -37,9 +37,9 @@ namespace Game.Tests
             Assert.True(panel.newGameGroupGO.activeSelf);
             Assert.False(panel.loadGroupGO.activeSelf);
             Host.Click(panel.gameObject);
-            Host.Run(0.5f);
+            Host.Run(3f);
             Assert.Equal("Scene_Game", Host.ActiveScene);
-            Assert.Equal(0, LoadDataToGame.saveSlotIndex);
+            Assert.Equal("Meadow", IslandsManager.instance.currIsleParentGenerator.name);
         }
 
         [Fact]

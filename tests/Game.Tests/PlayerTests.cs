@@ -176,8 +176,10 @@ namespace Game.Tests
             var player = Begin();
             Back(player, new Vector3(0, 30, 0), 2.5f);
             var inventory = InventoryManager.instance;
-            var chest = InFront(GameContent.IsleParent.tresureChest).GetComponent<TresureChest>();
-            chest.SetupChestInfo(0);
+            TresureChest chest = null;
+            for (int second = 0; second < 180 && chest == null; second++) { Host.Run(1f); chest = Object.FindObjectOfType<TresureChest>(); }
+            Back(player, new Vector3(0, 30, 0), 2.5f);
+            chest.transform.position = Eye.position + Eye.forward;
             Host.Run(0.1f);
             int credits = PlayerGarden.instance.credits;
             for (int i = 0; i < 15 && chest != null; i++) Host.Tap(KeyCode.Mouse0);

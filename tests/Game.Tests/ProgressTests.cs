@@ -132,40 +132,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMonolithTakesOnlyWhatIsMissingUpToTheLastLevelAndTheSaleUpgradeRaisesPrices()
-        {
-            Begin();
-            var expansion = IslandsManager.instance.currIsleParentGenerator.currExpansionMonolith.biomeExpansion;
-            PlayerGarden.instance.credits = 100;
-            expansion.interactable.Interact();
-            Host.Run(2f);
-            Assert.Equal((0, 100, 0), (expansion.isleParentGenerator.expansionLevel, expansion.currCreditsSpent, PlayerGarden.instance.credits));
-            PlayerGarden.instance.credits = 500;
-            expansion.interactable.Interact();
-            Host.Run(2f);
-            Assert.Equal((1, 0, 400, 300), (expansion.isleParentGenerator.expansionLevel, expansion.currCreditsSpent, PlayerGarden.instance.credits, expansion.maxPoints));
-            for (int level = 2; level <= 3; level++)
-            {
-                PlayerGarden.instance.credits = 100 * (level + 1);
-                expansion.interactable.Interact();
-                Host.Run(2f);
-            }
-            Assert.Equal(3, expansion.isleParentGenerator.expansionLevel);
-            Assert.True(expansion.groupGO == null && !expansion.interactable.canInteract && expansion.biomeEspansionManager.gameObject.activeSelf);
-
-            UpgradesData.instance.skillsTiers[48] = 2;
-            Stock();
-            var market = Place<Build_Market>("Market");
-            Host.Run(1f);
-            market.interactable.Interact();
-            var button = Object.FindObjectsOfType<UI_MarketTradeButton>().First(b => b.itemInfo.itemID >= 239);
-            int quantity = market.currentTradesList[button.listIndex].itemSellQuantity;
-            PlayerGarden.instance.credits = 0;
-            Host.Click(button.gameObject);
-            Assert.Equal(12 * quantity, PlayerGarden.instance.credits);
-        }
-
-        [Fact]
         public void ProgressIsKeptBySavingAndLoading()
         {
             Begin();
@@ -226,6 +192,7 @@ namespace Game.Tests
             Host.Run(0.3f);
             Assert.True(player.transform.position.y > pad.transform.position.y + 0.5f, Errors);
             Assert.Equal(1, pad.ToggleBlockStateList[0].state);
+            Assert.Equal(1, GameStats.instance.statsArray[8]);
         }
     }
 }

@@ -170,6 +170,13 @@ namespace Game.Tests
 
             Walk(mine.currRoomInWorld.GetComponentInChildren<ItemPrefabInMine>().transform.position);
             Assert.Equal(2, inventory.itemsInBackpack[264]);
+            TakeOutResource rock = mine.currRoomInWorld.objectsParent.GetComponentInChildren<TakeOutResource>();
+            Vector3 at = rock.transform.position;
+            while (rock != null) { rock.TryTakeOut(); Engine.Frame(Host.FrameTime); }
+            Walk(at);
+            Host.Run(1.5f);
+            Assert.True(inventory.itemsInBackpack[264] > 2);
+            Assert.Equal(0, inventory.itemsInInv[264]);
             Descend();
             Assert.Equal(1, mine.currFloor);
             Assert.True(mine.avalancheProgress > 0);

@@ -1242,7 +1242,7 @@ namespace TelviVel.FirstPersonController
                                 if (callbacksEnabled)
                                 {
                                     OnBeginWallRun();
-                                    GameStats.instance.AddStat(9, 1);
+                                    GameStats.instance.AddStats(9, 1);
                                 }
 
                                 return ControllerState.WallRun;
@@ -2099,7 +2099,7 @@ namespace TelviVel.FirstPersonController
                     if (isGrounded || IsJumpEdgeTimer() || (currentJumpsCount <= (1 + UpgradesData.instance.GetUpgrade_Int(34) + StatusManager.instance.GetEffectState_Int(14)) && currentJumpsCount > 0))
                         if (!(currentControllerState == ControllerState.Proned) && IsColliderSpaceFree(defaultColliderHeight * 1f))
                         {
-                            GameStats.instance.AddStat(6, 1);
+                            GameStats.instance.AddStats(6, 1);
 
                             movement.y = currentJumpSpeed;
                             TryToJump();
@@ -2115,7 +2115,7 @@ namespace TelviVel.FirstPersonController
                 if (isGrounded || IsJumpEdgeTimer() || (currentJumpsCount <= (1 + UpgradesData.instance.GetUpgrade_Int(34) + StatusManager.instance.GetEffectState_Int(14)) && currentJumpsCount > 0))
                     if (!(currentControllerState == ControllerState.Proned) && IsColliderSpaceFree(defaultColliderHeight * 1f))
                     {
-                        GameStats.instance.AddStat(6, 1);
+                        GameStats.instance.AddStats(6, 1);
                         movement.y = currentJumpSpeed;
                         TryToJump();
 

@@ -16,15 +16,9 @@ namespace TelviVel.FirstPersonController
         }
         // Picked by the FootstepsDoSound index of the ground below; 0 when the ground has none.
         public FootstepSounds[] footstepSounds;
-        public AudioClip jumpClip;
-        public AudioClip landClip;
-
-        public float stepDistance = 2.2f;
         public float footstepVolume = 0.5f;
         public Vector2 pitchRange = new Vector2(0.9f, 1.1f);
         public float groundCheckDistance = 2.5f;
-
-        private float distanceSinceStep;
 
         private void Awake()
         {
@@ -32,45 +26,6 @@ namespace TelviVel.FirstPersonController
 
             if (controller == null) controller = GetComponentInParent<FirstPersonController>();
             if (audioSource == null) audioSource = GetComponent<AudioSource>();
-        }
-
-        private void OnEnable()
-        {
-            if (controller == null) return;
-            controller.OnJump += HandleJump;
-            controller.OnLand += HandleLand;
-        }
-
-        private void OnDisable()
-        {
-            if (controller == null) return;
-            controller.OnJump -= HandleJump;
-            controller.OnLand -= HandleLand;
-        }
-
-        private void Update()
-        {
-            if (controller == null || !IsOnFoot())
-            {
-                distanceSinceStep = 0f;
-                return;
-            }
-
-            if (controller.GetInputDirection() == Vector2.zero) return;
-
-            distanceSinceStep += Mathf.Sqrt(controller.GetCurrentSpeedSqr()) * Time.deltaTime;
-            if (distanceSinceStep >= stepDistance)
-            {
-                distanceSinceStep = 0f;
-                DoFootstepSound();
-            }
-        }
-
-        private bool IsOnFoot()
-        {
-            FirstPersonController.ControllerState state = controller.currentControllerState;
-            return state == FirstPersonController.ControllerState.Standing || state == FirstPersonController.ControllerState.TacticalSprint
-                || state == FirstPersonController.ControllerState.Crouched || state == FirstPersonController.ControllerState.Proned;
         }
 
         public void DoFootstepSound()
@@ -94,19 +49,6 @@ namespace TelviVel.FirstPersonController
             if (clips == null || clips.Length == 0) return;
 
             PlayClip(clips[Random.Range(0, clips.Length)]);
-        }
-
-        private void HandleJump()
-        {
-            if (jumpClip != null) PlayClip(jumpClip);
-            else DoFootstepSound();
-        }
-
-        private void HandleLand(float _height)
-        {
-            distanceSinceStep = 0f;
-            if (landClip != null) PlayClip(landClip);
-            else DoFootstepSound();
         }
 
         private void PlayClip(AudioClip _clip)
