@@ -41,6 +41,9 @@ namespace Start
             item.gardenItemInfo = info;
             item.interactable = go.GetComponent<Interactable>();
             item.doSimpleTween = go.GetComponent<DoSimpleTween>();
+            // A short squash that springs back; the second action takes the click, as the key tips name it, so one E press does only the first.
+            (item.doSimpleTween.tweemTime, item.doSimpleTween.leanTweenType) = (0.3f, LeanTweenType.punch);
+            item.interactable.keyInteract2 = "Click";
             if (particles == null) particles = Content.Prefab("Particle_Build", typeof(ParticleSystem));
             item.placeParticles = particles;
             var coll = GameScene.Under<GardenItemColl>(go);

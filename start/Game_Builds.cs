@@ -26,6 +26,7 @@ namespace Start
         static Build_ReceptionTower receptionTower;
         // Room in the per-build arrays (count built, recipe unlocked) for every area's builds, which are made after these.
         const int MaxBuilds = 256;
+        public const int Gloves = 172;
         static ItemInfo brick;
         static BuildsMaterialInfo[] buildMaterials;
         static readonly Dictionary<Type, Component> uiPrefabs = new Dictionary<Type, Component>();
@@ -73,6 +74,11 @@ namespace Start
                     workbench.workingCurve = AnimationCurve.Linear(0, 0, 1, 1);
                     workbench.gardenItem.gardenItemInfo.buildingCraft = workbench;
                     Builds.On(workbench.gardenItem.onPlacedEvent, workbench, "FindNearAddicionalSupplier");
+                    Builds.On(workbench.interactable.onInteract2Event, workbench, "AccelerateCraftByHand");
+                    // Gloves (artifact 6): a click on a crafting workbench takes a fifth of the craft's time off.
+                    ItemInfo gloves = GameContent.Items[Gloves];
+                    (gloves.itemName, gloves.itemType, gloves.artifactIndex, gloves.artifactEfficiency) = ("Gloves", ItemInfo.ItemType.Artifact, 6, 20);
+                    gloves.onPickupEvent.AddListener(gloves.ActivateArtifact);
                 }
                 return workbench;
             }
@@ -369,6 +375,7 @@ namespace Start
             inventory.buildCatButtonPrefab = UiPrefab<UI_BuildsCategoryChange>();
             inventory.buildRecipePrefab = UiPrefab<UI_BuildRecipe>();
             objects.Get<UI_Tooltip_Builds>().buildMaterialsList = UnderMany<UI_BuildMaterial>(objects.Get<UI_Tooltip_Builds>().gameObject, 4);
+            objects.Get<UI_Tooltip_Builds>().synergyBuildsIcons = UnderMany<Image>(objects.Get<UI_Tooltip_Builds>().gameObject, 4);
             objects.Get<UI_Tooltip_BuildsMaterials>().buildMaterialsList = UnderMany<UI_BuildMaterial>(objects.Get<UI_Tooltip_BuildsMaterials>().gameObject, 4);
             objects.Get<UI_BuildsMaterialsExtraManager>().buildMaterialsList = UnderMany<UI_BuildsMaterialExtra>(objects.Get<UI_BuildsMaterialsExtraManager>().gameObject, 4);
             var gardenInventory = player.GetComponent<PlayerGardenInventory>();
