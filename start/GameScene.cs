@@ -30,13 +30,15 @@ namespace Start
         public static void Build(GameObject camera)
         {
             GameObject player = Wiring.SpawnOne("Player", typeof(CharacterController), typeof(FirstPersonController), typeof(CharacterInput), typeof(CameraInput), typeof(FirstPersonControllerAudio),
-                typeof(PlayerGarden), typeof(PlayerGardenInventory), typeof(PlayerGardenMissions), typeof(PlayerSkills), typeof(PlayerPlaceCrop), typeof(PlayerFishingManager), typeof(PlayerWeaponManager));
+                typeof(PlayerGarden), typeof(PlayerGardenInventory), typeof(PlayerGardenMissions), typeof(PlayerSkills), typeof(PlayerPlaceCrop), typeof(PlayerFishingManager));
             player.tag = "Player";
             player.layer = LayerMask.NameToLayer("Player");
             var pivot = new GameObject("CameraPivot");
             pivot.transform.SetParent(player.transform, false);
             pivot.transform.localPosition = new Vector3(0, 0.8f, 0);
             camera.transform.SetParent(pivot.transform, false);
+            // Shots leave from the player's view.
+            camera.AddComponent<PlayerWeaponManager>();
             pivot.AddComponent<CameraController>();
             player.GetComponent<FirstPersonController>().cameraTransform = pivot.transform;
 

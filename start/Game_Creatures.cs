@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Start
 {
@@ -10,9 +11,9 @@ namespace Start
     {
         public static class Creatures
         {
-            public const int Meat = 200, Butterfly = 201, Milk = 202, CowItem = 203, Soul = 204, Shell = 205, Goo = 206, Egg = 25, Net = 44, Bone = 63, ClonerFuel = 117;
+            public const int Meat = 200, Butterfly = 201, Milk = 202, CowItem = 203, Soul = 204, Shell = 205, Goo = 206, LightStaff = 207, ChargeStaff = 208, Egg = 25, Net = 44, Bone = 63, ClonerFuel = 117;
             public const int Wand = 210, BombStaff = 211, SummonStaff = 212, SeedStaff = 213, TeleportStaff = 214, WorkerSummon = 215, DogItem = 216, CrafterSummon = 217, SlayerSummon = 218, BeetleStaff = 219;
-            static EnemyHealth cow, chicken;
+            static EnemyHealth cow, chicken, crab;
             static Creature_Bug butterfly;
             static EnemyHealth turtle, slime, zombie, bat;
             static Pet dog;
@@ -28,6 +29,8 @@ namespace Start
                 Item(Bone, "Bone");
                 var cloner = Machine<Build_Cloner>("Cloner", "TryEnterItems", typeof(rotateCube));
                 cloner.gardenItem.onPlacedEvent.AddListener(cloner.SetupWhenPlaced);
+                // The creature's bar sits in its own panel, which the cloner hides when its creature is used up.
+                cloner.quantityBar_Creature = Under<Image>(Under<RectTransform>(cloner.gameObject).gameObject);
                 var offerings = Machine<Build_CauldronOfferings>("CauldronOfferings", "TryEnterItems");
                 offerings.boneInfo = GameContent.Items[Bone];
                 offerings.minMaxBones = new Vector2(1, 3);
@@ -113,6 +116,15 @@ namespace Start
                 staff.weaponInfo.projectileInfo.destroyAfterTime = 10;
                 staff.onLeftClickEvent.RemoveListener(staff.ShootWeapon);
                 staff.onLeftClickEvent.AddListener(staff.ShootWeapon_SetPlayerState_MovingBySpell);
+                // Two staffs that shoot nothing: one lights the player's surroundings, one charges the machines around.
+                foreach ((int id, string name) in new[] { (LightStaff, "Light Staff"), (ChargeStaff, "Charge Staff") })
+                {
+                    ItemInfo item = Item(id, name, ItemInfo.ItemType.Weapon);
+                    item.isWeapon = item.canEquip = item.canLeftClick = true;
+                    item.onHotbarSelectEvent.AddListener(item.SetUpWeapon);
+                    item.onHotbarDeselectEvent.AddListener(item.ResetWeapon);
+                    item.onLeftClickEvent.AddListener(id == LightStaff ? item.ShootWeapon_ToggleNearLight : item.ShootWeapon_ChargeNearbyBuilds);
+                }
 
                 GameObject beetleBolt = Weapon(BeetleStaff, "BeetleStaff", 0, true, typeof(ProjectileMod_SpawnGO));
                 var beetle = Summon<PetAI_SandBeattle>("SandBeetle", 0, "Interact");
@@ -269,6 +281,16 @@ namespace Start
                 }
             }
 
+            /// <summary>A crab: caught by the crab trap, hit for crab meat.</summary>
+            public static EnemyHealth Crab
+            {
+                get
+                {
+                    if (crab == null) crab = Animal("Crab", 3, GameContent.Items[CrabMeat]);
+                    return crab;
+                }
+            }
+
             /// <summary>A chicken: lays an egg when interacted with; its egg hatches a chicken in the incubator.</summary>
             public static EnemyHealth Chicken
             {
@@ -394,6 +416,11 @@ namespace Start
             Creatures.Summons();
             _ = Creatures.Dog;
             objects.Get<GameStats>().creaturesKilledInTotal = new int[64];
+            var pets = objects.Get<UI_PetManager>();
+            pets.menuGO = Under<VerticalLayoutGroup>(pets.gameObject).gameObject;
+            pets.menuGO.SetActive(false);
+            pets.buttonGO_Stay = UiButton(pets.menuGO, "PetStay", pets.SetState_Stay);
+            pets.buttonGO_Follow = UiButton(pets.menuGO, "PetFollow", pets.SetState_Follow);
             PetAI_Fly bird = objects.Get<PetAI_Fly>();
             bird.gameObject.layer = LayerMask.NameToLayer("Enemy");
             bird.gameObject.AddComponent<SphereCollider>().isTrigger = true;

@@ -107,7 +107,12 @@ namespace Start
             grow.timeToGrow = 3;
             grow.meshList = Enumerable.Range(0, 3).Select(i => new Mesh()).ToArray();
             grow.finalMesh = new Mesh();
-            var canvas = Content.Prefab("GrowPlantCanvas", typeof(RectTransform), typeof(Interactable), typeof(GrowPlantCanvas)).GetComponent<GrowPlantCanvas>();
+            var canvas = Content.Prefab("GrowPlantCanvas", typeof(RectTransform), typeof(BoxCollider), typeof(Interactable), typeof(GrowPlantCanvas)).GetComponent<GrowPlantCanvas>();
+            // The canvas floats at eye height above the plant and answers the look ray once "Ready!".
+            canvas.gameObject.layer = LayerMask.NameToLayer("Interact");
+            canvas.GetComponent<BoxCollider>().isTrigger = true;
+            canvas.GetComponent<BoxCollider>().size = new Vector3(1, 0.6f, 1);
+            grow.canvasOffset = new Vector3(0, 1.5f, 0);
             canvas.GetComponent<Interactable>().onInteractEvent.AddListener(canvas.CollectCrystals);
             Wiring.WireTree(canvas.gameObject);
             grow.growPlantCanvasPrefab = canvas;
@@ -157,7 +162,7 @@ namespace Start
             trap.timeToWork = new Vector2(2, 2);
             trap.canWork = true;
             trap.quantityToSpawn = new Vector2(2, 2);
-            trap.crabGO = Content.Prefab("Crab");
+            trap.crabGO = Creatures.Crab.gameObject;
             trap.itemsPossibleDrops = new[] { new Build_CrabTrap.ItemDrop { itemInfo = Item(CrabMeat, "Crab Meat") } };
 
             var net = Machine<Build_CollectionNet>("CollectionNet", "TakeOutItem", typeof(Build_ClickerReceiver));
@@ -254,6 +259,10 @@ namespace Start
                 Farming();
                 Producers();
                 EnergyMachines();
+                // The biome's blocks grow carrots (the spreader's plants) and ore deposits (the ore extractor's and electrifiers' props) among their trees.
+                TakeOutResource carrot = GameContent.Items[Seed].cropPossibleProps[0].cropProp.GetComponent<TakeOutResource>();
+                foreach (Block block in objects.Get<ArchipelagoManager>().blocksList)
+                    block.propToSpawn = block.propToSpawn.Append(new Block.Prop { propTypes = new[] { "Plant" }, itemPrefabs = new[] { carrot } }).Append(new Block.Prop { propTypes = new[] { "Ore" }, itemPrefabs = new[] { oreDeposit } }).ToArray();
             }
             var inventory = player.GetComponent<PlayerGardenInventory>();
             if (inventory.buildsNumberBuilt.Length < Builds.Parts.Count) Array.Resize(ref inventory.buildsNumberBuilt, Builds.Parts.Count);

@@ -1,5 +1,6 @@
 using System.Linq;
 using Start;
+using TelviVel.FirstPersonController;
 using UnityEngine;
 using Xunit;
 
@@ -174,7 +175,7 @@ namespace Game.Tests
         public void WeaponShotsMoveHitAndRunTheirModifiersAndATurretFiresBlackHoles()
         {
             IsleParentGenerator isle = Start();
-            TakeOutResource tree = isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>().First();
+            TakeOutResource tree = Object.Instantiate(Content.BiomeBlocks[0].propToSpawn[0].itemPrefabs[0], isle.propsInIslandParent);
             foreach (IsleGenerator part in isle.isleGenerators) part.enabled = false;
             foreach (Transform wild in isle.creaturesInIsland.Cast<Transform>().Concat(isle.propsInIslandParent.Cast<Transform>()))
                 if (wild != tree.transform) Object.Destroy(wild.gameObject);
@@ -182,14 +183,17 @@ namespace Game.Tests
             player.position = isle.isleGenerators[0].blocks.OrderBy(b => b.transform.position.y).Last().transform.position + Vector3.up * 2;
             Host.Run(0.5f);
             Vector3 feet = player.position;
+            // Shots leave from the player's view: looking down, they meet the ground a step ahead.
+            CameraController.instance.currentAngleX = 60;
+            CameraController.instance.AddCameraPitch(0);
             tree.transform.position = feet - player.forward * 3;
             var cow = Spawn<EnemyHealth>(GameScene.Creatures.Cow, isle);
-            cow.transform.position = feet + player.forward;
+            cow.transform.position = feet + player.forward * 0.8f;
             cow.GetComponent<Creature_Animal>().enabled = false;
             Host.Run(0.5f);
             Shoot(GameScene.Creatures.Wand);
             ProjectileMovement bolt = Object.FindObjectsOfType<ProjectileMovement>().Single();
-            Assert.Equal(player.forward * 10, bolt.rb.velocity);
+            Assert.Equal(Camera.main.transform.forward * 10, bolt.rb.velocity);
             Host.Run(0.5f);
             Assert.True(bolt == null);
             Assert.Equal(3, cow.currHealth);

@@ -131,8 +131,6 @@ namespace Game.Tests
         public void SpreaderSpendsItsWaterGrowingPlantsOnBlocksAround()
         {
             Start();
-            foreach (Transform block in Isle.isleGenerators[1].blocks)
-                block.GetComponent<Block>().propToSpawn_Plants = new[] { new Block.Prop { propTypes = new[] { "Plant" }, itemPrefabs = new[] { Carrot } } };
             var spreader = Place<Build_Spreader>("Spreader", Vector3.zero);
             Hold(GameScene.Water, 1);
             spreader.interactable.Interact();
