@@ -11,7 +11,7 @@ namespace Start
     {
         public const float FrameTime = 1f / 30f;
         static bool booted;
-        static int logRead;
+        static int logRead, errorRead;
 
         /// <summary>Starts the program: what a previous start in this process left (objects kept across scenes, held keys, time scale) is cleared first.</summary>
         public static void Boot()
@@ -45,12 +45,28 @@ namespace Start
             Input.ReleaseKey(key); Engine.Frame(FrameTime);
         }
 
-        public static GameObject Find(string name) => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
-
-        /// <summary>Clicks a UI object as the pointer would (enter, down, up, click).</summary>
-        public static bool Click(string name)
+        /// <summary>Types the text's characters one a frame, as the keyboard would: each presses its key and gives its character.</summary>
+        public static void Type(string text)
         {
-            GameObject go = Find(name);
+            foreach (char c in text)
+            {
+                var key = (KeyCode)char.ToLowerInvariant(c);
+                Input.PressKey(key);
+                Input.TypeText(c.ToString());
+                Engine.Frame(FrameTime);
+                Input.ReleaseKey(key);
+            }
+            Engine.Frame(FrameTime);
+        }
+
+        /// <summary>The n-th active object of that name in hierarchy order (1 = first).</summary>
+        public static GameObject Find(string name, int n = 1) => Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
+            .SelectMany(root => root.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).Where(g => g.name == name).ElementAtOrDefault(n - 1);
+
+        /// <summary>Clicks a UI object as the pointer would (enter, down, up, click): the n-th active one of that name.</summary>
+        public static bool Click(string name, int n = 1)
+        {
+            GameObject go = Find(name, n);
             if (go == null) return false;
             Click(go);
             return true;
@@ -66,6 +82,9 @@ namespace Start
         {
             var lines = Debug.lines.Skip(logRead).ToList();
             logRead = Debug.lines.Count;
+            // What scripts threw, also while the game has turned logging off.
+            lines.AddRange(Engine.errors.Skip(errorRead).Select(e => "Error: " + e).Where(e => !lines.Contains(e)).ToList());
+            errorRead = Engine.errors.Count;
             return lines;
         }
     }

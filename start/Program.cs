@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using EasyBuildSystem.Features.Runtime.Buildings.Manager;
 using UnityEngine;
 
 namespace Start
@@ -31,8 +32,14 @@ namespace Start
                         case "release": Input.ReleaseKey(Key(p[1])); Host.Run(0.05f); break;
                         case "tap": Host.Tap(Key(p[1])); break;
                         case "mouse": Input.SetAxis("Mouse X", F(p[1])); Input.SetAxis("Mouse Y", F(p[2])); Host.Run(0.05f); break;
+                        case "scroll": Input.SetAxis("Mouse ScrollWheel", F(p[1])); Host.Run(0.05f); break;
+                        case "type": Host.Type(line.Trim().Substring(4).Trim()); break;
                         case "wait": Host.Run(F(p[1])); break;
-                        case "click": Console.WriteLine(Host.Click(string.Join(" ", p.Skip(1))) ? "clicked" : "not found"); break;
+                        case "click":
+                            int n = 1;
+                            bool nth = p.Length > 2 && int.TryParse(p[p.Length - 1], out n);
+                            Console.WriteLine(Host.Click(string.Join(" ", p.Skip(1).Take(p.Length - (nth ? 2 : 1))), nth ? n : 1) ? "clicked" : "not found");
+                            break;
                         case "scene": Console.WriteLine("Scene: " + Host.ActiveScene); break;
                         case "call": Console.WriteLine(Call(p[1], p.Skip(2).ToArray())); break;
                         case "log": foreach (string l in Host.TakeLog()) Console.WriteLine(l); break;
@@ -40,7 +47,7 @@ namespace Start
                         default: Console.WriteLine("unknown command"); break;
                     }
                 }
-                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException) { Console.WriteLine("bad command: " + e.Message); }
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidCastException || e is OverflowException) { Console.WriteLine("bad command: " + e.Message); }
                 Report();
             }
         }
@@ -59,15 +66,19 @@ namespace Start
             shown = now;
         }
 
-        /// <summary>Calls a public method of the scene's object of that type, as a wired button or event would: "call Type.Method [arguments]"; an item is given by its ID.</summary>
+        /// <summary>Calls a public method of the scene's object of that type, as a wired button or event would: "call Type.Method [arguments]"; an item or a build is given by its ID; what the method throws is printed.</summary>
         static string Call(string target, string[] arguments)
         {
             string[] parts = target.Split('.');
             var component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => m.GetType().Name == parts[0]);
             MethodInfo method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == arguments.Length);
             if (method == null) return "not found";
-            object result = method.Invoke(component, method.GetParameters().Select((x, i) => x.ParameterType == typeof(ItemInfo) ? ItemList.instance.itemList[int.Parse(arguments[i])]
-                : Convert.ChangeType(arguments[i], x.ParameterType, CultureInfo.InvariantCulture)).ToArray());
+            object[] values = method.GetParameters().Select((x, i) => x.ParameterType == typeof(ItemInfo) ? (object)ItemList.instance.itemList[int.Parse(arguments[i])]
+                : x.ParameterType == typeof(GardenItemInfo) ? BuildingManager.Instance.BuildingPartReferences[int.Parse(arguments[i])].GetGeneralSettings.gardenItemInfo
+                : Convert.ChangeType(arguments[i], x.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            object result;
+            try { result = method.Invoke(component, values); }
+            catch (TargetInvocationException e) { result = e.InnerException.GetType().Name + ": " + e.InnerException.Message; }
             Host.Run(Host.FrameTime);
             return result == null ? "called" : result.ToString();
         }
