@@ -123,6 +123,7 @@ namespace Start
                     research = Builds.Make<Build_Research>("Research", Builds.Cost((2, 5)), "OpenCraftMenu");
                     research.buildName = "Research";
                     research.workingCurve = AnimationCurve.Linear(0, 0, 1, 1);
+                    Builds.On(research.interactable.onInteract2Event, research, "AccelerateCraftByHand");
                     GardenItemInfo view = CelestialView.gardenItem.gardenItemInfo;
                     view.creditsToResearch = 50;
                     view.secondsToResearch = 3;

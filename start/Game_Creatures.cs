@@ -121,6 +121,7 @@ namespace Start
                 {
                     ItemInfo item = Item(id, name, ItemInfo.ItemType.Weapon);
                     item.isWeapon = item.canEquip = item.canLeftClick = true;
+                    item.weaponCreditsOnUse = 0;
                     item.onHotbarSelectEvent.AddListener(item.SetUpWeapon);
                     item.onHotbarDeselectEvent.AddListener(item.ResetWeapon);
                     item.onLeftClickEvent.AddListener(id == LightStaff ? item.ShootWeapon_ToggleNearLight : item.ShootWeapon_ChargeNearbyBuilds);

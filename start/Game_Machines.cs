@@ -43,6 +43,7 @@ namespace Start
             var item = build.GetComponent<GardenItem>();
             var use = build.GetComponent<Interactable>();
             Builds.On(use.onInteractEvent, build, interact);
+            Builds.On(use.onInteract2Event, build, "TryRemoveFuel");
             Builds.On(use.onLookAtEvent, build, "UpdateKeyTips");
             Builds.On(use.onNotLookAtEvent, build, "HideViewPanel");
             Builds.On(item.onPlacedEvent, build, "SetBiome");
