@@ -63,7 +63,7 @@ namespace Start
         public static GameObject Find(string name, int n = 1) => Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
             .SelectMany(root => root.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).Where(g => g.name == name).ElementAtOrDefault(n - 1);
 
-        /// <summary>Clicks a UI object as the pointer would (enter, down, up, click): the n-th active one of that name.</summary>
+        /// <summary>Clicks a UI object as the pointer would (enter, down, up, click) inside a frame: the n-th active one of that name.</summary>
         public static bool Click(string name, int n = 1)
         {
             GameObject go = Find(name, n);
@@ -74,7 +74,7 @@ namespace Start
 
         public static void Click(GameObject go)
         {
-            EventSystem.Click(go);
+            Engine.InNextUpdate(() => EventSystem.Click(go));
             Engine.Frame(FrameTime);
         }
 

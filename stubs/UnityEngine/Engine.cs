@@ -17,6 +17,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> toStart = new List<MonoBehaviour>();
         static readonly List<(MonoBehaviour mb, string method, float due, float rate)> invokes = new List<(MonoBehaviour, string, float, float)>();
         static readonly List<(Object o, float due)> destroyQueue = new List<(Object, float)>();
+        static readonly List<Action> pointerEvents = new List<Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
         static int pendingScene = -1, sceneCounter;
@@ -37,6 +38,9 @@ namespace UnityEngine
         }
         public static void Log(string text) => log?.Invoke(text);
 
+        /// <summary>Host: runs a pointer event in the next frame, before the scripts' Update, where the EventSystem delivers it.</summary>
+        public static void InNextUpdate(Action pointerEvent) => pointerEvents.Add(pointerEvent);
+
         /// <summary>Loads a scene at once, as the host does at the start.</summary>
         public static void LoadSceneNow(int index) { RequestScene(index); LoadPendingScene(); }
 
@@ -55,6 +59,9 @@ namespace UnityEngine
                 Physics.Simulate(Time.fixedDeltaTime);
             }
             RunStarts();
+            Action[] events = pointerEvents.ToArray();
+            pointerEvents.Clear();
+            foreach (Action pointerEvent in events) pointerEvent();
             CallAll("Update");
             RunInvokes();
             RunCoroutines(false);

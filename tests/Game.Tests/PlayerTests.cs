@@ -93,17 +93,6 @@ namespace Game.Tests
             Assert.Equal((int)KeyCode.J, PlayerPrefs.GetInt("Key_Jump"));
         }
 
-        // Equips as a click in the inventory would, inside a frame.
-        static System.Collections.IEnumerator EquipInAFrame(params int[] ids)
-        {
-            yield return null;
-            foreach (int id in ids)
-            {
-                InventoryManager.instance.AddItemToInv(Item(id), 1);
-                InventoryManager.instance.EquipItemFromScript(Item(id));
-            }
-        }
-
         [Fact]
         public void LookingAtAnInteractableShowsItsKeyTipsItsKeysRunItsEventsAndHandToolsChangeAndTurnBlocks()
         {
@@ -128,7 +117,16 @@ namespace Game.Tests
             // Hand tools on the hotbar: key 1 takes a soil bag that changes the block underfoot, one a use; the wheel takes a turner that rotates it.
             Object.Destroy(box.gameObject);
             var inventory = InventoryManager.instance;
-            inventory.StartCoroutine(EquipInAFrame(GameScene.SoilBag, GameScene.BlockTurner));
+            inventory.AddItemToInv(Item(GameScene.SoilBag), 1);
+            inventory.AddItemToInv(Item(GameScene.BlockTurner), 1);
+            Host.Tap(KeyCode.Tab);
+            Host.Click("Category Tool");
+            for (int slot = 1; slot <= 2; slot++)
+            {
+                Host.Click("InvSlot(Clone)", slot);
+                Host.Click("Equip");
+            }
+            Host.Tap(KeyCode.Tab);
             Input.SetAxis("Mouse Y", -100);
             Host.Run(0.1f);
             Host.Tap(KeyCode.Alpha1);
