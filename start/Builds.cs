@@ -44,6 +44,8 @@ namespace Start
             // A short squash that springs back; the second action takes the click, as the key tips name it, so one E press does only the first.
             (item.doSimpleTween.tweemTime, item.doSimpleTween.leanTweenType) = (0.3f, LeanTweenType.punch);
             item.interactable.keyInteract2 = "Click";
+            // Only a placed build answers; its preview does not (placing turns it on).
+            item.interactable.canInteract = false;
             if (particles == null) particles = Content.Prefab("Particle_Build", typeof(ParticleSystem));
             item.placeParticles = particles;
             var coll = GameScene.Under<GardenItemColl>(go);
