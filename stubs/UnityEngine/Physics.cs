@@ -121,33 +121,58 @@ namespace UnityEngine
             CollisionFlags flags = CollisionFlags.None;
             if (enabled)
             {
-                for (int axis = 0; axis < 3; axis++)
-                {
-                    int a = axis == 0 ? 0 : axis == 1 ? 2 : 1;
-                    float m = motion[a];
-                    if (m == 0) continue;
-                    Vector3 before = transform.position, step = Vector3.zero; step[a] = m;
-                    transform.position = before + step;
-                    Collider blocker = Physics.Blocking(this);
-                    if (blocker == null) continue;
-                    if (a != 1 && stepOffset > 0)
+                if (enableOverlapRecovery) Recover();
+                // A long move goes in steps no longer than the radius, so that a fast fall meets a block on its way.
+                int steps = Mathf.Max(1, Mathf.CeilToInt(motion.magnitude / Mathf.Max(radius, 0.01f)));
+                var blocked = new bool[3];
+                for (int i = 0; i < steps; i++)
+                    for (int axis = 0; axis < 3; axis++)
                     {
-                        transform.position = before + step + Vector3.up * stepOffset;
-                        if (Physics.Blocking(this) == null) { Settle(before.y); continue; }
+                        int a = axis == 0 ? 0 : axis == 1 ? 2 : 1;
+                        float m = motion[a] / steps;
+                        if (m == 0 || blocked[a]) continue;
+                        Vector3 before = transform.position, step = Vector3.zero; step[a] = m;
+                        transform.position = before + step;
+                        Collider blocker = Physics.Blocking(this);
+                        if (blocker == null) continue;
+                        if (a != 1 && stepOffset > 0)
+                        {
+                            transform.position = before + step + Vector3.up * stepOffset;
+                            if (Physics.Blocking(this) == null) { Settle(before.y); continue; }
+                        }
+                        transform.position = before + step;
+                        Resolve(blocker, a, m);
+                        blocked[a] = true;
+                        flags |= a == 1 ? (m < 0 ? CollisionFlags.Below : CollisionFlags.Above) : CollisionFlags.Sides;
+                        Vector3 n = Vector3.zero; n[a] = -Mathf.Sign(m);
+                        var hit = new ControllerColliderHit { collider = blocker, controller = this, point = ClosestPoint(blocker.bounds.center), normal = n, moveDirection = motion.normalized, moveLength = motion.magnitude };
+                        foreach (Component c in gameObject.components.ToArray()) if (c is MonoBehaviour) Engine.Send(c, "OnControllerColliderHit", hit);
                     }
-                    transform.position = before + step;
-                    Resolve(blocker, a, m);
-                    flags |= a == 1 ? (m < 0 ? CollisionFlags.Below : CollisionFlags.Above) : CollisionFlags.Sides;
-                    Vector3 n = Vector3.zero; n[a] = -Mathf.Sign(m);
-                    var hit = new ControllerColliderHit { collider = blocker, controller = this, point = ClosestPoint(blocker.bounds.center), normal = n, moveDirection = motion.normalized, moveLength = motion.magnitude };
-                    foreach (Component c in gameObject.components.ToArray()) if (c is MonoBehaviour) Engine.Send(c, "OnControllerColliderHit", hit);
-                }
             }
             else transform.position = start + motion;
             collisionFlags = flags;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             return flags;
+        }
+
+        /// <summary>Pushes the controller out of the static colliders it starts inside, the shortest way out of each.</summary>
+        void Recover()
+        {
+            Collider other;
+            for (int i = 0; i < 4 && (other = Physics.Blocking(this, true)) != null; i++)
+            {
+                Bounds mine = bounds, theirs = other.bounds;
+                Vector3 push = Vector3.zero;
+                float shortest = float.MaxValue;
+                for (int a = 0; a < 3; a++)
+                {
+                    float up = theirs.max[a] - mine.min[a], down = mine.max[a] - theirs.min[a];
+                    if (up < shortest) { shortest = up; push = Vector3.zero; push[a] = up + 0.001f; }
+                    if (down < shortest) { shortest = down; push = Vector3.zero; push[a] = -down - 0.001f; }
+                }
+                transform.position += push;
+            }
         }
 
         void Settle(float floor)
@@ -346,12 +371,12 @@ namespace UnityEngine
         }
 
         /// <summary>The first solid collider that the given one overlaps, the way a move would be blocked.</summary>
-        internal static Collider Blocking(Collider self)
+        internal static Collider Blocking(Collider self, bool staticOnly = false)
         {
             Bounds mine = self.bounds;
             mine.extents -= Vector3.one * 0.001f;
             foreach (Collider c in Live(AllLayers, QueryTriggerInteraction.Ignore))
-                if (c != self && !c.transform.IsChildOf(self.transform) && !ignoredLayers.Contains((self.gameObject.layer, c.gameObject.layer)) && c.bounds.Intersects(mine) && (c.IsSphere ? SphereTouches(self, c.WorldCenter, c.WorldRadius) : true))
+                if (c != self && !(staticOnly && c.Dynamic) && !c.transform.IsChildOf(self.transform) && !ignoredLayers.Contains((self.gameObject.layer, c.gameObject.layer)) && c.bounds.Intersects(mine) && (c.IsSphere ? SphereTouches(self, c.WorldCenter, c.WorldRadius) : true))
                     return c;
             return null;
         }
