@@ -70,15 +70,15 @@ namespace Start
                 if (workbench == null)
                 {
                     workbench = Builds.Make<Build_Craft>("Workbench", Builds.Cost((1, 5)), "OpenCraftMenu");
-                    workbench.craftRecipesList = new[] { Recipe(64, "Plank", 2, (1, 2)), Brick };
+                    // Gloves (artifact 6): a click on a crafting workbench takes a fifth of the craft's time off.
+                    ItemInfo gloves = Recipe(Gloves, "Gloves", 3, (1, 5), (2, 5));
+                    (gloves.itemType, gloves.artifactIndex, gloves.artifactEfficiency) = (ItemInfo.ItemType.Artifact, 6, 20);
+                    gloves.onPickupEvent.AddListener(gloves.ActivateArtifact);
+                    workbench.craftRecipesList = new[] { Recipe(64, "Plank", 2, (1, 2)), Brick, gloves };
                     workbench.workingCurve = AnimationCurve.Linear(0, 0, 1, 1);
                     workbench.gardenItem.gardenItemInfo.buildingCraft = workbench;
                     Builds.On(workbench.gardenItem.onPlacedEvent, workbench, "FindNearAddicionalSupplier");
                     Builds.On(workbench.interactable.onInteract2Event, workbench, "AccelerateCraftByHand");
-                    // Gloves (artifact 6): a click on a crafting workbench takes a fifth of the craft's time off.
-                    ItemInfo gloves = GameContent.Items[Gloves];
-                    (gloves.itemName, gloves.itemType, gloves.artifactIndex, gloves.artifactEfficiency) = ("Gloves", ItemInfo.ItemType.Artifact, 6, 20);
-                    gloves.onPickupEvent.AddListener(gloves.ActivateArtifact);
                 }
                 return workbench;
             }

@@ -116,10 +116,12 @@ namespace Start
                 staff.weaponInfo.projectileInfo.destroyAfterTime = 10;
                 staff.onLeftClickEvent.RemoveListener(staff.ShootWeapon);
                 staff.onLeftClickEvent.AddListener(staff.ShootWeapon_SetPlayerState_MovingBySpell);
-                // Two staffs that shoot nothing: one lights the player's surroundings, one charges the machines around.
+                // Two staffs made at the workbench that shoot nothing: one lights the player's surroundings, one charges the machines around.
                 foreach ((int id, string name) in new[] { (LightStaff, "Light Staff"), (ChargeStaff, "Charge Staff") })
                 {
-                    ItemInfo item = Item(id, name, ItemInfo.ItemType.Weapon);
+                    ItemInfo item = Recipe(id, name, 3, (1, 4), (2, 4));
+                    item.itemType = ItemInfo.ItemType.Weapon;
+                    Workbench.craftRecipesList = Workbench.craftRecipesList.Append(item).ToArray();
                     item.isWeapon = item.canEquip = item.canLeftClick = true;
                     item.weaponCreditsOnUse = 0;
                     item.onHotbarSelectEvent.AddListener(item.SetUpWeapon);
