@@ -26,6 +26,7 @@ namespace Start
         static Build_ReceptionTower receptionTower;
         // Room in the per-build arrays (count built, recipe unlocked) for every area's builds, which are made after these.
         const int MaxBuilds = 256;
+        public const int Gloves = 172;
         static ItemInfo brick;
         static BuildsMaterialInfo[] buildMaterials;
         static readonly Dictionary<Type, Component> uiPrefabs = new Dictionary<Type, Component>();
@@ -69,10 +70,15 @@ namespace Start
                 if (workbench == null)
                 {
                     workbench = Builds.Make<Build_Craft>("Workbench", Builds.Cost((1, 5)), "OpenCraftMenu");
-                    workbench.craftRecipesList = new[] { Recipe(64, "Plank", 2, (1, 2)), Brick };
+                    // Gloves (artifact 6): a click on a crafting workbench takes a fifth of the craft's time off.
+                    ItemInfo gloves = Recipe(Gloves, "Gloves", 3, (1, 5), (2, 5));
+                    (gloves.itemType, gloves.artifactIndex, gloves.artifactEfficiency) = (ItemInfo.ItemType.Artifact, 6, 20);
+                    gloves.onPickupEvent.AddListener(gloves.ActivateArtifact);
+                    workbench.craftRecipesList = new[] { Recipe(64, "Plank", 2, (1, 2)), Brick, gloves };
                     workbench.workingCurve = AnimationCurve.Linear(0, 0, 1, 1);
                     workbench.gardenItem.gardenItemInfo.buildingCraft = workbench;
                     Builds.On(workbench.gardenItem.onPlacedEvent, workbench, "FindNearAddicionalSupplier");
+                    Builds.On(workbench.interactable.onInteract2Event, workbench, "AccelerateCraftByHand");
                 }
                 return workbench;
             }
@@ -117,6 +123,7 @@ namespace Start
                     research = Builds.Make<Build_Research>("Research", Builds.Cost((2, 5)), "OpenCraftMenu");
                     research.buildName = "Research";
                     research.workingCurve = AnimationCurve.Linear(0, 0, 1, 1);
+                    Builds.On(research.interactable.onInteract2Event, research, "AccelerateCraftByHand");
                     GardenItemInfo view = CelestialView.gardenItem.gardenItemInfo;
                     view.creditsToResearch = 50;
                     view.secondsToResearch = 3;
@@ -369,6 +376,7 @@ namespace Start
             inventory.buildCatButtonPrefab = UiPrefab<UI_BuildsCategoryChange>();
             inventory.buildRecipePrefab = UiPrefab<UI_BuildRecipe>();
             objects.Get<UI_Tooltip_Builds>().buildMaterialsList = UnderMany<UI_BuildMaterial>(objects.Get<UI_Tooltip_Builds>().gameObject, 4);
+            objects.Get<UI_Tooltip_Builds>().synergyBuildsIcons = UnderMany<Image>(objects.Get<UI_Tooltip_Builds>().gameObject, 4);
             objects.Get<UI_Tooltip_BuildsMaterials>().buildMaterialsList = UnderMany<UI_BuildMaterial>(objects.Get<UI_Tooltip_BuildsMaterials>().gameObject, 4);
             objects.Get<UI_BuildsMaterialsExtraManager>().buildMaterialsList = UnderMany<UI_BuildsMaterialExtra>(objects.Get<UI_BuildsMaterialsExtraManager>().gameObject, 4);
             var gardenInventory = player.GetComponent<PlayerGardenInventory>();
