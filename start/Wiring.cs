@@ -10,12 +10,21 @@ namespace Start
     /// <summary>
     /// What a scene file would hold, done in code: null references get the scene's object of that
     /// type or, for engine parts, a new child with it, and art gets a blank placeholder; fields hidden
-    /// from the inspector are left to the game. Empty arrays,
+    /// from the inspector and the game's run-time state are left to the game. Empty arrays,
     /// lists and strings come from the engine's AddComponent, as deserialization gives them.
     /// </summary>
     public static class Wiring
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        /// <summary>
+        /// References the game assigns itself as it runs (outside its own Awake and Start) and reads null as "none": a chosen slot,
+        /// a look-at or walk target, a held object, what the player looks at. A scene leaves them empty.
+        /// </summary>
+        static readonly HashSet<string> runTimeState = new HashSet<string> {
+            "UI_SaveFile.currMiniSaveSlot", "PlayerMovement.targetLookAt", "InteractManager.interactable", "MSMoveObjects.tempObject", "EnemyAI_Clown.target",
+            "PetAI_Fly.itemTrans", "PetAI_MinionCrafter.itemTrans", "PetAI_MinionWorker.itemTrans", "PetAI_SandBeattle.itemTrans", "PetAI_Slayer.itemTrans",
+            "DungeonGenerator.doorPrefab", "ProjectileMovement.particlesGO" };
 
         static GameObject holder;
         static readonly List<GameObject> made = new List<GameObject>();
@@ -66,7 +75,8 @@ namespace Start
         {
             for (Type k = type; k != null && k.Assembly != typeof(UnityEngine.Object).Assembly && k != typeof(object); k = k.BaseType)
                 foreach (FieldInfo f in k.GetFields(Fields | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector)) && !f.Name.Contains("k__BackingField")) yield return f;
+                    if (!f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector)) && !f.Name.Contains("k__BackingField")
+                        && !runTimeState.Contains(k.Name + "." + f.Name)) yield return f;
         }
 
         public static void Wire(object target, int depth)
