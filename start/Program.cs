@@ -66,7 +66,7 @@ namespace Start
             shown = now;
         }
 
-        /// <summary>Calls a public method of the scene's object of that type, as a wired button or event would: "call Type.Method [arguments]"; an item or a build is given by its ID; what the method throws is printed.</summary>
+        /// <summary>Calls a public method of the scene's object of that type, as a wired button or event would: "call Type.Method [arguments]"; an item is given by its ID, a build by its index in the build list; what the method throws is printed.</summary>
         static string Call(string target, string[] arguments)
         {
             string[] parts = target.Split('.');
