@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
@@ -19,6 +19,14 @@ namespace UnityEngine.UI
                     if (g.enabled && !g.interactable) return false;
             return true;
         }
+
+        // A press on the control is taken here, so it doesn't go up to a parent's handler; a left press selects it.
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) EventSystem.current?.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler
