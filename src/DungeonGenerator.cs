@@ -305,6 +305,7 @@ public class DungeonGenerator : MonoBehaviour
         }
 
         DungeonMonsterManager.instance.SpawnNpcs();
+        DungeonMonsterManager.instance.GenerateInitialMonsters();
 
         // The graph is rescanned after everything is placed so pathfinding sees the new level; the
         // player is only enabled after that.

@@ -63,6 +63,7 @@ public class DungeonMonsterManager : MonoBehaviour
         if(timer_checkForAnotherEnemy < 0)
         {
             timer_checkForAnotherEnemy = 30;
+            if (enemiesInDungeon.Count < maxEnemies) GenerateMonster();
         }
 
         timer_forElite -= Time.deltaTime;

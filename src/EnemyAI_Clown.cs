@@ -260,6 +260,7 @@ public class EnemyAI_Clown : MonoBehaviour
             sfx_Horn.Play();
             sfx_InActivity.Stop();
             PlayerHealth.instance.AddMoney(-2);
+            DialogueManager.instance.DisableDialogue();
             Cursor.visible = false;
             Cursor.lockState = CursorLockMode.Locked;
         }

@@ -429,6 +429,7 @@ public class EnemyAI_Pink : MonoBehaviour
             _cooldownAttack = Random.Range(180, 300);
             // The value passed is −2.
             Flashlight.instance.RmoveBattery(-2);
+            DialogueManager.instance.DisableDialogue();
             Cursor.visible = false;
             Cursor.lockState = CursorLockMode.Locked;
             PlayerInteract.instance.SetCameraZoom(1f, 2f);

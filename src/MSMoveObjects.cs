@@ -5,13 +5,13 @@ public class MSMoveObjects : MonoBehaviour
 {
     public static MSMoveObjects instance;
 
-    public GameObject tempObject;
+    [HideInInspector] public GameObject tempObject;
     public GameObject placeBubble;
 
     public float pickupDistance = 3f;
     public float holdDistance = 1.5f;
     public float followSpeed = 12f;
-    public float dropDistance = 4f;
+    public float snapDistance = 4f;
     public LayerMask dragMask = ~0;
 
     Rigidbody tempRb;
@@ -43,13 +43,8 @@ public class MSMoveObjects : MonoBehaviour
 
         Transform cam = Camera.main.transform;
         Vector3 holdPos = cam.position + cam.forward * holdDistance;
-        if (Vector3.Distance(tempObject.transform.position, holdPos) > dropDistance)
-        {
-            DropObject();
-            return;
-        }
-
-        Vector3 newPos = Vector3.Lerp(tempObject.transform.position, holdPos, Time.deltaTime * followSpeed);
+        // A held object goes along when the player is moved (a new level, a portal).
+        Vector3 newPos = Vector3.Distance(tempObject.transform.position, holdPos) > snapDistance ? holdPos : Vector3.Lerp(tempObject.transform.position, holdPos, Time.deltaTime * followSpeed);
         if (tempRb != null) tempRb.velocity = Vector3.zero;
         tempObject.transform.position = newPos;
     }

@@ -14,7 +14,7 @@ namespace Start
         /// 'K' computer, 'R' disk pipe, 'H' phone, 'T' trash, 'X' spikes; anything else is no floor.</summary>
         const string Codes = "#DSGEBCFPOKRHTX";
         static Color Code(char c) => new Color(Codes.IndexOf(c) / 20f, 1, 1);
-        /// <summary>The house scripts take layer 9 (the island's Interact layer) for the player.</summary>
+        /// <summary>The house scripts take layer 9 for the player; the house's props are on a layer of their own.</summary>
         const int PlayerLayer = 1 << 9;
         static GameObject[] monsters;
 
@@ -48,7 +48,7 @@ namespace Start
             cam.transform.localPosition = new Vector3(0, 0.7f, 0);
             var interact = cam.GetComponent<PlayerInteract>();
             interact.distanceToSee = 3;
-            interact.interactableLayer = LayerMask.GetMask("Interact");
+            interact.interactableLayer = LayerMask.GetMask("HouseInteract");
             var seeView = new GameObject("SeeEnemyView", typeof(BoxCollider), typeof(PlayerSeeEnemyView));
             seeView.transform.SetParent(cam.transform, false);
             (seeView.GetComponent<BoxCollider>().isTrigger, seeView.GetComponent<BoxCollider>().center, seeView.GetComponent<BoxCollider>().size) = (true, new Vector3(0, 0, 7), new Vector3(6, 4, 15));
@@ -66,12 +66,14 @@ namespace Start
             mental.soundSprites = Enumerable.Range(0, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
             mental.mixer_Normal = new AudioMixerGroup();
             mental.mixer_Blind = new AudioMixerGroup();
+            mental.madSoundSpawnpoints = new[] { new Vector3(3, 1, 0), new Vector3(-3, 1, 0), new Vector3(0, 1, -3) }.Select(p => { var point = Child<Transform>(player.transform, "MadSoundSpawnpoint"); point.localPosition = p; return point; }).ToArray();
+            mental.madSoundPrefab = Sounds(Content.Prefab("MadSound").transform);
             player.GetComponent<PlayerHealth>().heartPrefab = Prefab<UI_Heart>("Heart");
 
             roots.Get<DungeonEvolver>().perksActive = new int[19];
             roots.Get<DungeonMonsterManager>().curveMaxEnemies = AnimationCurve.Linear(0, 1, 1000, 3);
             monsters = monsters ?? Monsters();
-            (roots.Get<DungeonMonsterManager>().npc_Clown, roots.Get<DungeonMonsterManager>().enemyPrefabs) = (monsters[0], monsters.Skip(1).ToArray());
+            (roots.Get<DungeonMonsterManager>().npc_Clown, roots.Get<DungeonMonsterManager>().enemyPrefabs) = (monsters[4], monsters.Take(5).ToArray());
             var states = roots.Get<PlayerStates>();
             states.playerStatesOnList = new int[4];
             states.playerStateInfos = Enumerable.Range(0, 4).Select(i => ScriptableObject.CreateInstance<PlayerStateInfo>()).ToArray();
@@ -80,7 +82,9 @@ namespace Start
             var ambience = roots.Get<AmbientSoundsManager>();
             ambience.ambienceSounds = new[] { "Dungeon", "HerNear", "YellowNear" }.Select(n => new GameObject(n, typeof(AudioSource), typeof(AmbienceSound)).GetComponent<AmbienceSound>()).ToArray();
             foreach (AmbienceSound sound in ambience.ambienceSounds) sound.transform.SetParent(ambience.transform, false);
-            roots.Get<HouseManager>().pricePanelPrefab = Prefab<PricePanel>("PricePanel");
+            var price = roots.Get<HouseManager>().pricePanelPrefab = Prefab<PricePanel>("PricePanel");
+            price.selectedButtonGO = Child<UnityEngine.UI.Button>(price, "SelectButton", typeof(RectTransform)).gameObject;
+            price.selectedButtonGO.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(price.ToggleSelected);
 
             var dialogue = roots.Get<DialogueManager>();
             dialogue.dialogueGroup = Ui<RectTransform>("DialogueGroup", dialogue.transform).gameObject;
@@ -91,7 +95,8 @@ namespace Start
             dialogue.keys2Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Keys", dialogue.option2Text.transform.parent));
 
             var items = roots.Get<UI_StartingItemManager>();
-            items.initialItemButton = Prefab<UI_InitialItemButton>("InitialItemButton");
+            items.initialItemButton = Prefab<UI_InitialItemButton>("InitialItemButton", typeof(RectTransform), typeof(UnityEngine.UI.Button));
+            items.initialItemButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(items.initialItemButton.SetCurrentItem);
             items.startingItmeArray.Add(Item(1, "Lantern"));
             items.startingItmeArray.Add(Item(2, "Pills"));
             GameObject lantern = Wiring.Spawn(typeof(Interactable_Item))[0];
@@ -142,7 +147,7 @@ namespace Start
         static T Pickup<T>(string name, params System.Type[] more) where T : Component
         {
             T pickup = Prefab<T>(name, more.Concat(new[] { typeof(BoxCollider), typeof(Interactable) }).ToArray());
-            pickup.gameObject.layer = LayerMask.NameToLayer("Interact");
+            pickup.gameObject.layer = LayerMask.NameToLayer("HouseInteract");
             if (pickup.GetComponent<Interactable_Item>() is Interactable_Item item)
             {
                 item.coll = item.GetComponent<BoxCollider>();
@@ -201,12 +206,14 @@ namespace Start
             pc.GetComponent<BoxCollider>().center = new Vector3(-0.25f, 0, 0);
             pc.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1, 1);
             pc.detectRange = 1.5f;
-            pc.enemyAI_GreenPrefab = monsters[4].GetComponent<EnemyAI_Green>();
+            pc.enemyAI_GreenPrefab = monsters[6].GetComponent<EnemyAI_Green>();
             pc.sfx_Alert = Child<AmbienceSound>(pc, "Alert", typeof(AudioSource));
             pc.floppyDiskButtonPrefab = Prefab<UI_FloppyDisk>("FloppyDiskButton", typeof(RectTransform), typeof(UnityEngine.UI.Button));
             pc.floppyDiskButtonPrefab.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(pc.floppyDiskButtonPrefab.ClickDisk);
             pc.installButton = Child<UnityEngine.UI.Button>(pc, "InstallButton", typeof(RectTransform));
             pc.installButton.onClick.AddListener(pc.InstallButton);
+            pc.tabGroup_Loading = Child<RectTransform>(pc, "LoadingTab").gameObject;
+            Child<UnityEngine.UI.Button>(pc.tabGroup_Loading.transform, "LoadButton", typeof(RectTransform)).onClick.AddListener(() => pc.TryLoading(true));
             var tower = Child<PC_Tower>(pc, "Tower", typeof(BoxCollider), typeof(Interactable));
             tower.gameObject.layer = pc.gameObject.layer;
             tower.transform.localPosition = new Vector3(0.25f, 0, 0);
@@ -295,7 +302,7 @@ namespace Start
 
             var key = Pickup<Interactable_Item>("Key", typeof(ItemPrefab), typeof(Rigidbody));
             key.gameObject.layer = 0;
-            key.coll.isTrigger = true;
+            key.coll.size = Vector3.one * 0.3f;
             key.rb.useGravity = false;
             key.itemInfo = exit.keysItemInfoArray[0];
             key.tag = "Drag";
@@ -332,7 +339,8 @@ namespace Start
             var room = ScriptableObject.CreateInstance<RoomInfo>();
             room.mapHeight = 2;
             room.doorPrefab = door.gameObject;
-            room.possibleMaps = new[] { Map("S#D#GX#", "#######", "DBCFDKR", "#######", "SPEOGHT") };
+            room.possibleMaps = new[] { Map("......#........", "......#........", "......#........", "......#........", "......#........", "....S#D#GX#....", "....#######....", "....DBCFDKR....",
+                "###############", "....SPEOGHT....", "......#........", "......#........", "......#........", "......#........", "......#........") };
             room.terrainArray = Codes.Select(c => new RoomInfo.MapPixel { pixel = Code(c), prefabGround = ground, prefabCeiling = ceiling, prefabWall_Bottom = wall, prefabWall_Mid = wall, prefabWall_Top = wall }).ToArray();
             room.pixelsProps = new[] { ('D', Spot<DoorSpawnpoint>("DoorSpawnpoint")), ('S', Spot<SculptureSpawnpoint>("SculptureSpawnpoint")), ('G', Spot<DiskSpawnpoint>("DiskSpawnpoint")),
                 ('G', Spot<MonsterSpawnpoint>("MonsterSpawnpoint")), ('E', Prop(exit.gameObject)), ('B', Prop(battery.gameObject)), ('C', Prop(chest.gameObject)), ('F', Prop(search.gameObject)),
@@ -353,7 +361,8 @@ namespace Start
                 roomTypes = new[] { new DungeonGenerator.TypesOfRooms { rooms = new[] { new DungeonGenerator.Room { roomInfo = room } } } },
             }).ToArray();
             generator.randomDoorsTextArray = new[] { "Almost there" };
-            generator.dungeonLevels[2].spawnRed = generator.dungeonLevels[2].spawnPink = generator.dungeonLevels[3].spawnGreen = true;
+            generator.dungeonLevels[2].spawnRed = generator.dungeonLevels[2].spawnPink = generator.dungeonLevels[3].spawnGreen = generator.dungeonLevels[1].spawnYellow = true;
+            generator.yellowPrefab = monsters[5];
             generator.herPrefab = Monster<EnemyAI_Her>("Her").gameObject;
             var her = generator.herPrefab.GetComponent<EnemyAI_Her>();
             her.GetComponent<Enemy_HearSound>().onHearSoundEvent.AddListener(her.GoToSoundPos);
@@ -369,11 +378,11 @@ namespace Start
             pink.dialogueInfo = ScriptableObject.CreateInstance<DialogueInfo>();
             var hug = new DialogueInfo.DialogueLine { dialogueLine = "Stay with me.", option1 = "Hug her", option2 = "Pay her", optionKeys2 = 2 };
             hug.onOption1Event.AddListener(() => DialogueManager.instance.NPC_Clown_MoveButton());
-            hug.onOption2Event.AddListener(() => { Object.FindObjectOfType<EnemyAI_Pink>().DontTakeHug(); if (!PlayerMovement.instance.inActivity) DialogueManager.instance.DisableDialogue(); });
+            hug.onOption2Event.AddListener(() => Object.FindObjectOfType<EnemyAI_Pink>().DontTakeHug());
             pink.dialogueInfo.dialogueLines = new[] { hug };
         }
 
-        /// <summary>The clown, then the monsters the manager may spawn: bat, rat, yellow, green, skull, watcher.</summary>
+        /// <summary>The monsters the manager spawns (bat, rat, skull, watcher, clown), then the yellow and the PC's green.</summary>
         static GameObject[] Monsters()
         {
             int solid = LayerMask.GetMask("Solid");
@@ -382,8 +391,9 @@ namespace Start
             (clown.hitLayer, clown.target) = (PlayerLayer | solid, null);
             clown.dialogueInfo = ScriptableObject.CreateInstance<DialogueInfo>();
             var balloon = new DialogueInfo.DialogueLine { dialogueLine = "A balloon for you!", option1 = "Take it", option2 = "Pay him", optionKeys2 = 2 };
-            balloon.onOption1Event.AddListener(() => { Object.FindObjectOfType<EnemyAI_Clown>().TakeBalloon(); DialogueManager.instance.DisableDialogue(); });
-            balloon.onOption2Event.AddListener(() => { Object.FindObjectOfType<EnemyAI_Clown>().DontTakeBalloon(); if (!PlayerMovement.instance.inActivity) DialogueManager.instance.DisableDialogue(); });
+            balloon.onOption1Event.AddListener(() => Object.FindObjectOfType<EnemyAI_Clown>().TakeBalloon());
+            balloon.onOption1Event.AddListener(() => DialogueManager.instance.DisableDialogue());
+            balloon.onOption2Event.AddListener(() => Object.FindObjectOfType<EnemyAI_Clown>().DontTakeBalloon());
             clown.dialogueInfo.dialogueLines = new[] { balloon };
 
             var bat = Monster<EnemyAI_Bat>("Bat");
@@ -409,7 +419,7 @@ namespace Start
 
             var watcher = Monster<EnemyAI_Watcher>("Watcher");
             (watcher.playerLayer, watcher.onSeePlayerSentences, watcher.destroyParticles) = (PlayerLayer, new[] { "I see you" }, Content.Prefab("Smoke"));
-            return new[] { clown.gameObject, bat.gameObject, rat.gameObject, yellow.gameObject, green.gameObject, skull.gameObject, watcher.gameObject };
+            return new[] { bat.gameObject, rat.gameObject, skull.gameObject, watcher.gameObject, clown.gameObject, yellow.gameObject, green.gameObject };
         }
     }
 }

@@ -274,11 +274,11 @@ namespace Game.Tests
             Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
         }
 
-        /// <summary>A monster from the manager's list, placed in the second room's clear row after its Start has picked its own spot.</summary>
+        /// <summary>A monster from the scene's prefabs (the manager's, the yellow, the PC's green), placed in the second room's clear row after its Start has picked its own spot.</summary>
         static T Spawn<T>(float x) where T : Component
         {
             var manager = DungeonMonsterManager.instance;
-            T monster = Object.Instantiate(manager.enemyPrefabs.Append(manager.npc_Clown).Select(p => p.GetComponent<T>()).First(m => m != null), DungeonGenerator.instance.dungeonGroup.transform);
+            T monster = Object.Instantiate(manager.enemyPrefabs.Append(DungeonGenerator.instance.yellowPrefab).Append(Object.FindObjectOfType<PC>().enemyAI_GreenPrefab.gameObject).Select(p => p.GetComponent<T>()).First(m => m != null), DungeonGenerator.instance.dungeonGroup.transform);
             Host.Run(0.05f);
             monster.transform.position = new Vector3(x, 0.5f, 16);
             monster.GetComponent<Rigidbody>().velocity = Vector3.zero;
