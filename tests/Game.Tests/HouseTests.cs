@@ -103,10 +103,19 @@ namespace Game.Tests
             EnterDungeon();
             var dungeon = DungeonGenerator.instance;
             Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 15), new Vector3(15, 0, 15) }, dungeon.roomsSpawned.Select(r => r.transform.position).OrderBy(p => p.x).ThenBy(p => p.z));
-            Assert.All(dungeon.roomsSpawned, r => Assert.Equal(35, r.groundTilesList.Count));
-            Assert.All(dungeon.roomsSpawned, r => Assert.Equal(24 * 2, r.terrainTrans.Cast<Transform>().Count(t => t.name.StartsWith("Wall"))));
+            Assert.All(dungeon.roomsSpawned, r => Assert.Equal(53, r.groundTilesList.Count));
+            Assert.Equal(new[] { 59 * 2, 58 * 2, 59 * 2 }, dungeon.roomsSpawned.OrderBy(r => r.transform.position.x).ThenBy(r => r.transform.position.z).Select(r => r.terrainTrans.Cast<Transform>().Count(t => t.name.StartsWith("Wall"))));
             Assert.Equal(9, dungeon.dungeonDoorsList.Count);
-            Assert.Equal(6, DungeonMonsterManager.instance.monsterSpawnpoints.Count);
+            var monsters = DungeonMonsterManager.instance;
+            Assert.Equal(6, monsters.monsterSpawnpoints.Count);
+            Assert.Single(monsters.enemiesInDungeon);
+            monsters.timer_checkForAnotherEnemy = 0;
+            Host.Run(0.1f);
+            Assert.Single(monsters.enemiesInDungeon);
+            PlayerMental.instance.totalSoundIntensity = 1000;
+            monsters.timer_checkForAnotherEnemy = 0;
+            Host.Run(0.1f);
+            Assert.Equal(2, monsters.enemiesInDungeon.Count);
             Assert.True(PlayerMovement.instance.enabled);
 
             var exit = Object.FindObjectsOfType<Interactable_Exit>().First();
@@ -186,6 +195,7 @@ namespace Game.Tests
             Assert.InRange(Object.FindObjectsOfType<Interactable_PickupBattery>().Length - batteries, 2, 3);
             Assert.False(player.inActivity);
 
+            MSMoveObjects.instance.DropObject();
             Face(Prop<Consumable>().transform);
             Host.Tap(KeyCode.E);
             Input.PressKey(KeyCode.Mouse0);
