@@ -113,6 +113,7 @@ namespace Game.Tests
             Host.Run(0.1f);
             Assert.Single(monsters.enemiesInDungeon);
             PlayerMental.instance.totalSoundIntensity = 1000;
+            Host.Run(0.1f);
             monsters.timer_checkForAnotherEnemy = 0;
             Host.Run(0.1f);
             Assert.Equal(2, monsters.enemiesInDungeon.Count);
