@@ -84,7 +84,7 @@ namespace Game.Tests
             Assert.Equal(UI_GameState.GameState.Management, ui.gameState);
             Assert.Equal("$20", house.totalMoneyText.text);
             PricePanel food = house.pricePanelTrans.GetComponentsInChildren<PricePanel>().Single(p => p.effect == "Food");
-            food.ToggleSelected();
+            Host.Click(food.selectedButtonGO);
             Assert.Equal("$0", house.totalMoneyText.text);
 
             house.GoToSleep();
@@ -334,7 +334,7 @@ namespace Game.Tests
             foreach (UI_FloppyDisk disk in pc.FD_UnusedButtonList.ToList()) Host.Click(disk.gameObject);
             Assert.True(pc.installButton.interactable);
             Host.Click(pc.installButton.gameObject);
-            pc.TryLoading(true);
+            Host.Click(pc.tabGroup_Loading.transform.Find("LoadButton").gameObject);
             Host.Run(10.5f);
             Assert.True(pc.pcIsDone);
             Assert.Equal(10, house.stat_wage);
