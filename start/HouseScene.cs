@@ -101,7 +101,8 @@ namespace Start
             items.startingItmeArray.Add(Item(2, "Pills"));
             GameObject lantern = Wiring.Spawn(typeof(Interactable_Item))[0];
             (lantern.name, lantern.tag, lantern.transform.position) = ("Lantern", "Drag", new Vector3(0, 1.5f, -28.5f));
-            lantern.AddComponent<BoxCollider>();
+            // The things the player carries are small enough not to block the player who holds them.
+            (lantern.GetComponent<Interactable_Item>().coll = lantern.AddComponent<BoxCollider>()).size = Vector3.one * 0.3f;
             lantern.GetComponent<Interactable_Item>().itemInfo = items.startingItmeArray[0];
 
             Dungeon(roots.Get<DungeonGenerator>(), roots.Get<MyPooler.ObjectPooler>());
@@ -293,6 +294,7 @@ namespace Start
             door.GetComponent<Interactable>().onInteractEvent.AddListener(door.TryOpenDoor);
             door.keyQuantitiesPool = new[] { new DungeonDoor.KeyQuantity { keysQuantity = 1 } };
             door.boxColl = door.GetComponent<BoxCollider>();
+            (door.boxColl.center, door.boxColl.size) = (new Vector3(0, 1, 0), new Vector3(1, 2, 1));
 
             var exit = Pickup<Interactable_Exit>("Exit");
             exit.GetComponent<BoxCollider>().isTrigger = true;
@@ -303,7 +305,6 @@ namespace Start
             var key = Pickup<Interactable_Item>("Key", typeof(ItemPrefab), typeof(Rigidbody));
             key.gameObject.layer = 0;
             key.coll.size = Vector3.one * 0.3f;
-            key.rb.useGravity = false;
             key.itemInfo = exit.keysItemInfoArray[0];
             key.tag = "Drag";
             pooler.pools.Add(new MyPooler.ObjectPooler.Pool { tag = "ItemPrefab", prefab = key.gameObject, size = 2 });
@@ -330,6 +331,7 @@ namespace Start
             var cotton = Pickup<Interactable_Item>("SoftCotton", typeof(Rigidbody));
             cotton.gameObject.layer = 0;
             cotton.tag = "Drag";
+            cotton.coll.size = Vector3.one * 0.3f;
             cotton.itemInfo = Item(7, "Soft Cotton");
             var use = Child<Consumable>(cotton, "Use");
             use.consumableInfo = ScriptableObject.CreateInstance<ConsumableInfo>();
