@@ -345,7 +345,7 @@ namespace Start
                 "###############", "....SPEOGHT....", "......#........", "......#........", "......#........", "......#........", "......#........") };
             room.terrainArray = Codes.Select(c => new RoomInfo.MapPixel { pixel = Code(c), prefabGround = ground, prefabCeiling = ceiling, prefabWall_Bottom = wall, prefabWall_Mid = wall, prefabWall_Top = wall }).ToArray();
             room.pixelsProps = new[] { ('D', Spot<DoorSpawnpoint>("DoorSpawnpoint")), ('S', Spot<SculptureSpawnpoint>("SculptureSpawnpoint")), ('G', Spot<DiskSpawnpoint>("DiskSpawnpoint")),
-                ('G', Spot<MonsterSpawnpoint>("MonsterSpawnpoint")), ('E', Prop(exit.gameObject)), ('B', Prop(battery.gameObject)), ('C', Prop(chest.gameObject)), ('F', Prop(search.gameObject)),
+                ('G', new RoomInfo.Prop { prefab = Prefab<MonsterSpawnpoint>("MonsterSpawnpoint").gameObject, randomRotation = 0, offset = new Vector3(0, 0.5f, 0) }), ('E', Prop(exit.gameObject)), ('B', Prop(battery.gameObject)), ('C', Prop(chest.gameObject)), ('F', Prop(search.gameObject)),
                 ('P', Prop(pills.gameObject)), ('O', Prop(cotton.gameObject)) }.Concat(HouseJobs(generator))
                 .Select(p => new RoomInfo.MapPixelProp { pixel = Code(p.Item1), probToSpawnInTile = 1, propsArray = new[] { p.Item2 } }).ToArray();
 
