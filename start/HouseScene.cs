@@ -89,8 +89,12 @@ namespace Start
             var dialogue = roots.Get<DialogueManager>();
             dialogue.dialogueGroup = Ui<RectTransform>("DialogueGroup", dialogue.transform).gameObject;
             dialogue.dialogueText = Ui<TextMeshProUGUI>("DialogueText", dialogue.dialogueGroup.transform);
-            dialogue.option1Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Option1", dialogue.dialogueGroup.transform));
-            dialogue.option2Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Option2", dialogue.dialogueGroup.transform));
+            var option1 = Ui<UnityEngine.UI.Button>("Option1", dialogue.dialogueGroup.transform);
+            option1.onClick.AddListener(dialogue.SelectOption1);
+            dialogue.option1Text = Ui<TextMeshProUGUI>("Text", option1.transform);
+            var option2 = Ui<UnityEngine.UI.Button>("Option2", dialogue.dialogueGroup.transform);
+            option2.onClick.AddListener(dialogue.SelectOption2);
+            dialogue.option2Text = Ui<TextMeshProUGUI>("Text", option2.transform);
             dialogue.keys1Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Keys", dialogue.option1Text.transform.parent));
             dialogue.keys2Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Keys", dialogue.option2Text.transform.parent));
 

@@ -266,10 +266,10 @@ namespace Game.Tests
             Meets(watcher, 0.2f, w => w == null && said.text == "I see you");
 
             health.money = 0;
-            Meets(Spawn<EnemyAI_Clown>(2), 3, () => dialogue.dialogueGroup.activeSelf && dialogue.option1Text.text == "Take it" && player.inActivity);
-            dialogue.SelectOption2();
+            Meets(Spawn<EnemyAI_Clown>(2), 3, () => dialogue.dialogueGroup.activeSelf && dialogue.option1Text.text == "Take it" && player.inActivity, false);
+            Host.Click("Option2");
             Assert.True(player.inActivity && dialogue.dialogueGroup.activeSelf);
-            dialogue.SelectOption1();
+            Host.Click("Option1");
             Assert.False(player.inActivity || dialogue.dialogueGroup.activeSelf);
 
             var pink = Object.FindObjectOfType<EnemyAI_Pink>();
@@ -277,7 +277,7 @@ namespace Game.Tests
             pink.transform.position = new Vector3(2, 0.5f, 16);
             Meets(pink, 3, p => p.state == EnemyAI_Pink.State.Hugging && dialogue.dialogueText.text == "Stay with me." && player.inActivity, false);
             Assert.Equal("2", dialogue.keys2Text.text);
-            for (int i = 0; i < 5; i++) dialogue.SelectOption1();
+            for (int i = 0; i < 5; i++) Host.Click("Option1");
             Assert.False(dialogue.dialogueGroup.activeSelf);
             Assert.Equal(EnemyAI_Pink.State.Move, pink.state);
             JumpScareManager.instance.SetMainMenu();
