@@ -5,7 +5,7 @@ public class MSMoveObjects : MonoBehaviour
 {
     public static MSMoveObjects instance;
 
-    [HideInInspector] public GameObject tempObject;
+    public GameObject tempObject;
     public GameObject placeBubble;
 
     public float pickupDistance = 3f;
