@@ -83,7 +83,7 @@ namespace Game.Tests
             Assert.Equal(UI_GameState.GameState.Management, ui.gameState);
             Assert.Equal("$20", house.totalMoneyText.text);
             PricePanel food = house.pricePanelTrans.GetComponentsInChildren<PricePanel>().Single(p => p.effect == "Food");
-            food.ToggleSelected();
+            Host.Click(food.selectedButtonGO);
             Assert.Equal("$0", house.totalMoneyText.text);
 
             house.GoToSleep();
@@ -101,10 +101,20 @@ namespace Game.Tests
             EnterDungeon();
             var dungeon = DungeonGenerator.instance;
             Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 15), new Vector3(15, 0, 15) }, dungeon.roomsSpawned.Select(r => r.transform.position).OrderBy(p => p.x).ThenBy(p => p.z));
-            Assert.All(dungeon.roomsSpawned, r => Assert.Equal(35, r.groundTilesList.Count));
-            Assert.All(dungeon.roomsSpawned, r => Assert.Equal(24 * 2, r.terrainTrans.Cast<Transform>().Count(t => t.name.StartsWith("Wall"))));
+            Assert.All(dungeon.roomsSpawned, r => Assert.Equal(53, r.groundTilesList.Count));
+            Assert.Equal(new[] { 59 * 2, 58 * 2, 59 * 2 }, dungeon.roomsSpawned.OrderBy(r => r.transform.position.x).ThenBy(r => r.transform.position.z).Select(r => r.terrainTrans.Cast<Transform>().Count(t => t.name.StartsWith("Wall"))));
             Assert.Equal(9, dungeon.dungeonDoorsList.Count);
-            Assert.Equal(6, DungeonMonsterManager.instance.monsterSpawnpoints.Count);
+            var monsters = DungeonMonsterManager.instance;
+            Assert.Equal(6, monsters.monsterSpawnpoints.Count);
+            Assert.Single(monsters.enemiesInDungeon);
+            monsters.timer_checkForAnotherEnemy = 0;
+            Host.Run(0.1f);
+            Assert.Single(monsters.enemiesInDungeon);
+            PlayerMental.instance.totalSoundIntensity = 1000;
+            Host.Run(0.1f);
+            monsters.timer_checkForAnotherEnemy = 0;
+            Host.Run(0.1f);
+            Assert.Equal(2, monsters.enemiesInDungeon.Count);
             Assert.True(PlayerMovement.instance.enabled);
 
             var exit = Object.FindObjectsOfType<Interactable_Exit>().First();
@@ -184,6 +194,7 @@ namespace Game.Tests
             Assert.InRange(Object.FindObjectsOfType<Interactable_PickupBattery>().Length - batteries, 2, 3);
             Assert.False(player.inActivity);
 
+            MSMoveObjects.instance.DropObject();
             Face(Prop<Consumable>().transform);
             Host.Tap(KeyCode.E);
             Input.PressKey(KeyCode.Mouse0);
@@ -253,10 +264,10 @@ namespace Game.Tests
             Meets(watcher, 0.2f, w => w == null && said.text == "I see you");
 
             health.money = 0;
-            Meets(Spawn<EnemyAI_Clown>(2), 3, () => dialogue.dialogueGroup.activeSelf && dialogue.option1Text.text == "Take it" && player.inActivity);
-            dialogue.SelectOption2();
+            Meets(Spawn<EnemyAI_Clown>(2), 3, () => dialogue.dialogueGroup.activeSelf && dialogue.option1Text.text == "Take it" && player.inActivity, false);
+            Host.Click("Option2");
             Assert.True(player.inActivity && dialogue.dialogueGroup.activeSelf);
-            dialogue.SelectOption1();
+            Host.Click("Option1");
             Assert.False(player.inActivity || dialogue.dialogueGroup.activeSelf);
 
             var pink = Object.FindObjectOfType<EnemyAI_Pink>();
@@ -264,7 +275,7 @@ namespace Game.Tests
             pink.transform.position = new Vector3(2, 0.5f, 16);
             Meets(pink, 3, p => p.state == EnemyAI_Pink.State.Hugging && dialogue.dialogueText.text == "Stay with me." && player.inActivity, false);
             Assert.Equal("2", dialogue.keys2Text.text);
-            for (int i = 0; i < 5; i++) dialogue.SelectOption1();
+            for (int i = 0; i < 5; i++) Host.Click("Option1");
             Assert.False(dialogue.dialogueGroup.activeSelf);
             Assert.Equal(EnemyAI_Pink.State.Move, pink.state);
             JumpScareManager.instance.SetMainMenu();
@@ -272,11 +283,11 @@ namespace Game.Tests
             Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
         }
 
-        /// <summary>A monster from the manager's list, placed in the second room's clear row after its Start has picked its own spot.</summary>
+        /// <summary>A monster from the scene's prefabs (the manager's, the yellow, the PC's green), placed in the second room's clear row after its Start has picked its own spot.</summary>
         static T Spawn<T>(float x) where T : Component
         {
             var manager = DungeonMonsterManager.instance;
-            T monster = Object.Instantiate(manager.enemyPrefabs.Append(manager.npc_Clown).Select(p => p.GetComponent<T>()).First(m => m != null), DungeonGenerator.instance.dungeonGroup.transform);
+            T monster = Object.Instantiate(manager.enemyPrefabs.Append(DungeonGenerator.instance.yellowPrefab).Append(Object.FindObjectOfType<PC>().enemyAI_GreenPrefab.gameObject).Select(p => p.GetComponent<T>()).First(m => m != null), DungeonGenerator.instance.dungeonGroup.transform);
             Host.Run(0.05f);
             monster.transform.position = new Vector3(x, 0.5f, 16);
             monster.GetComponent<Rigidbody>().velocity = Vector3.zero;
@@ -321,7 +332,7 @@ namespace Game.Tests
             foreach (UI_FloppyDisk disk in pc.FD_UnusedButtonList.ToList()) Host.Click(disk.gameObject);
             Assert.True(pc.installButton.interactable);
             Host.Click(pc.installButton.gameObject);
-            pc.TryLoading(true);
+            Host.Click(pc.tabGroup_Loading.transform.Find("LoadButton").gameObject);
             Host.Run(10.5f);
             Assert.True(pc.pcIsDone);
             Assert.Equal(10, house.stat_wage);
