@@ -21,7 +21,7 @@ namespace Start
         {
             Common();
             var menu = Wiring.Spawn(typeof(SteamIntegration), typeof(AudioManager2), typeof(LevelManager), typeof(LoadingScreenBG), typeof(MainMenuManager), typeof(UI_SaveFile),
-                typeof(MainMenuTittleBlock), typeof(MainMenuLanguage), typeof(MainMenu));
+                typeof(MainMenuTittleBlock), typeof(MainMenuLanguage), typeof(MainMenu), typeof(GameVersionManager), typeof(GameVersionText));
             var slots = Enumerable.Range(0, SaveSlots).Select(i => Wiring.Spawn(typeof(UI_MiniSaveSlot))[0]).ToList();
             for (int i = 0; i < slots.Count; i++) slots[i].name = "SaveSlot" + (i + 1);
             menu.Get<MainMenuManager>().miniSaveSlots = slots.Select(s => s.GetComponent<UI_MiniSaveSlot>()).ToArray();
@@ -35,7 +35,28 @@ namespace Start
                 button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(button.SetLanguage);
                 return button;
             }).ToArray();
+            // The slot's copy and delete buttons, the delete alert's confirm and cancel, the house scene and quit.
+            GameObject buttons = menu.Get<MainMenuManager>().gameObject;
+            var saveFile = menu.Get<UI_SaveFile>();
+            saveFile.duplicateGO = Button(buttons, "duplicateGO", saveFile.Action_MakeCopy).gameObject;
+            saveFile.deleteFileGO = Button(buttons, "deleteFileGO", saveFile.Action_ToggleDeleteAlert).gameObject;
+            GameObject alert = menu.Get<MainMenuManager>().deleteAlertGO = GameScene.Under<RectTransform>(buttons).gameObject;
+            alert.name = "DeleteAlert";
+            Button(alert, "DeleteConfirm", saveFile.DeleteThisSlot).onClick.AddListener(() => alert.SetActive(false));
+            Button(alert, "DeleteCancel", () => alert.SetActive(false));
+            Button(buttons, "House", () => menu.Get<MainMenu>().OpenScene(2));
+            var quit = GameScene.Under<UpdateTranslationInStart>(Button(buttons, "Quit", menu.Get<MainMenu>().QuitApplication).gameObject);
+            (quit.prefix, quit.text) = ("MainMenu", quit.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            quit.text.text = "Quit";
             Wiring.Activate();
+        }
+
+        static UnityEngine.UI.Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction action)
+        {
+            var button = GameScene.Under<UnityEngine.UI.Button>(parent);
+            button.name = name;
+            button.onClick.AddListener(action);
+            return button;
         }
 
         public static void BuildGame()
