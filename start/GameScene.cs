@@ -79,6 +79,7 @@ namespace Start
             SetupProgress(objects, player);
             SetupWorld(objects, player);
             SetupAmbience(objects, player);
+            PlayerRecipes();
             objects.Get<BuildingManager>().BuildingPartReferences = new List<BuildingPart>(Builds.Parts);
             objects.Get<ItemList>().itemsTypes = GameContent.ItemsTypes;
             var prefabs = Content.Prefabs.Cast<Transform>().ToList();

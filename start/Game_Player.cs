@@ -10,7 +10,7 @@ namespace Start
     /// <summary>Player area (J04-J07): movement and camera, interaction, breaking resources, inventory and status.</summary>
     public static partial class GameScene
     {
-        public const int Axe = 26, Berry = 27, SoilBag = 28, BlockTurner = 29;
+        public const int Axe = 26, Berry = 27, SoilBag = 28, BlockTurner = 29, Hammer = 30, MaterialBrush = 31, PaintBrush = 32, Sponge = 33, JumpPotion = 34, DroolScroll = 35, BeachCompass = 36, ClickerGlove = 53;
         static KeyTip keyTip;
         static UI_Tool toolCard;
         static UI_InvSlot invSlot;
@@ -37,16 +37,39 @@ namespace Start
             return shard;
         }
 
-        /// <summary>An axe (tool 0, two more damage a hit) and a berry (stamina, and faster walking for 3 s).</summary>
+        /// <summary>An axe (tool 0, two more damage a hit), a berry (stamina, and faster walking for 3 s), a potion (a second jump for 30 s),
+        /// a scroll that calls a drool meteorite, a compass to the second biome, and the clicker glove that the hold-click mode gives (faster held clicks).</summary>
         static void PlayerItems()
         {
-            ItemInfo axe = GameContent.Items[Axe], berry = GameContent.Items[Berry];
+            ItemInfo axe = GameContent.Items[Axe], berry = GameContent.Items[Berry], potion = GameContent.Items[JumpPotion], scroll = GameContent.Items[DroolScroll], compass = GameContent.Items[BeachCompass], glove = GameContent.Items[ClickerGlove];
             (axe.itemName, axe.itemType, axe.isTool, axe.toolIndex, axe.efficiency, axe.canEquip) = ("Axe", ItemInfo.ItemType.Tool, true, 0, 2, true);
             (berry.itemName, berry.itemType, berry.canEat, berry.foodStamina, berry.effectID, berry.power, berry.duration) = ("Berry", ItemInfo.ItemType.Consumable, true, 10, 8, 0.5f, 3);
+            (potion.itemName, potion.itemType, potion.isPotion, potion.canEat, potion.effectID, potion.power, potion.duration) = ("Jump Potion", ItemInfo.ItemType.Potion, true, true, 14, 1, 30);
+            (scroll.itemName, scroll.itemType, scroll.canRightClick, compass.itemName, compass.itemType, compass.canRightClick) = ("Drool Scroll", ItemInfo.ItemType.Consumable, true, "Beach Compass", ItemInfo.ItemType.Tool, true);
+            (glove.itemName, glove.itemType, glove.artifactIndex, glove.artifactEfficiency, glove.onlyCanCraftOnce) = ("Clicker Glove", ItemInfo.ItemType.Artifact, 1, 0.3f, true);
+        }
+
+        /// <summary>What the player makes at the workbench besides planks and bricks: the tools, rod and bait, the lamp, the staffs, the potion,
+        /// the scroll and compass, the glove, and the wake-up bell that leads to the ending.</summary>
+        static void PlayerRecipes()
+        {
+            Build_Craft bench = Workbench;
+            if (bench.craftRecipesList.Contains(GameContent.Items[Axe])) return;
+            (int id, int seconds, int wood, int stone)[] recipes = { (Axe, 2, 3, 2), (Hammer, 2, 3, 2), (MaterialBrush, 2, 2, 1), (PaintBrush, 2, 2, 1), (Sponge, 2, 1, 1), (SoilBag, 1, 0, 2),
+                (BlockTurner, 1, 2, 0), (262, 2, 4, 0), (263, 1, 1, 0), (265, 3, 2, 4), (Creatures.Wand, 3, 4, 4), (Creatures.BombStaff, 3, 4, 8), (Creatures.SummonStaff, 3, 4, 8),
+                (Creatures.SeedStaff, 3, 8, 4), (Creatures.TeleportStaff, 3, 6, 6), (Creatures.BeetleStaff, 3, 6, 6), (JumpPotion, 2, 2, 0), (DroolScroll, 2, 2, 2), (BeachCompass, 2, 4, 4),
+                (ClickerGlove, 3, 5, 5), (299, 10, 30, 30) };
+            bench.craftRecipesList = bench.craftRecipesList.Concat(recipes.Select(r =>
+            {
+                ItemInfo item = GameContent.Items[r.id];
+                item.secondsToCraft = r.seconds;
+                item.itemMaterialList = new[] { (1, r.wood), (2, r.stone) }.Where(m => m.Item2 > 0).Select(m => new ItemInfo.ItemMaterial { itemInfo = GameContent.Items[m.Item1], quantityNeeded = m.Item2 }).ToArray();
+                return item;
+            })).ToArray();
         }
 
         /// <summary>Island blocks answer the look ray; a soil bag (hand tool 5) turns a block into the other material of
-        /// its type and a block turner (hand tool 6) turns it by 45 degrees, one item a use, chosen on the hotbar. Made once.</summary>
+        /// its type and a block turner (hand tool 6) turns it by 45 degrees, one item a use, chosen on the hotbar; the items' events. Made once.</summary>
         static Block PlayerBlockTools()
         {
             if (soilBlock != null) return soilBlock;
@@ -59,14 +82,24 @@ namespace Start
             soil.GetComponent<MeshRenderer>().sharedMaterial = soil.mat = new Material((Shader)null) { name = "Soil" };
             soil.soilMaterials = new[] { new Block.SoilMaterial { itemInfo = GameContent.Items[2] } };
             GameContent.Archipelago.islands[0].biomeInfo.blockTypes = new[] { new BiomeInfo.BlockType { blockTypeIndex = 0, blockMaterials = new[] { 0, 1 } } };
-            ItemInfo soilBag = GameContent.Items[SoilBag], turner = GameContent.Items[BlockTurner];
-            (soilBag.itemName, turner.itemName) = ("Soil Bag", "Block Turner");
-            foreach ((ItemInfo item, int tool) in new[] { (soilBag, 5), (turner, 6) })
+            // The builds' hand tools: a hammer dismantles (0), brushes change material (1) and colour (2), a sponge removes colour (3).
+            var handTools = new[] { (Hammer, "Hammer", 0), (MaterialBrush, "Material Brush", 1), (PaintBrush, "Paint Brush", 2), (Sponge, "Sponge", 3), (SoilBag, "Soil Bag", 5), (BlockTurner, "Block Turner", 6) };
+            foreach ((int id, string name, int tool) in handTools)
             {
-                (item.itemType, item.canEquip) = (ItemInfo.ItemType.Tool, true);
+                ItemInfo item = GameContent.Items[id];
+                (item.name, item.itemName, item.itemType, item.canEquip) = (name, name, ItemInfo.ItemType.Tool, true);
                 item.onHotbarSelectEvent.AddListener(() => item.SetupHandTool(tool));
                 item.onHotbarDeselectEvent.AddListener(() => item.ResetHandTool(tool));
             }
+            foreach ((ItemInfo brush, UnityEngine.Events.UnityAction menu) in new (ItemInfo, UnityEngine.Events.UnityAction)[] { (GameContent.Items[MaterialBrush], GameContent.Items[MaterialBrush].OpenMaterialMenu), (GameContent.Items[PaintBrush], GameContent.Items[PaintBrush].OpenColorsMenu) })
+            {
+                brush.canRightClick = true;
+                brush.onRightClickEvent.AddListener(menu);
+            }
+            ItemInfo scroll = GameContent.Items[DroolScroll], compass = GameContent.Items[BeachCompass], glove = GameContent.Items[ClickerGlove];
+            scroll.onRightClickEvent.AddListener(scroll.Scroll_Drool);
+            compass.onRightClickEvent.AddListener(() => compass.MoveToBiomeRandomPos(1));
+            glove.onPickupEvent.AddListener(glove.ActivateArtifact);
             // The backpack and build icons, which the inventory and build menu keys need, come out with the first pickup.
             foreach (ItemInfo item in GameContent.Items) item.onPickupEvent.AddListener(() => InvAlertNewItem.instance.ToggleBackpack(true));
             return soilBlock = soil;
@@ -82,6 +115,7 @@ namespace Start
             var stone = new TresureChest.ItemDrop { itemInfo = GameContent.Items[2] };
             chest.biomeGroups = new[] { new TresureChest.GroupBiome { biomeName = "Meadow", health = 10, itemPool = new[] { new TresureChest.ItemDropGroup { quantityToSpawn = new Vector2(2, 2), itemPool = new[] { stone } } } } };
             isle.tresureChest = chest.GetComponent<PropConfig>();
+            isle.tresureChest.checkNearPropsLayer = GameContent.NearPropsLayer;
             var barrel = Content.Prefab("BarrelInSea", typeof(SphereCollider), typeof(Interactable), typeof(BarrelInSea)).GetComponent<BarrelInSea>();
             isle.partGenerator.seaBarrelGO = barrel.gameObject;
             foreach ((Component loot, UnityEngine.Events.UnityAction hit) in new (Component, UnityEngine.Events.UnityAction)[] { (chest, chest.DamageChest), (barrel, barrel.BreakJar) })
@@ -103,14 +137,11 @@ namespace Start
             return tool;
         }
 
-        /// <summary>The island's tree is clicked to break it and drops two of its wood.</summary>
+        /// <summary>The island's tree is chopped and drops two of its wood.</summary>
         static void PlayerTree()
         {
             TakeOutResource tree = Content.BiomeBlocks[0].propToSpawn.SelectMany(prop => prop.itemPrefabs).First(prop => prop.propName == "Tree");
-            if (tree.GetComponent<Interactable>() != null) return;
-            var use = tree.gameObject.AddComponent<Interactable>();
-            (use.interactHint, use.keyInteract, use.keyInteract2) = ("Chop", "Click", "");
-            use.onInteractEvent.AddListener(tree.TryTakeOut);
+            tree.GetComponent<Interactable>().interactHint = "Chop";
             tree.itemPoolGroups[0].quantityToSpawn = new Vector2(2, 2);
             // Drops land on the ground, where the player's reach picks them up.
             int coin = LayerMask.NameToLayer("Coin");
@@ -159,14 +190,22 @@ namespace Start
             interact.keyTipsParent = Under<VerticalLayoutGroup>(interact.gameObject).transform;
             interact.keyImageList = player.GetComponent<CharacterInput>().actionsList.Select(a => a.actionName).Append("ClickMouseWheel")
                 .Select(name => new InteractManager.KeyInfo { keyInteractionName = name, keyIcon = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) }).ToArray();
+            // The HUD (credits, hotbar, task) on the game canvas that the hide-UI key turns off.
+            var hud = Wiring.SpawnOne("GameCanvas", typeof(Canvas));
+            (objects.Get<NoUIMode>().canvasToToggle, objects.Get<NoUIMode>().gameCanvasGO) = (hud.GetComponent<Canvas>(), hud);
             var garden = player.GetComponent<PlayerGarden>();
+            garden.creditsGroupGO = PlayerPanel(hud.transform, "Credits");
+            garden.cellsText = Under<TextMeshProUGUI>(garden.creditsGroupGO);
+            garden.cellsText.name = "cellsText";
+            objects.Get<TasksManager>().taskText = Under<TextMeshProUGUI>(hud);
+            objects.Get<TasksManager>().taskText.name = "taskText";
             garden.canvasDamage = creditsText ??= PlayerUiPrefab<CanvasDamage>("CanvasDamage");
             garden.crystalShard = crystalShard ??= CrystalShardPrefab();
             var inventory = objects.Get<InventoryManager>();
             inventory.toolIndex = -1;
             PlayerItems();
             objects.Get<ArchipelagoManager>().blocksList = new[] { Content.BiomeBlocks[0], PlayerBlockTools() };
-            inventory.hotbarGO = PlayerPanel(inventory, "Hotbar");
+            inventory.hotbarGO = PlayerPanel(hud.transform, "Hotbar");
             inventory.hotbarHorizontalGroup = Under<HorizontalLayoutGroup>(inventory.hotbarGO);
             var tools = objects.Get<ToolsManager>();
             tools.toolsParent = inventory.hotbarHorizontalGroup.transform;
@@ -182,8 +221,14 @@ namespace Start
                 return category;
             }).ToArray();
             inventory.selectedItemDescText = Under<TextMeshProUGUI>(Under<VerticalLayoutGroup>(inventory.gameObject).gameObject);
-            inventory.actionButton_Equip = PlayerButton(inventory.gameObject, "Equip", inventory.ActionButton_Equip);
-            inventory.actionButton_Eat = PlayerButton(inventory.gameObject, "Eat", inventory.ActionButton_Eat);
+            // The selected item's panel, its description with the Eat and Equip buttons: shown when an item is selected, hidden when none is.
+            var tooltip = objects.Get<UI_Tooltip_Item>();
+            tooltip.selectedItemDescText = Under<TextMeshProUGUI>(tooltip.gameObject);
+            inventory.selectedItemGO = tooltip.selectedItemDescText.gameObject;
+            inventory.selectedItemGO.name = "SelectedItem";
+            inventory.selectedItemGO.SetActive(false);
+            inventory.actionButton_Equip = PlayerButton(inventory.selectedItemGO, "Equip", inventory.ActionButton_Equip);
+            inventory.actionButton_Eat = PlayerButton(inventory.selectedItemGO, "Eat", inventory.ActionButton_Eat);
             var status = objects.Get<StatusManager>();
             status.statusTimerPrefab = statusTimer ??= PlayerUiPrefab<StatusTimer>("StatusTimer");
             for (int i = 0; i < status.statusList.Length; i++) status.statusList[i].statusIndex = i;
