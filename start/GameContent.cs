@@ -71,14 +71,21 @@ namespace Start
         /// <summary>A tree: a prop that drops wood when broken.</summary>
         public static TakeOutResource Tree => Resource("Tree", "Tree", Items[1]);
 
-        /// <summary>A prop that the player breaks for the given item.</summary>
+        /// <summary>Props grow clear of other props and of builds.</summary>
+        public static LayerMask NearPropsLayer => LayerMask.GetMask("PropTrigger", "Build");
+
+        /// <summary>A prop that the player clicks to break for the given item.</summary>
         public static TakeOutResource Resource(string prefabName, string propName, ItemInfo drop)
         {
-            var prop = Content.Prefab(prefabName, typeof(BoxCollider), typeof(PropConfig), typeof(DoSimpleTween), typeof(MatTintColorMesh), typeof(TakeOutResource)).GetComponent<TakeOutResource>();
+            var prop = Content.Prefab(prefabName, typeof(BoxCollider), typeof(PropConfig), typeof(DoSimpleTween), typeof(MatTintColorMesh), typeof(Interactable), typeof(TakeOutResource)).GetComponent<TakeOutResource>();
             prop.gameObject.layer = LayerMask.NameToLayer("Interact");
+            var use = prop.GetComponent<Interactable>();
+            (use.interactHint, use.keyInteract, use.keyInteract2) = ("Break", "Click", "");
+            use.onInteractEvent.AddListener(prop.TryTakeOut);
             prop.propName = propName;
             prop.itemPoolGroups = new[] { new TakeOutResource.ItemDropGroup { itemPool = new[] { new TakeOutResource.ItemDrop { itemInfo = drop } } } };
             prop.propConfig = prop.GetComponent<PropConfig>();
+            prop.propConfig.checkNearPropsLayer = NearPropsLayer;
             prop.doSimpleTween = prop.GetComponent<DoSimpleTween>();
             prop.matTintColorMesh = prop.GetComponent<MatTintColorMesh>();
             Wiring.WireTree(prop.gameObject);
@@ -106,6 +113,7 @@ namespace Start
                     part.blocksArray_Base = new[] { new IslePartInfo.BlockGroup { blockGroupPrefabs = new[] { template } } };
                     part.blockTypes_Base = part.blockTypes_Extra = part.blockTypes_Sand = new[] { new IslePartInfo.BlockTypeIndex { blockTypeIndex = 0 } };
                     part.heightToBeSand = -100;
+                    part.baseHeight = -1; // the surface at y 1, a jump above the shallow sea that the bottles float in
                     part.probMoreHeightBaseBlock = 0;
 
                     var biome = ScriptableObject.CreateInstance<BiomeInfo>();

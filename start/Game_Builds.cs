@@ -348,8 +348,8 @@ namespace Start
 
         static partial void SetupBuilds(List<GameObject> objects, GameObject player)
         {
+            _ = Workbench; // build index 0, the one the first task asks to place
             _ = Floor;
-            _ = Workbench;
             _ = Fuser;
             _ = CelestialView;
             _ = Research;

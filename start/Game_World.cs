@@ -50,6 +50,7 @@ namespace Start
         static MineLadderExit LadderExit(string name, System.Func<MineLadderExit, UnityEngine.Events.UnityAction> exit)
         {
             var ladder = Content.Prefab(name, typeof(BoxCollider), typeof(SpriteRenderer), typeof(Interactable), typeof(MineLadderExit)).GetComponent<MineLadderExit>();
+            ladder.gameObject.layer = LayerMask.NameToLayer("Interact");
             (ladder.boxCollider, ladder.ladderSprite) = (ladder.GetComponent<BoxCollider>(), ladder.GetComponent<SpriteRenderer>());
             ladder.GetComponent<Interactable>().onInteractEvent.AddListener(exit(ladder));
             Wiring.WireTree(ladder.gameObject);
@@ -108,6 +109,7 @@ namespace Start
             Part<LadderExitPoint>(room.transform, "ExitPoint", new Vector3(0, 2, 0));
             room.mineLadderExit = LadderExit("MineLadderExit", _ => () => MineManager.instance.ExitTheMine());
             var ladder = Content.Prefab("MineLadder", typeof(BoxCollider), typeof(Interactable), typeof(MineLadder)).GetComponent<MineLadder>();
+            ladder.gameObject.layer = LayerMask.NameToLayer("Interact");
             ladder.GetComponent<Interactable>().onInteractEvent.AddListener(ladder.GoToNextFloor);
             room.mineLadder = ladder;
             room.signFloor = Content.Prefab("MineSignFloor", typeof(PropConfig), typeof(MineSignFloor)).GetComponent<MineSignFloor>();
@@ -141,6 +143,9 @@ namespace Start
                 info.wallsDecorationToSpawn = new[] { new MineRoomInfo.Prop { itemPrefab = Content.Prefab(name + "Crystal", typeof(PropConfig)) } };
                 return new CaveManager.CaveBiome { caveBiomeName = name, caveRoomInfo = info, caveDesigns = new[] { cave } };
             }).ToArray();
+            GardenItem mineEntrance = Builds.Make("MineEntrance", Builds.Cost((2, 5)));
+            mineEntrance.interactable.interactHint = "Enter the mine";
+            mineEntrance.interactable.onInteractEvent.AddListener(() => MineManager.instance.ToggleMenu(true));
             GardenItem caveEntrance = Builds.Make("CaveEntrance", null, typeof(Build_CaveEntrance));
             caveEntrance.interactable.onInteractEvent.AddListener(caveEntrance.GetComponent<Build_CaveEntrance>().EnterCave);
             Wiring.WireTree(caveEntrance.gameObject);
@@ -174,6 +179,8 @@ namespace Start
             water.transform.localScale = new Vector3(2000, 1, 2000);
             var waterCollider = water.GetComponent<BoxCollider>();
             (waterCollider.isTrigger, waterCollider.center) = (true, new Vector3(0, 0.5f, 0));
+            // The shallow sea's floor, under the bottles and barrels that float at y -0.75 beside the island; not Solid, so they still find water there.
+            Part<BoxCollider>(water.transform, "SeaFloor", new Vector3(0, 0.5f, 0)).center = new Vector3(0, -0.5f, 0);
             var fishing = player.GetComponent<PlayerFishingManager>();
             fishing.fishingRodBaitPrefab = fishingRodBait;
             fishing.originalTrans = Part<Transform>(player.transform.Find("CameraPivot"), "RodTip", new Vector3(0, 0.5f, 1));
@@ -181,6 +188,9 @@ namespace Start
             var mine = objects.Get<MineManager>();
             mine.transform.position = new Vector3(0, -200, 0);
             (mine.listOfRooms, mine.checkpointsArray, mine.minefloorButtonPrefab) = (mineRooms, new int[3], mineFloorButton);
+            mine.menuGO = PlayerPanel(mine, "MineMenu", false);
+            mine.floorButtonsParent = Under<UnityEngine.UI.VerticalLayoutGroup>(mine.menuGO).transform;
+            PlayerButton(mine.menuGO, "MineCancel", mine.CancelTravel);
             objects.Get<InventoryManager>().invSlotBackpack = backpackSlot;
             objects.Get<InventoryManager>().toolIndex = -1;
             objects.Get<CaveManager>().caveBiomesList = caveBiomes;
@@ -189,6 +199,7 @@ namespace Start
             (bottles.bottleMemory, bottles.letterList) = (bottle, Enumerable.Range(149, 7).Select(id => GameContent.Items[id]).ToArray());
             bottles.notesGroups = new[] { new BottlesManager.NotesGroup { notesList = bottles.letterList.Take(4).ToArray() }, new BottlesManager.NotesGroup { daysToAppear = 5, notesList = bottles.letterList.Skip(4).ToArray() } };
             objects.Get<SaveDataGarden>().letterInSea = letterInSea;
+            objects.Get<SaveDataGarden>().letterInSeaSpawnpoint = Part<Transform>(objects.Get<SaveDataGarden>().transform, "LetterInSeaSpawnpoint", new Vector3(-15, -0.75f, 0));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Game.Tests
             Assert.Equal(4, island.isleGenerators.Count);
             Assert.True(island.isleGenerators.Take(1).All(part => part.unlocked && part.blocks.Count == 9 && part.transform.position.y == 0));
             Assert.True(island.isleGenerators.Skip(1).All(part => !part.unlocked && part.transform.position.y == -200));
-            Assert.True(FirstPersonControllerPosition().y >= 12);
+            Assert.True(FirstPersonControllerPosition().y >= 1);
 
             int props = island.propsInIslandParent.childCount;
             Host.Run(10f);

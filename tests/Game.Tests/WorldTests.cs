@@ -132,7 +132,7 @@ namespace Game.Tests
 
         static void EnterMine(int button)
         {
-            MineManager.instance.ToggleMenu(true);
+            Place("MineEntrance", PlayerGarden.instance.transform.position + new Vector3(2, 0, 0)).GetComponent<Interactable>().Interact();
             Host.Run(0.1f);
             Host.Click(MineManager.instance.floorButtonsParent.GetChild(button).gameObject);
             Host.Run(2);
