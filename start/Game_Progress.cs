@@ -15,7 +15,7 @@ namespace Start
         static TradePostTradeInfo tradeInfo;
         static UI_MeteoriteFinder meteoriteButton;
         static UI_ItemMaterial itemMaterial;
-        static MeteoriteFinderInfo mineralRain;
+        static MeteoriteFinderInfo[] meteoriteRains;
         static UI_TeleporterTeleportButton teleportButton;
         static GameObject skyRing;
 
@@ -46,14 +46,15 @@ namespace Start
             ProgressButton(tradePost, "TradePostClose", tradePost.CloseMenu);
 
             var finder = objects.Get<UI_MeteoriteFinderManager>();
-            (finder.buttonPrefab, finder.itemMaterialPrefab, finder.infoList) = (meteoriteButton, itemMaterial, new[] { mineralRain });
+            (finder.buttonPrefab, finder.itemMaterialPrefab, finder.infoList) = (meteoriteButton, itemMaterial, meteoriteRains);
 
             var teleports = objects.Get<TeleportPlatformManager>();
             teleports.teleportButtonPrefab = teleportButton;
-            teleports.teleporterParent = TradesParent(teleports);
-            teleports.currTeleportInputField = Under<TMPro.TMP_InputField>(teleports.gameObject);
+            teleports.menuGO = PlayerPanel(teleports, "TeleportMenu", false);
+            teleports.teleporterParent = TradesParent(teleports.menuGO.transform);
+            teleports.currTeleportInputField = Under<TMPro.TMP_InputField>(teleports.menuGO);
             teleports.currTeleportInputField.onEndEdit.AddListener(teleports.SetCustomName);
-            ProgressButton(teleports, "TeleportClose", teleports.CloseMenu);
+            ProgressButton(teleports.menuGO.transform, "TeleportClose", teleports.CloseMenu);
 
             var zones = objects.Get<ZoneManager>();
             zones.zones[0].zoneParts = new PartManager[0];
@@ -67,6 +68,27 @@ namespace Start
             pad.GetComponent<BoxCollider>().isTrigger = true;
             (pad.ToggleBlockStateList, pad.force) = (new[] { block }, 12);
             zones.zones = new[] { zones.zones[0], new ZoneManager.Zone { zoneParent = zone, zoneParts = new PartManager[0] } };
+            // Once on the ledge, a one-time pad raises the block again; falling off the zone puts it back.
+            var oneTime = ProgressPart<ToggleButtonOneTime>(zone.transform, "JumpPadOnce", typeof(Animator), typeof(BoxCollider), typeof(MeshRenderer));
+            oneTime.transform.localPosition = new Vector3(-4, 0, 0);
+            (oneTime.GetComponent<BoxCollider>().isTrigger, oneTime.ToggleBlockStateList, oneTime.force, oneTime.meshRenderer) = (true, new[] { block }, 12, oneTime.GetComponent<MeshRenderer>());
+            oneTime.meshRenderer.sharedMaterial = new Material((Shader)null);
+            var fall = ProgressPart<ToggleButtonIfFall>(zone.transform, "ZoneFall", typeof(BoxCollider));
+            (fall.GetComponent<BoxCollider>().isTrigger, fall.GetComponent<BoxCollider>().size) = (true, new Vector3(30, 20, 30));
+            fall.onExitZoneEvent.AddListener(block.ResetState);
+            Wiring.WireTree(oneTime.gameObject);
+            // Hold-to-buy stations: the checkpoint orb and the wall moves on the island, and travel between the zones.
+            var customization = player.AddComponent<PlayerCustomization>();
+            customization.skillsList = new int[2];
+            ShopStation(zones.zones[0].zoneParent, "Checkpoint Orb", new Vector3(-7, 1, -7), global::Shop.ShopType.Once, 50).onPurchaseEvent.AddListener(customization.Purchase_CheckpointOrb);
+            ShopStation(zones.zones[0].zoneParent, "Wall Slide", new Vector3(7, 1, -7), global::Shop.ShopType.Once, 50).onPurchaseEvent.AddListener(customization.Purchase_WallSlide);
+            ShopStation(zones.zones[0].zoneParent, "Wall Run", new Vector3(7, 1, 7), global::Shop.ShopType.Once, 50).onPurchaseEvent.AddListener(customization.Purchase_WallRun);
+            foreach ((GameObject parent, Vector3 position, UnityEngine.Events.UnityAction travel) in new (GameObject, Vector3, UnityEngine.Events.UnityAction)[] { (zones.zones[0].zoneParent, new Vector3(-7, 1, 7), customization.Purchase_Zone_2), (zone, new Vector3(0, 1, 4), customization.Purchase_Zone_1) })
+            {
+                global::Shop travelShop = ShopStation(parent, "Travel", position, global::Shop.ShopType.SeveralUses, 20);
+                travelShop.onPurchaseEvent.AddListener(travel);
+                travelShop.onActivateEvent.AddListener(travel);
+            }
 
             var shop = objects.Get<UI_CreditShopManager>();
             shop.shopSlotPrefab = shopSlot;
@@ -81,6 +103,19 @@ namespace Start
             ProgressButton(shop, "CreditShopBuy", shop.BuyUpgrade);
             ProgressButton(shop, "CreditShopToggle", shop.ToggleUpgrade);
             ProgressButton(shop, "CreditShopClose", shop.CloseMenu);
+        }
+
+        static global::Shop ShopStation(GameObject zone, string title, Vector3 position, Shop.ShopType type, int price)
+        {
+            var shop = ProgressPart<global::Shop>(zone.transform, "Shop " + title, typeof(BoxCollider), typeof(MeshRenderer), typeof(Interactable));
+            shop.transform.position = position;
+            (shop.shopType, shop.price, shop.purchaseTittle, shop.meshRenderer) = (type, price, title, shop.GetComponent<MeshRenderer>());
+            shop.meshRenderer.sharedMaterial = new Material((Shader)null);
+            var interactable = ProgressInteract(shop.gameObject, () => shop.TryBuy(true));
+            (interactable.interactHint, interactable.keyInteract) = ("Hold to buy", "Interact");
+            interactable.onInteractUpEvent.AddListener(() => shop.TryBuy(false));
+            Wiring.WireTree(shop.gameObject);
+            return shop;
         }
 
         static T ProgressPart<T>(Component parent, string name, params System.Type[] types) where T : Component
@@ -152,15 +187,28 @@ namespace Start
             }
             tradeInfo = ScriptableObject.CreateInstance<TradePostTradeInfo>();
             tradeInfo.itemCanBeTradedList = GameContent.Items.Skip(239).Take(20).ToArray();
-            upgrades = new[] { Upgrade(44, "Monolith discount", 100, 200, 300), Upgrade(48, "Market prices", 50, 100), Upgrade(49, "Sky rings", 200) };
+            // Every upgrade the game reads by index, each unlocked by its bundle.
+            string[] names = { "Creature loot", "More drops", "Credit gain", "Fast crafting", "Collection net", "Click combo", "Critical chance", "Critical damage", "Build discount", "Weaker props",
+                "Richer props", "Extra XP", "Creature drops", "Butterflies", "Longer effects", "Damage", "Walk speed", "Double craft", "Creature spawns", "Fishing", "Fishing credits", "Bugs",
+                "Chlorophyll", "Build range", "Infinite craft", "Craft quantity", "Build in caves", "Cave regrowth", "Island pickup", "Gourmet", "Prop XP", "Sea barrels", "Machine numbers", "Glide",
+                "Double jump", "Dash", "Sand miner", "Market credits", "Passive islands", "Rocks", "Shiny creatures", "Paid meals", "Shiny spread", "Summons" };
+            upgrades = new[] { Upgrade(44, "Monolith discount", 100, 200, 300), Upgrade(48, "Market prices", 50, 100), Upgrade(49, "Sky rings", 200) }
+                .Concat(names.Select((name, i) => Upgrade(i, name, 100, 200, 300))).Append(Upgrade(45, "Ground stop", 100)).Append(Upgrade(46, "Restful meals", 100, 200)).Append(Upgrade(47, "Star luck", 100, 200, 300)).ToArray();
             upgrades[0].onUpdateSkillEvent.AddListener(upgrades[0].Update_MonolithPrice);
+            upgrades.First(u => u.upgradeIndex == 23).onUpdateSkillEvent.AddListener(upgrades[0].Update_Build_UpdateBuildRange);
 
             meteoriteButton = UiPrefab<UI_MeteoriteFinder>("MeteoriteFinderButton");
             itemMaterial = UiPrefab<UI_ItemMaterial>("ItemMaterial");
-            mineralRain = ScriptableObject.CreateInstance<MeteoriteFinderInfo>();
-            mineralRain.name = mineralRain.meteoriteName = "Mineral rain";
-            mineralRain.itemMaterialList = new[] { new MeteoriteFinderInfo.ItemMaterial { itemInfo = GameContent.Items[250], quantityNeeded = 3 }, new MeteoriteFinderInfo.ItemMaterial { itemInfo = GameContent.Items[251], quantityNeeded = 2 } };
-            mineralRain.onActivateEvent.AddListener(mineralRain.Meteorite_Minerals);
+            meteoriteRains = new[] { ("Mineral rain", 250, 251), ("Star rain", 252, 253), ("Drool rain", 254, 255) }.Select(rain =>
+            {
+                var info = ScriptableObject.CreateInstance<MeteoriteFinderInfo>();
+                info.name = info.meteoriteName = rain.Item1;
+                info.itemMaterialList = new[] { new MeteoriteFinderInfo.ItemMaterial { itemInfo = GameContent.Items[rain.Item2], quantityNeeded = 3 }, new MeteoriteFinderInfo.ItemMaterial { itemInfo = GameContent.Items[rain.Item3], quantityNeeded = 2 } };
+                return info;
+            }).ToArray();
+            meteoriteRains[0].onActivateEvent.AddListener(meteoriteRains[0].Meteorite_Minerals);
+            meteoriteRains[1].onActivateEvent.AddListener(meteoriteRains[1].Meteorite_Stars);
+            meteoriteRains[2].onActivateEvent.AddListener(meteoriteRains[2].Meteorite_Drool);
             var finder = Shop<Build_MeteoriteFinder>("MeteoriteFinder", f => f.OpenMenu());
             (finder.gardenItem, finder.doSimpleTween, finder.sfx_BeaconMotor) = (finder.GetComponent<GardenItem>(), finder.GetComponent<DoSimpleTween>(), finder.GetComponent<AudioSource>());
             finder.beaconGO = ProgressPart<Transform>(finder, "Beacon").gameObject;
@@ -193,6 +241,7 @@ namespace Start
             Prop_BiomeExpansion expansion = monolith.biomeExpansion;
             Prop_BuyNextBiome nextBuy = monolith.biomeNextBuy;
             var config = monolith.GetComponent<PropConfig>();
+            config.checkNearPropsLayer = GameContent.NearPropsLayer;
             expansion.biomeEspansionManager = nextBuy.biomeEspansionManager = monolith;
             expansion.propConfig = nextBuy.propConfig = config;
             expansion.ringsMeshList = Enumerable.Range(0, 4).Select(i => ProgressPart<MeshRenderer>(expansion, "Ring" + i)).ToArray();
@@ -234,6 +283,7 @@ namespace Start
             bundle.GetComponent<Rigidbody>().useGravity = false;
             bundle.GetComponent<Rigidbody>().drag = 5;
             (bundle.propConfig, bundle.doSimpleTween) = (bundle.GetComponent<PropConfig>(), bundle.GetComponent<DoSimpleTween>());
+            bundle.propConfig.checkNearPropsLayer = GameContent.NearPropsLayer;
             bundle.interactable = ProgressInteract(bundle.gameObject, bundle.BreakJar);
             bundle.propConfig.onLoadGameEvent.AddListener(bundle.LoadData);
             Wiring.WireTree(bundle.gameObject);
