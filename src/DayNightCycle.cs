@@ -86,7 +86,14 @@ public class DayNightCycle : MonoBehaviour
                 SetWeather(Random.Range(0, weatherList.Length));
         }
 
+        TimeOfDay before = timeOfDay;
         timeOfDay = GetTimeOfDay(time);
+        // The current island's biome hears when night starts and ends (its star rain).
+        if (timeOfDay != before && IslandsManager.instance.currIsleParentGenerator != null)
+        {
+            BiomeInfo biome = IslandsManager.instance.currIsleParentGenerator.biomeInfo;
+            (timeOfDay == TimeOfDay.Night ? biome.onStartNightEvent : biome.onEndNightEvent).Invoke();
+        }
         ApplyLightAndFog();
     }
 

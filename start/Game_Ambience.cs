@@ -14,6 +14,7 @@ namespace Start
         static UI_WeatherType weatherCard;
         static StarFromTheSky[] fallers;
         static GardenItem weatherController, radio, speaker, bed;
+        static bool tasksJoined;
         static readonly string[] soundNames = { "AutoSaveDone", "Build_Bed_GoToBed", "Build_Bed_Sleep", "Build_Bed_Sleep_Bonus", "Build_OpenMenu_CreditShop", "Build_Radio_ChangeSong",
             "Build_WeatherController_ChangeMode", "Cancel", "ChangeHotbarCategory", "Env_StarHitFloor", "Inv_ChangeCategory", "Inv_PreviewItem", "NewTask", "RecordGif_Start", "RecordGif_Stop" };
 
@@ -133,6 +134,13 @@ namespace Start
             return button;
         }
 
+        static Slider OptionSlider(Component pause, string name, float min, float max)
+        {
+            Slider slider = Under<Slider>(pause.gameObject);
+            (slider.name, slider.maxValue, slider.minValue, slider.wholeNumbers) = (name, max, min, true);
+            return slider;
+        }
+
         static GardenItem Bed
         {
             get
@@ -174,6 +182,23 @@ namespace Start
             typeof(AudioManager2).GetField("sounds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(objects.Get<AudioManager2>(), soundNames.Select(name => new Sound { name = name, clip = new AudioClip() }).ToArray());
 
             objects.Get<TasksManager>().taskIndex = -1;
+            if (!tasksJoined)
+            {
+                tasksJoined = true;
+                // Placing the workbench (build index 0) finishes task 1 and brings task 2; the monolith, looked at while task 3 is on, brings task 4.
+                Workbench.gardenItem.onPlacedEvent.AddListener(() => TasksManager.instance.FinishTask(1, 2, 4));
+                Prop_BiomeEspansionManager monolith = GameContent.IsleParent.expansionMonolithGO;
+                var setTask = monolith.gameObject.AddComponent<SetTask>();
+                (setTask.taskIndex, setTask.delay, setTask.biomeExpansion) = (4, 1, monolith.biomeExpansion);
+                monolith.biomeExpansion.interactable.onLookAtEvent.AddListener(setTask.SetATask);
+                // The biomes' night: star rain while it lasts, and a chance of one star.
+                foreach (BiomeInfo biome in GameContent.Archipelago.islands.Select(island => island.biomeInfo))
+                {
+                    biome.onStartNightEvent.AddListener(biome.TryRainOfStars);
+                    biome.onStartNightEvent.AddListener(biome.TrySpawnOneStar);
+                    biome.onEndNightEvent.AddListener(biome.StopRainOfStars);
+                }
+            }
             objects.Get<TasksManager>().tasksList = new[] { "Break a tree", "Place a workbench", "Equip a tool", "Research a recipe", "Expand the island", "Explore the archipelago" }
                 .Select(task => new TasksManager.Task { taskName = task, taskDescription = task }).ToArray();
 
@@ -183,6 +208,7 @@ namespace Start
             wishlist.wishlistGO = Under<VerticalLayoutGroup>(wishlist.gameObject).gameObject;
             wishlist.wishlistGroupGO = Under<VerticalLayoutGroup>(wishlist.wishlistGO).gameObject;
             wishlist.wishlistThanksGO = Under<VerticalLayoutGroup>(wishlist.wishlistGO).gameObject;
+            wishlist.wishlistThanksGO.SetActive(false);
             wishlist.wishlistGO.SetActive(false);
             AmbienceButton(wishlist.wishlistGroupGO, "Wishlist Yes", wishlist.DoWishlistGame);
             AmbienceButton(wishlist.wishlistGroupGO, "Wishlist No", wishlist.DisableWishlistGroup);
@@ -222,6 +248,10 @@ namespace Start
             pause.resolutions = new[] { new PauseUI.ResolutionItem { horizontal = 1920, vertical = 1080 } };
             pause.renderDistInputField = Under<TMPro.TMP_InputField>(pause.gameObject);
             pause.renderDistInputField.textComponent = Under<TMPro.TextMeshProUGUI>(pause.renderDistInputField.gameObject);
+            // The options' ranges: auto-save every 0 (off) to 6 times ten minutes, GIFs at 10-50% scale and 1-10 s long.
+            pause.autoSaveSlider = OptionSlider(pause, "AutoSave", 0, 6);
+            pause.gifScaleSlider = OptionSlider(pause, "GifScale", 10, 50);
+            pause.gifDurationSlider = OptionSlider(pause, "GifDuration", 1, 10);
             pause.settingsCategories = new[] { new PauseUI.SettingsCategory { settingCatName = "General", settingGroup = Under<VerticalLayoutGroup>(pause.gameObject).gameObject } };
         }
     }
