@@ -246,6 +246,13 @@ namespace Start
             var pause = objects.Get<PauseUI>();
             pause.mainCamera = camera;
             pause.resolutions = new[] { new PauseUI.ResolutionItem { horizontal = 1920, vertical = 1080 } };
+            // The pause menu: its main panel's buttons, and the settings and stats panels that go back to it.
+            pause.pauseGroup = PlayerPanel(pause, "PauseGroup", false);
+            (pause.optionsPanel, pause.settingsPanel, pause.statsPanel) = (PlayerPanel(pause.pauseGroup.transform, "OptionsPanel"), PlayerPanel(pause.pauseGroup.transform, "SettingsPanel"), PlayerPanel(pause.pauseGroup.transform, "StatsPanel"));
+            foreach ((string name, UnityEngine.Events.UnityAction action) in new (string, UnityEngine.Events.UnityAction)[] { ("Resume", pause.Resume), ("Settings", pause.GoToSettingsPanel), ("Stats", pause.GoToStatsPanel), ("Save", pause.SaveManually), ("Quit", pause.Quit) })
+                AmbienceButton(pause.optionsPanel, name, action);
+            AmbienceButton(pause.settingsPanel, "SettingsBack", pause.GoToOptionsPanel);
+            AmbienceButton(pause.statsPanel, "StatsBack", pause.GoToOptionsPanel);
             pause.renderDistInputField = Under<TMPro.TMP_InputField>(pause.gameObject);
             pause.renderDistInputField.textComponent = Under<TMPro.TextMeshProUGUI>(pause.renderDistInputField.gameObject);
             // The options' ranges: auto-save every 0 (off) to 6 times ten minutes, GIFs at 10-50% scale and 1-10 s long.
