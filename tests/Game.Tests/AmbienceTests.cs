@@ -107,6 +107,7 @@ namespace Game.Tests
             Host.Run(2f);
             Assert.Equal(144, Application.targetFrameRate);
             Assert.Equal(-1, PauseUI.instance.save_shadows);
+            Assert.Equal((2, 30, 5), (PauseUI.instance.save_AutoSave, PauseUI.instance.save_GifScale, PauseUI.instance.save_GifDuration));
             Assert.Equal("Spanish", I2.Loc.LocalizationManager.CurrentLanguage);
             Assert.Empty(Errors());
         }
@@ -119,6 +120,7 @@ namespace Game.Tests
             Engine.errors.Clear();
             Host.Tap(KeyCode.F1);
             Assert.False(NoUIMode.instance.canvasToToggle.enabled);
+            Assert.False(PlayerGarden.instance.cellsText.gameObject.activeInHierarchy);
             Host.Tap(KeyCode.F1);
             Assert.True(NoUIMode.instance.gameCanvasGO.activeSelf);
 

@@ -53,14 +53,16 @@ namespace Game.Tests
             Assert.Equal("01:02", panel.timeText.text);
             Assert.Equal("1,500", panel.moneyText.text);
 
-            panel.Action_MakeCopy();
+            Assert.True(Host.Click("duplicateGO"));
             Assert.True(File.Exists(Path.Combine(dir, "SaveFile2.es3")));
             Assert.True(MainMenuManager.instance.miniSaveSlots[1].slotIconImage.gameObject.activeSelf);
 
-            panel.Action_ToggleDeleteAlert();
-            panel.DeleteThisSlot();
+            Assert.True(Host.Click("deleteFileGO"));
+            Assert.True(Host.Click("DeleteConfirm"));
             Assert.False(File.Exists(Path.Combine(dir, "SaveFile1.es3")));
             Assert.False(MainMenuManager.instance.miniSaveSlots[0].slotIconImage.gameObject.activeSelf);
+            Assert.False(MainMenuManager.instance.deleteAlertGO.activeSelf);
+            Assert.Equal("Scene_MainMenu", Host.ActiveScene);
         }
 
         [Fact]
