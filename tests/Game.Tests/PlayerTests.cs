@@ -152,8 +152,19 @@ namespace Game.Tests
         {
             var player = Begin();
             Back(player, new Vector3(0, 30, 0), 2.5f);
+            // The axe is made at a workbench (five wood) from three wood and two stone.
+            InventoryManager.instance.AddItemToInv(Item(1), 8);
+            InventoryManager.instance.AddItemToInv(Item(2), 2);
+            Build_Craft bench = Object.Instantiate(GameScene.Workbench, player.transform.position + new Vector3(1, 0, 0), Quaternion.identity);
+            Host.Run(0.1f);
+            bench.gardenItem.PlaceItemToWorld(IslandsManager.instance.currIsleParentGenerator);
+            bench.gardenItem.interactable.Interact();
+            Host.Click(CraftManager.instance.craftRecipeParent.GetComponentsInChildren<UI_CraftRecipe>().First(recipe => recipe.itemInfo.itemID == GameScene.Axe).gameObject);
+            Host.Click("CraftStart");
+            CraftManager.instance.CloseMenu();
+            Host.Run(4f);
+            Assert.Equal((1, 0, 0), (InventoryManager.instance.itemsInInv[GameScene.Axe], InventoryManager.instance.itemsInInv[1], InventoryManager.instance.itemsInInv[2]));
             var tree = InFront(Tree);
-            InventoryManager.instance.AddItemToInv(Item(GameScene.Axe), 1);
             InventoryManager.instance.EquipItemFromScript(Item(GameScene.Axe));
             Host.Run(0.1f);
             Host.Tap(KeyCode.Alpha1);
