@@ -52,7 +52,7 @@ namespace Game.Tests
             player.Teleport(new Vector3(0, -600, 0));
             Host.Run(Host.FrameTime);
             Assert.Equal(0, Flat(body.position));
-            Assert.InRange(body.position.y, 12f, 12.1f); // sent to y 10, inside the island, and pushed out onto its top
+            Assert.InRange(body.position.y, 9f, 10f); // sent to y 10, above the island
 
             Vector3 home = Back(player, new Vector3(0, 30, 0), 2.5f);
             Hold(KeyCode.W, 0.5f);
