@@ -250,6 +250,24 @@ namespace Start
             config.onSaveGameEvent.AddListener(nextBuy.SaveData);
             config.onLoadGameEvent.AddListener(expansion.LoadData);
             config.onLoadGameEvent.AddListener(nextBuy.LoadData);
+            // The biome teleporters (credits for the next biome, travel back to the previous one) learn their island when the monolith
+            // is loaded, so they stand in a group that the load shows; each removes itself where its biome is missing.
+            GameObject travel = ProgressPart<Transform>(monolith, "BiomeTravel").gameObject;
+            travel.SetActive(false);
+            var teleporter = ProgressPart<Prop_BiomeTeleporter>(travel.transform, "BiomeTeleporter", typeof(Animator), typeof(AudioSource));
+            teleporter.transform.localPosition = new Vector3(1.5f, 0, -1.5f);
+            (teleporter.maxPointsToBuyNextBiome, teleporter.biomeEspansionManager, teleporter.propConfig) = (1000, monolith, config);
+            (teleporter.anim, teleporter.sfx_AddPoints) = (teleporter.GetComponent<Animator>(), teleporter.GetComponent<AudioSource>());
+            teleporter.interactable = ProgressInteract(teleporter.gameObject, teleporter.TryTeleport);
+            var back = ProgressPart<Prop_BiomeTeleporterPrevious>(travel.transform, "BiomeTeleporterPrevious");
+            back.transform.localPosition = new Vector3(-1.5f, 0, -1.5f);
+            (back.propConfig, back.biomeExpansion, back.biomeTeleporter) = (config, expansion, teleporter);
+            ProgressInteract(back.gameObject, back.TryTeleport).interactHint = "Travel back";
+            Wiring.WireTree(travel);
+            config.onSaveGameEvent.AddListener(teleporter.SaveData);
+            config.onLoadGameEvent.AddListener(teleporter.LoadData);
+            config.onLoadGameEvent.AddListener(back.LoadData);
+            config.onLoadGameEvent.AddListener(() => travel.SetActive(true));
 
             nextBuy.itemsRequired = new int[4];
             nextBuy.currQuantityLeft = new int[4];
