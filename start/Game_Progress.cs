@@ -187,7 +187,7 @@ namespace Start
             }
             tradeInfo = ScriptableObject.CreateInstance<TradePostTradeInfo>();
             tradeInfo.itemCanBeTradedList = GameContent.Items.Skip(239).Take(20).ToArray();
-            // Every upgrade the game reads by index, each unlocked by its bundle.
+            // Every upgrade the game reads by index; a skill's bundle unlocks it.
             string[] names = { "Creature loot", "More drops", "Credit gain", "Fast crafting", "Collection net", "Click combo", "Critical chance", "Critical damage", "Build discount", "Weaker props",
                 "Richer props", "Extra XP", "Creature drops", "Butterflies", "Longer effects", "Damage", "Walk speed", "Double craft", "Creature spawns", "Fishing", "Fishing credits", "Bugs",
                 "Chlorophyll", "Build range", "Infinite craft", "Craft quantity", "Build in caves", "Cave regrowth", "Island pickup", "Gourmet", "Prop XP", "Sea barrels", "Machine numbers", "Glide",
@@ -305,12 +305,17 @@ namespace Start
             bundle.interactable = ProgressInteract(bundle.gameObject, bundle.BreakJar);
             bundle.propConfig.onLoadGameEvent.AddListener(bundle.LoadData);
             Wiring.WireTree(bundle.gameObject);
-            var bundleInfo = ScriptableObject.CreateInstance<BundleInfo>();
-            bundleInfo.upgradeInfo = upgrades[0];
-            bundleInfo.itemsNeededArray = new BundleInfo.ItemNeeded[0];
+            // A bundle a skill: the monolith discount on the first part, dash and glide, double jump and infinite craft, sea barrels and
+            // machine numbers on the parts that expanding the island opens.
             BiomeInfo meadow = GameContent.Archipelago.islands[0].biomeInfo;
             meadow.bundleGO = bundle;
-            meadow.bundlesArray = new[] { new BiomeInfo.BundleGroup { BundlesList = new[] { bundleInfo } } };
+            meadow.bundlesArray = new[] { new[] { 44 }, new[] { 35, 33 }, new[] { 34, 24 }, new[] { 31, 32 } }.Select(group => new BiomeInfo.BundleGroup { BundlesList = group.Select(index =>
+            {
+                var bundleInfo = ScriptableObject.CreateInstance<BundleInfo>();
+                bundleInfo.upgradeInfo = upgrades.First(u => u.upgradeIndex == index);
+                bundleInfo.itemsNeededArray = new BundleInfo.ItemNeeded[0];
+                return bundleInfo;
+            }).ToArray() }).ToArray();
 
             var core = Builds.Make("IslandCore", null, typeof(ParticleSystem), typeof(MeshRenderer), typeof(Build_IslandCore)).GetComponent<Build_IslandCore>();
             (core.doSimpleTween, core.gardenItem, core.interactable, core.glowParticle, core.mesh) = (core.GetComponent<DoSimpleTween>(), core.GetComponent<GardenItem>(), core.GetComponent<Interactable>(), core.GetComponent<ParticleSystem>(), core.GetComponent<MeshRenderer>());
