@@ -64,6 +64,10 @@ namespace Game.Tests
             Assert.Equal(1, tasks.taskIndex);
             Assert.Equal("<wave>Place a workbench</wave>", tasks.taskText.text);
             Assert.True(GameStats.instance.timeInIsland > 8f);
+
+            Place<Build_Craft>("Workbench");
+            Host.Run(4.5f);
+            Assert.Equal("<wave>Equip a tool</wave>", tasks.taskText.text);
             Assert.Empty(Errors());
         }
 
