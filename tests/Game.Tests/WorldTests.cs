@@ -123,7 +123,7 @@ namespace Game.Tests
             Assert.Equal("Letter 6", UI_NotesManager.instance.noteText.text);
             UI_NotesManager.instance.CloseMenu();
 
-            Object.Instantiate(SaveDataGarden.instance.letterInSea, new Vector3(0, -0.5f, 30), Quaternion.identity).GetComponent<Interactable>().Interact();
+            Object.Instantiate(SaveDataGarden.instance.letterInSea, SaveDataGarden.instance.letterInSeaSpawnpoint.position, Quaternion.identity).GetComponent<Interactable>().Interact();
             Host.Run(0.5f);
             Assert.Equal(1, InventoryManager.instance.itemsInInv[156]);
             Assert.Equal(new[] { note.itemID, 154, 156 }, BottlesManager.instance.notesAlreadyInInv);
