@@ -48,6 +48,10 @@ namespace Game.Tests
             Assert.Equal(1, tasks.taskIndex);
             Assert.Equal("<wave>Place a workbench</wave>", tasks.taskText.text);
             Assert.True(GameStats.instance.timeInIsland > 8f);
+
+            Place<Build_Craft>("Workbench");
+            Host.Run(4.5f);
+            Assert.Equal("<wave>Equip a tool</wave>", tasks.taskText.text);
             Assert.Empty(Engine.errors);
         }
 
@@ -91,6 +95,7 @@ namespace Game.Tests
             Host.Run(2f);
             Assert.Equal(144, Application.targetFrameRate);
             Assert.Equal(-1, PauseUI.instance.save_shadows);
+            Assert.Equal((2, 30, 5), (PauseUI.instance.save_AutoSave, PauseUI.instance.save_GifScale, PauseUI.instance.save_GifDuration));
             Assert.Equal("Spanish", I2.Loc.LocalizationManager.CurrentLanguage);
             Assert.Empty(Engine.errors);
         }
@@ -103,6 +108,7 @@ namespace Game.Tests
             Engine.errors.Clear();
             Host.Tap(KeyCode.F1);
             Assert.False(NoUIMode.instance.canvasToToggle.enabled);
+            Assert.False(PlayerGarden.instance.cellsText.gameObject.activeInHierarchy);
             Host.Tap(KeyCode.F1);
             Assert.True(NoUIMode.instance.gameCanvasGO.activeSelf);
 

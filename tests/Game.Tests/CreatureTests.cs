@@ -209,10 +209,15 @@ namespace Game.Tests
             Host.Run(0.2f);
             Assert.Equal(1, cow.currHealth);
             Shoot(GameScene.Creatures.SummonStaff);
-            Shoot(GameScene.Creatures.SeedStaff);
             Host.Run(0.2f);
             Assert.Contains(isle.creaturesInIsland.GetComponentsInChildren<EnemyHealth>(), c => c != cow && Vector3.Distance(c.transform.position, feet) < 1);
-            Assert.Contains(isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>(), p => Vector3.Distance(p.transform.position, feet) < 1);
+            // A prop grows clear of the player, so the seed is shot a few steps ahead.
+            CameraController.instance.currentAngleX = 30;
+            CameraController.instance.AddCameraPitch(0);
+            var grown = isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>();
+            Shoot(GameScene.Creatures.SeedStaff);
+            Host.Run(0.2f);
+            Assert.Contains(isle.propsInIslandParent.GetComponentsInChildren<TakeOutResource>().Except(grown), p => Vector3.Distance(p.transform.position, feet) < 4);
             Shoot(GameScene.Creatures.BeetleStaff);
             Host.Run(0.3f);
             PetAI_SandBeattle beetle = Object.FindObjectOfType<PetAI_SandBeattle>();
