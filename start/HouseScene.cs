@@ -98,6 +98,12 @@ namespace Start
             dialogue.keys1Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Keys", dialogue.option1Text.transform.parent));
             dialogue.keys2Text = Ui<TextMeshProUGUI>("Text", Ui<RectTransform>("Keys", dialogue.option2Text.transform.parent));
 
+            // The menus' buttons: start a run, go down with the item in hand, sleep after the budget.
+            var state = roots.Get<UI_GameState>();
+            Ui<UnityEngine.UI.Button>("Play", state.transform).onClick.AddListener(state.StartRun_Button);
+            Ui<UnityEngine.UI.Button>("StartDungeon", state.transform).onClick.AddListener(state.StartDungeon_Button);
+            Ui<UnityEngine.UI.Button>("Sleep", roots.Get<HouseManager>().transform).onClick.AddListener(roots.Get<HouseManager>().GoToSleep);
+
             var items = roots.Get<UI_StartingItemManager>();
             items.initialItemButton = Prefab<UI_InitialItemButton>("InitialItemButton", typeof(RectTransform), typeof(UnityEngine.UI.Button));
             items.initialItemButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(items.initialItemButton.SetCurrentItem);
@@ -201,6 +207,8 @@ namespace Start
 
             var pipe = Pickup<DiskPipe>("DiskPipe");
             pipe.GetComponent<Interactable>().onInteractEvent.AddListener(pipe.ButtonPress);
+            // The pipe turns to face the player: it is slim enough not to close the corridor beside it.
+            pipe.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1, 0.5f);
             pipe.diskList = new[] { disk.gameObject };
             pipe.diskSpawnpoint = new GameObject("DiskSpawnpoint").transform;
             pipe.diskSpawnpoint.SetParent(pipe.transform, false);

@@ -54,11 +54,11 @@ namespace Game.Tests
             Assert.Equal(UI_GameState.GameState.MainMenu, ui.gameState);
             Assert.False(PlayerMovement.instance.enabled);
 
-            ui.StartRun_Button();
+            Host.Click("Play");
             Host.Run(0.1f);
             Host.Tap(KeyCode.E);
             Assert.Equal("Lantern", MSMoveObjects.instance.tempObject.name);
-            ui.StartDungeon_Button();
+            Host.Click("StartDungeon");
             Host.Run(4f);
             Assert.Equal(UI_GameState.GameState.InGame, ui.gameState);
             Assert.Equal(3, DungeonGenerator.instance.roomsSpawned.Count);
@@ -86,7 +86,7 @@ namespace Game.Tests
             Host.Click(food.selectedButtonGO);
             Assert.Equal("$0", house.totalMoneyText.text);
 
-            house.GoToSleep();
+            Host.Click("Sleep");
             Assert.InRange(house.stat_Hunger, 130, 149);
             Assert.InRange(PlayerMental.instance.maxMental, 80, 90);
             Host.Run(4.5f);
