@@ -333,6 +333,10 @@ namespace Start
             chest.wordBank = ScriptableObject.CreateInstance<WordBank>();
             chest.wordBank.originalWords = new List<string> { "Rot", "limb" };
             chest.minMaxCoins_Small = new Vector2(1, 3);
+            chest.coinGO_Small = chest.coinGO_Big = Content.Prefab("Coin");
+            var coin = new GameObject("CoinTrigger", typeof(SphereCollider), typeof(Interactable_Coin));
+            coin.transform.SetParent(chest.coinGO_Small.transform, false);
+            coin.GetComponent<SphereCollider>().isTrigger = true;
 
             var search = Pickup<Interactable_Search>("SearchSpot");
             search.maxTimeOfSearch = 2;

@@ -38,6 +38,7 @@ namespace UnityEngine
         internal abstract void Shape(out Vector3 center, out Vector3 size);
         internal virtual bool IsSphere => false;
         internal float WorldRadius { get { Shape(out _, out Vector3 s); Vector3 l = transform.lossyScale; return s.x * 0.5f * Mathf.Max(Mathf.Abs(l.x), Mathf.Max(Mathf.Abs(l.y), Mathf.Abs(l.z))); } }
+        internal virtual Quaternion Orientation => transform.rotation;
         internal Vector3 WorldCenter { get { Shape(out Vector3 c, out _); return transform.TransformPoint(c); } }
         internal Vector3 WorldHalfExtents { get { Shape(out _, out Vector3 s); Vector3 l = transform.lossyScale; return new Vector3(Mathf.Abs(s.x * l.x), Mathf.Abs(s.y * l.y), Mathf.Abs(s.z * l.z)) * 0.5f; } }
         public Bounds bounds
@@ -45,7 +46,7 @@ namespace UnityEngine
             get
             {
                 if (IsSphere) { float r = WorldRadius; return new Bounds(WorldCenter, Vector3.one * 2 * r); }
-                Vector3 e = WorldHalfExtents; Quaternion q = transform.rotation;
+                Vector3 e = WorldHalfExtents; Quaternion q = Orientation;
                 Vector3 ax = q * new Vector3(e.x, 0, 0), ay = q * new Vector3(0, e.y, 0), az = q * new Vector3(0, 0, e.z);
                 Vector3 ext = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y), Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
                 return new Bounds(WorldCenter, ext * 2);
@@ -54,7 +55,7 @@ namespace UnityEngine
         public Vector3 ClosestPoint(Vector3 p)
         {
             if (IsSphere) { Vector3 d = p - WorldCenter; float r = WorldRadius; return d.sqrMagnitude <= r * r ? p : WorldCenter + d.normalized * r; }
-            Quaternion q = transform.rotation; Vector3 e = WorldHalfExtents, l = Quaternion.Inverse(q) * (p - WorldCenter);
+            Quaternion q = Orientation; Vector3 e = WorldHalfExtents, l = Quaternion.Inverse(q) * (p - WorldCenter);
             l = new Vector3(Mathf.Clamp(l.x, -e.x, e.x), Mathf.Clamp(l.y, -e.y, e.y), Mathf.Clamp(l.z, -e.z, e.z));
             return WorldCenter + q * l;
         }
@@ -109,6 +110,8 @@ namespace UnityEngine
     {
         public Vector3 center; public float radius = 0.5f, height = 2, slopeLimit = 45, stepOffset = 0.3f, skinWidth = 0.08f, minMoveDistance;
         public bool detectCollisions = true, enableOverlapRecovery = true;
+        // The controller's capsule stays upright whatever way the player turns, as the engine's does.
+        internal override Quaternion Orientation => Quaternion.identity;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
@@ -290,7 +293,7 @@ namespace UnityEngine
             }
             else
             {
-                Quaternion q = c.transform.rotation, iq = Quaternion.Inverse(q);
+                Quaternion q = c.Orientation, iq = Quaternion.Inverse(q);
                 Vector3 e = c.WorldHalfExtents + Vector3.one * radius;
                 Vector3 o = iq * (origin - c.WorldCenter), d = iq * dir;
                 float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity; int axis = 0; float sign = 1;

@@ -184,6 +184,13 @@ namespace Game.Tests
             Face(chest.transform);
             Host.Tap(KeyCode.E);
             Assert.False(chest.interactable.canInteract);
+            Host.Run(0.3f);
+            Interactable_Coin coin = Object.FindObjectOfType<Interactable_Coin>();
+            Vector3 back = player.transform.position;
+            player.transform.position = coin.transform.position;
+            Host.Run(0.2f);
+            Assert.True(coin == null);
+            player.transform.position = back;
 
             Face(Prop<Interactable_Search>().transform);
             int batteries = Object.FindObjectsOfType<Interactable_PickupBattery>().Length;
