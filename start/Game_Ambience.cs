@@ -253,6 +253,16 @@ namespace Start
                 AmbienceButton(pause.optionsPanel, name, action);
             AmbienceButton(pause.settingsPanel, "SettingsBack", pause.GoToOptionsPanel);
             AmbienceButton(pause.statsPanel, "StatsBack", pause.GoToOptionsPanel);
+            // The settings panel holds the key bindings, a button an option and the language menu, which its close button hides again.
+            foreach (PauseUI.KeyBindingSetting key in pause.keyBindingsInSettings) key.keyText.transform.parent.SetParent(pause.settingsPanel.transform, false);
+            foreach ((string name, UnityEngine.Events.UnityAction action) in new (string, UnityEngine.Events.UnityAction)[] { ("Target FPS", pause.Toggle_TargetFPS), ("Resolution", pause.Toggle_Resolution),
+                ("Screen Mode", pause.Toggle_ScreenMode), ("Shadows", pause.Toggle_Shadows), ("Bloom", pause.Toggle_Bloom), ("Hunger Sounds", pause.Toggle_HungerSounds), ("Particles Destroy", pause.Toggle_ParticlesDestroy),
+                ("Particles Ambient", pause.Toggle_ParticlesAmbient), ("Invert Mouse X", pause.Toggle_InvertMouseX), ("Invert Mouse Y", pause.Toggle_InvertMouseY), ("Flashing", pause.Toggle_Flashing),
+                ("Camera Shake", pause.Toggle_CameraShake), ("Camera Tilt", pause.Toggle_CameraTilt), ("Click Mode", pause.Toggle_ClickMode), ("Pickup Alerts", pause.Toggle_PickupAlerts),
+                ("Credits Number", pause.Toggle_CreditsNumber), ("Item In Hand", pause.Toggle_ItemInHand), ("Gif Open Folder", pause.Toggle_GifOpenFolder), ("Distant Islands", pause.Toggle_DistantIslands),
+                ("Chill Mode", pause.Toggle_ChillMode), ("Auto Save New File", pause.Toggle_AutoSaveNewFile), ("Language", () => languages.ToggleMenu(true)) })
+                AmbienceButton(pause.settingsPanel, name, action);
+            AmbienceButton(languages.panelGO, "LanguageClose", () => languages.ToggleMenu(false));
             pause.renderDistInputField = Under<TMPro.TMP_InputField>(pause.gameObject);
             pause.renderDistInputField.textComponent = Under<TMPro.TextMeshProUGUI>(pause.renderDistInputField.gameObject);
             // The options' ranges: auto-save every 0 (off) to 6 times ten minutes, GIFs at 10-50% scale and 1-10 s long.

@@ -82,14 +82,17 @@ namespace Game.Tests
             Assert.True(PlayerGarden.instance.statCurrStamina < stamina);
 
             Back(player, home);
+            Host.Tap(KeyCode.Escape);
+            Host.Click("Settings");
             Assert.True(Host.Click("Key Jump"));
             Hold(KeyCode.J, Host.FrameTime);
             Assert.Equal(KeyCode.J, CharacterInput.instance.actionsList[5].actionKey);
+            Host.Click("SettingsBack");
+            Host.Click("Resume");
             Host.Tap(KeyCode.Space);
             Assert.Equal(home.y, body.position.y, 2);
             Host.Tap(KeyCode.J);
             Assert.True(body.position.y > home.y);
-            PauseUI.instance.GoToOptionsPanel();
             Assert.Equal((int)KeyCode.J, PlayerPrefs.GetInt("Key_Jump"));
         }
 
