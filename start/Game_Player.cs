@@ -50,7 +50,7 @@ namespace Start
         }
 
         /// <summary>What the player makes at the workbench besides planks and bricks: the tools, rod and bait, the lamp, the staffs, the potion,
-        /// the scroll and compass, the glove, and the wake-up bell that leads to the ending.</summary>
+        /// the scroll and compass, the glove, the wake-up bell that leads to the ending, and the four items that buy the next biome.</summary>
         static void PlayerRecipes()
         {
             Build_Craft bench = Workbench;
@@ -58,7 +58,7 @@ namespace Start
             (int id, int seconds, int wood, int stone)[] recipes = { (Axe, 2, 3, 2), (Hammer, 2, 3, 2), (MaterialBrush, 2, 2, 1), (PaintBrush, 2, 2, 1), (Sponge, 2, 1, 1), (SoilBag, 1, 0, 2),
                 (BlockTurner, 1, 2, 0), (262, 2, 4, 0), (263, 1, 1, 0), (265, 3, 2, 4), (Creatures.Wand, 3, 4, 4), (Creatures.BombStaff, 3, 4, 8), (Creatures.SummonStaff, 3, 4, 8),
                 (Creatures.SeedStaff, 3, 8, 4), (Creatures.TeleportStaff, 3, 6, 6), (Creatures.BeetleStaff, 3, 6, 6), (JumpPotion, 2, 2, 0), (DroolScroll, 2, 2, 2), (BeachCompass, 2, 4, 4),
-                (ClickerGlove, 3, 5, 5), (299, 10, 30, 30) };
+                (ClickerGlove, 3, 5, 5), (299, 10, 30, 30), (230, 2, 3, 3), (231, 2, 3, 3), (232, 2, 3, 3), (233, 2, 3, 3) };
             bench.craftRecipesList = bench.craftRecipesList.Concat(recipes.Select(r =>
             {
                 ItemInfo item = GameContent.Items[r.id];

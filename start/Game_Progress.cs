@@ -34,16 +34,18 @@ namespace Start
 
             var market = objects.Get<UI_MarketManager>();
             market.tradeButtonPrefab = marketTradeButton;
-            market.tradesParent = TradesParent(market);
-            ProgressButton(market, "MarketReroll", market.ResetTrades);
-            ProgressButton(market, "MarketClose", market.CloseMenu);
+            market.menuGO = PlayerPanel(market, "MarketMenu", false);
+            market.tradesParent = TradesParent(market.menuGO.transform);
+            ProgressButton(market.menuGO.transform, "MarketReroll", market.ResetTrades);
+            ProgressButton(market.menuGO.transform, "MarketClose", market.CloseMenu);
 
             var tradePost = objects.Get<UI_TradePostManager>();
             tradePost.tradeButtonPrefab = tradeButton;
-            tradePost.tradesParent = TradesParent(tradePost);
+            tradePost.menuGO = PlayerPanel(tradePost, "TradePostMenu", false);
+            tradePost.tradesParent = TradesParent(tradePost.menuGO.transform);
             tradePost.biomeTrades = GameContent.Archipelago.islands.Select(i => new UI_TradePostManager.BiomeTrades { biomeName = i.biomeInfo.biomeName, possibleTrades = tradeInfo }).ToArray();
-            ProgressButton(tradePost, "TradePostReroll", tradePost.ResetTrades);
-            ProgressButton(tradePost, "TradePostClose", tradePost.CloseMenu);
+            ProgressButton(tradePost.menuGO.transform, "TradePostReroll", tradePost.ResetTrades);
+            ProgressButton(tradePost.menuGO.transform, "TradePostClose", tradePost.CloseMenu);
 
             var finder = objects.Get<UI_MeteoriteFinderManager>();
             (finder.buttonPrefab, finder.itemMaterialPrefab, finder.infoList) = (meteoriteButton, itemMaterial, meteoriteRains);
@@ -100,9 +102,10 @@ namespace Start
                 Under<UnityEngine.UI.Image>(point);
                 return point;
             }).ToArray();
-            ProgressButton(shop, "CreditShopBuy", shop.BuyUpgrade);
-            ProgressButton(shop, "CreditShopToggle", shop.ToggleUpgrade);
-            ProgressButton(shop, "CreditShopClose", shop.CloseMenu);
+            shop.menuGO = PlayerPanel(shop, "CreditShopMenu", false);
+            ProgressButton(shop.menuGO.transform, "CreditShopBuy", shop.BuyUpgrade);
+            ProgressButton(shop.menuGO.transform, "CreditShopToggle", shop.ToggleUpgrade);
+            ProgressButton(shop.menuGO.transform, "CreditShopClose", shop.CloseMenu);
         }
 
         static global::Shop ShopStation(GameObject zone, string title, Vector3 position, Shop.ShopType type, int price)
@@ -179,7 +182,8 @@ namespace Start
             marketTradeButton = UiPrefab<UI_MarketTradeButton>("MarketTradeButton");
             tradeButton = UiPrefab<UI_TradeButton>("TradeButton");
             shopSlot = UiPrefab<UI_ShopSlot>("ShopSlot");
-            for (int i = 239; i < 259; i++)
+            // The market buys the produce and the player's wood and stone.
+            foreach (int i in Enumerable.Range(239, 20).Append(1).Append(2))
             {
                 GameContent.Items[i].canBeDoubledByChest = true;
                 GameContent.Items[i].creditsWhenSell = 10;
