@@ -71,6 +71,8 @@ namespace Start
             ItemInfo fertilizer = Item(Fertilizer, "Fertilizer", ItemInfo.ItemType.Fertilizer);
             fertilizer.cropFertilizerIndex = 1;
             fertilizer.cropFertilizerDuration = 3;
+            // The workbench makes the seeds and fertilizer from carrots, the battery from ore and a star from fallen star fragments (301).
+            Workbench.craftRecipesList = Workbench.craftRecipesList.Concat(new[] { Recipe(Seed, "Carrot Seed", 1, (Crop, 1)), Recipe(Fertilizer, "Fertilizer", 2, (Crop, 2)), Recipe(Battery, "Battery", 2, (Ore, 2)), Recipe(Star, "Star", 3, (301, 3)) }).ToArray();
 
             var plot = Machine<Build_CropPlot>("CropPlot", "TryPlaceSeed");
             plot.cropPlotType = 1;
@@ -146,7 +148,7 @@ namespace Start
             var pump = Machine<Build_WaterPump>("WaterPump", "TakeOutItems", typeof(Build_ClickerReceiver), typeof(rotateCube));
             pump.timeToPump = new Vector2(2, 2);
             pump.canWork = true;
-            pump.waterInfo = GameContent.Items[Water];
+            pump.waterInfo = Item(Water, "Water");
 
             var manualPump = Machine<Build_WaterPump_Manual>("WaterPumpManual", "TryDoAction", producerParts);
             manualPump.timeToPump = new Vector2(2, 2);
