@@ -187,6 +187,9 @@ namespace Start
                 Summon<PetAI_MinionWorker>("Worker", WorkerSummon, "Interact").skill_breakThings = true;
                 Summon<PetAI_MinionCrafter>("Crafter", CrafterSummon, "Build");
                 Summon<PetAI_Slayer>("Slayer", SlayerSummon, "Enemy");
+                // The workbench makes the net, the cloner's fuel, the summons and the dog.
+                Workbench.craftRecipesList = Workbench.craftRecipesList.Concat(new[] { Recipe(Net, "Net", 2, (1, 3)), Recipe(ClonerFuel, "Cloner Fuel", 2, (2, 3)), Recipe(WorkerSummon, "Worker Summon", 3, (1, 5), (2, 5)),
+                    Recipe(CrafterSummon, "Crafter Summon", 3, (1, 5), (2, 5)), Recipe(SlayerSummon, "Slayer Summon", 3, (1, 5), (2, 5)), Recipe(DogItem, "Dog", 3, (Meat, 3)) }).ToArray();
             }
 
             /// <summary>A dog: it follows the player, or stays when told to in its menu.</summary>
