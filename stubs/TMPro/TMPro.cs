@@ -2,6 +2,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -43,6 +44,15 @@ namespace TMPro
             SetText(input, true);
             m_OnEndEdit.Invoke(m_Text);
             m_OnSubmit.Invoke(m_Text);
+        }
+
+        // While selected, it takes the typed characters; Backspace deletes the last, Return ends the edit.
+        void Update()
+        {
+            if (EventSystem.current == null || EventSystem.current.currentSelectedGameObject != gameObject) return;
+            if (Input.GetKeyDown(KeyCode.Backspace) && m_Text.Length > 0) SetText(m_Text.Substring(0, m_Text.Length - 1), true);
+            if (Input.inputString.Length > 0) SetText(m_Text + Input.inputString, true);
+            if (Input.GetKeyDown(KeyCode.Return)) { EventSystem.current.SetSelectedGameObject(null); Submit(m_Text); }
         }
 
         void SetText(string input, bool sendCallback)
