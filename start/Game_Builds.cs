@@ -385,9 +385,10 @@ namespace Start
             var researchMenu = objects.Get<ResearchManager>();
             researchMenu.recipesUnlocked = Enumerable.Repeat(1, MaxBuilds).ToArray();
             foreach (GardenItemInfo locked in Research.craftRecipesList.SelectMany(slot => slot.recipesInfo)) researchMenu.recipesUnlocked[locked.buildIndex] = 0;
+            researchMenu.menuGO = PlayerPanel(researchMenu, "ResearchMenu", false);
             researchMenu.recipeSlotsArray = Enumerable.Range(0, 2).Select(i =>
             {
-                var slot = Nested<UI_ResearchRecipe>(researchMenu.gameObject, "ResearchSlot" + i, 0);
+                var slot = Nested<UI_ResearchRecipe>(researchMenu.menuGO, "ResearchSlot" + i, 0);
                 Under<RectTransform>(slot.gameObject);
                 Under<RectTransform>(slot.gameObject);
                 return slot;
@@ -395,28 +396,31 @@ namespace Start
             researchMenu.researchPacksParent = Nested<RectTransform>(researchMenu.gameObject, "ResearchPacks", 1);
             researchMenu.creditsNeededText = Nested<TMPro.TextMeshProUGUI>(researchMenu.gameObject, "ResearchCredits", 2);
             researchMenu.researchMaterialNeededs = UnderMany<UI_ResearchMaterialNeeded>(researchMenu.gameObject, 4);
-            researchMenu.craftItemButton = UiButton(researchMenu.gameObject, "ResearchStart", researchMenu.StartResearch).GetComponent<Button>();
-            UiButton(researchMenu.gameObject, "ResearchCancel", researchMenu.CancelCraftingItem);
+            researchMenu.craftItemButton = UiButton(researchMenu.menuGO, "ResearchStart", researchMenu.StartResearch).GetComponent<Button>();
+            UiButton(researchMenu.menuGO, "ResearchCancel", researchMenu.CancelCraftingItem);
 
             var craft = objects.Get<CraftManager>();
             craft.craftRecipePrefab = UiPrefab<UI_CraftRecipe>();
             craft.itemMaterialPrefab = UiPrefab<UI_ItemMaterial>();
             craft.craftedTimesList = new int[GameContent.ItemCount];
-            craft.quantityMoreButton = UiButton(craft.gameObject, "CraftMore", () => craft.AddQuantityToCraft(1)).GetComponent<Button>();
-            craft.quantityLessButton = UiButton(craft.gameObject, "CraftLess", () => craft.AddQuantityToCraft(-1)).GetComponent<Button>();
-            craft.craftButtonBG = UiButton(craft.gameObject, "CraftStart", craft.StartCraftingItem_Custom).AddComponent<Image>();
-            craft.infiniteButtonGO = UiButton(craft.gameObject, "CraftInfinite", craft.StartCraftingItem_Infinite);
-            UiButton(craft.gameObject, "CraftCancel", craft.CancelCraftingItem);
+            craft.menuGO = PlayerPanel(craft, "CraftMenu", false);
+            craft.quantityMoreButton = UiButton(craft.menuGO, "CraftMore", () => craft.AddQuantityToCraft(1)).GetComponent<Button>();
+            craft.quantityLessButton = UiButton(craft.menuGO, "CraftLess", () => craft.AddQuantityToCraft(-1)).GetComponent<Button>();
+            craft.craftButtonBG = UiButton(craft.menuGO, "CraftStart", craft.StartCraftingItem_Custom).AddComponent<Image>();
+            craft.infiniteButtonGO = UiButton(craft.menuGO, "CraftInfinite", craft.StartCraftingItem_Infinite);
+            UiButton(craft.menuGO, "CraftCancel", craft.CancelCraftingItem);
 
             var chests = objects.Get<UI_ChestManager>();
             chests.invSlotChest = UiPrefab<UI_InvSlotChest>();
-            UiButton(chests.gameObject, "ChestTakeAll", chests.Action_TakeAll);
-            UiButton(chests.gameObject, "ChestDepositAll", chests.Action_DepositAll);
-            UiButton(chests.gameObject, "ChestQuickStack", chests.Action_QuickStack);
+            chests.menuGO = PlayerPanel(chests, "ChestMenu", false);
+            UiButton(chests.menuGO, "ChestTakeAll", chests.Action_TakeAll);
+            UiButton(chests.menuGO, "ChestDepositAll", chests.Action_DepositAll);
+            UiButton(chests.menuGO, "ChestQuickStack", chests.Action_QuickStack);
             var split = objects.Get<UI_SplittingMenu>();
-            split.slider = Under<Slider>(split.gameObject);
+            split.menuGO = PlayerPanel(split, "SplitMenu", false);
+            split.slider = Under<Slider>(split.menuGO);
             split.slider.onValueChanged.AddListener(split.AdjustQuantity);
-            UiButton(split.gameObject, "SplitAccept", split.Action_Accept);
+            UiButton(split.menuGO, "SplitAccept", split.Action_Accept);
 
             var materials = objects.Get<BuildsMaterialManager>();
             materials.materialsList = BuildMaterials;
