@@ -109,5 +109,14 @@ namespace Start
             go.transform.SetParent(parent.transform, false);
             return go.AddComponent<T>();
         }
+
+        /// <summary>A button of that name under the parent, its onClick wired to the action as an inspector would hold it.</summary>
+        public static UnityEngine.UI.Button UiButton(GameObject parent, string name, UnityEngine.Events.UnityAction action)
+        {
+            var button = Under<UnityEngine.UI.Button>(parent);
+            button.name = name;
+            button.onClick.AddListener(action);
+            return button;
+        }
     }
 }

@@ -126,14 +126,6 @@ namespace Start
             }
         }
 
-        static Button AmbienceButton(GameObject parent, string name, UnityEngine.Events.UnityAction action)
-        {
-            Button button = Under<Button>(parent);
-            button.name = name;
-            button.onClick.AddListener(action);
-            return button;
-        }
-
         static Slider OptionSlider(Component pause, string name, float min, float max)
         {
             Slider slider = Under<Slider>(pause.gameObject);
@@ -210,16 +202,16 @@ namespace Start
             wishlist.wishlistThanksGO = Under<VerticalLayoutGroup>(wishlist.wishlistGO).gameObject;
             wishlist.wishlistThanksGO.SetActive(false);
             wishlist.wishlistGO.SetActive(false);
-            AmbienceButton(wishlist.wishlistGroupGO, "Wishlist Yes", wishlist.DoWishlistGame);
-            AmbienceButton(wishlist.wishlistGroupGO, "Wishlist No", wishlist.DisableWishlistGroup);
-            AmbienceButton(wishlist.wishlistThanksGO, "Wishlist Thanks", wishlist.DisableWishlistsThanks);
+            UiButton(wishlist.wishlistGroupGO, "Wishlist Yes", wishlist.DoWishlistGame);
+            UiButton(wishlist.wishlistGroupGO, "Wishlist No", wishlist.DisableWishlistGroup);
+            UiButton(wishlist.wishlistThanksGO, "Wishlist Thanks", wishlist.DisableWishlistsThanks);
             wishlist.cakeInfo = GameContent.Items[300];
             wishlist.cakeInfo.itemName = "Cake";
             var beds = objects.Get<UI_BedManager>();
             beds.menuGO = Under<VerticalLayoutGroup>(beds.gameObject).gameObject;
             beds.menuGO.SetActive(false);
-            AmbienceButton(beds.menuGO, "Sleep Yes", beds.Sleep_Yes);
-            AmbienceButton(beds.menuGO, "Sleep No", beds.Sleep_No);
+            UiButton(beds.menuGO, "Sleep Yes", beds.Sleep_Yes);
+            UiButton(beds.menuGO, "Sleep No", beds.Sleep_No);
             objects.AddRange(Wiring.Spawn(typeof(FinalAnimationBG)));
 
             var camera = player.GetComponentInChildren<Camera>(true);
@@ -250,9 +242,9 @@ namespace Start
             pause.pauseGroup = PlayerPanel(pause, "PauseGroup", false);
             (pause.optionsPanel, pause.settingsPanel, pause.statsPanel) = (PlayerPanel(pause.pauseGroup.transform, "OptionsPanel"), PlayerPanel(pause.pauseGroup.transform, "SettingsPanel"), PlayerPanel(pause.pauseGroup.transform, "StatsPanel"));
             foreach ((string name, UnityEngine.Events.UnityAction action) in new (string, UnityEngine.Events.UnityAction)[] { ("Resume", pause.Resume), ("Settings", pause.GoToSettingsPanel), ("Stats", pause.GoToStatsPanel), ("Save", pause.SaveManually), ("Quit", pause.Quit) })
-                AmbienceButton(pause.optionsPanel, name, action);
-            AmbienceButton(pause.settingsPanel, "SettingsBack", pause.GoToOptionsPanel);
-            AmbienceButton(pause.statsPanel, "StatsBack", pause.GoToOptionsPanel);
+                UiButton(pause.optionsPanel, name, action);
+            UiButton(pause.settingsPanel, "SettingsBack", pause.GoToOptionsPanel);
+            UiButton(pause.statsPanel, "StatsBack", pause.GoToOptionsPanel);
             // The settings panel holds the key bindings, a button an option and the language menu, which its close button hides again.
             foreach (PauseUI.KeyBindingSetting key in pause.keyBindingsInSettings) key.keyText.transform.parent.SetParent(pause.settingsPanel.transform, false);
             foreach ((string name, UnityEngine.Events.UnityAction action) in new (string, UnityEngine.Events.UnityAction)[] { ("Target FPS", pause.Toggle_TargetFPS), ("Resolution", pause.Toggle_Resolution),
@@ -261,8 +253,8 @@ namespace Start
                 ("Camera Shake", pause.Toggle_CameraShake), ("Camera Tilt", pause.Toggle_CameraTilt), ("Click Mode", pause.Toggle_ClickMode), ("Pickup Alerts", pause.Toggle_PickupAlerts),
                 ("Credits Number", pause.Toggle_CreditsNumber), ("Item In Hand", pause.Toggle_ItemInHand), ("Gif Open Folder", pause.Toggle_GifOpenFolder), ("Distant Islands", pause.Toggle_DistantIslands),
                 ("Chill Mode", pause.Toggle_ChillMode), ("Auto Save New File", pause.Toggle_AutoSaveNewFile), ("Language", () => languages.ToggleMenu(true)) })
-                AmbienceButton(pause.settingsPanel, name, action);
-            AmbienceButton(languages.panelGO, "LanguageClose", () => languages.ToggleMenu(false));
+                UiButton(pause.settingsPanel, name, action);
+            UiButton(languages.panelGO, "LanguageClose", () => languages.ToggleMenu(false));
             pause.renderDistInputField = Under<TMPro.TMP_InputField>(pause.gameObject);
             pause.renderDistInputField.textComponent = Under<TMPro.TextMeshProUGUI>(pause.renderDistInputField.gameObject);
             // The options' ranges: auto-save every 0 (off) to 6 times ten minutes, GIFs at 10-50% scale and 1-10 s long.

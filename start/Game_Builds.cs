@@ -310,14 +310,6 @@ namespace Start
             return part;
         }
 
-        static GameObject UiButton(GameObject parent, string name, UnityEngine.Events.UnityAction action)
-        {
-            var button = Under<Button>(parent);
-            button.name = name;
-            button.onClick.AddListener(action);
-            return button.gameObject;
-        }
-
         /// <summary>Plain wood (free, recolourable in three colours) and stone (costs stone).</summary>
         static BuildsMaterialInfo[] BuildMaterials
         {
@@ -396,7 +388,7 @@ namespace Start
             researchMenu.researchPacksParent = Nested<RectTransform>(researchMenu.gameObject, "ResearchPacks", 1);
             researchMenu.creditsNeededText = Nested<TMPro.TextMeshProUGUI>(researchMenu.gameObject, "ResearchCredits", 2);
             researchMenu.researchMaterialNeededs = UnderMany<UI_ResearchMaterialNeeded>(researchMenu.gameObject, 4);
-            researchMenu.craftItemButton = UiButton(researchMenu.menuGO, "ResearchStart", researchMenu.StartResearch).GetComponent<Button>();
+            researchMenu.craftItemButton = UiButton(researchMenu.menuGO, "ResearchStart", researchMenu.StartResearch);
             UiButton(researchMenu.menuGO, "ResearchCancel", researchMenu.CancelCraftingItem);
 
             var craft = objects.Get<CraftManager>();
@@ -404,10 +396,10 @@ namespace Start
             craft.itemMaterialPrefab = UiPrefab<UI_ItemMaterial>();
             craft.craftedTimesList = new int[GameContent.ItemCount];
             craft.menuGO = PlayerPanel(craft, "CraftMenu", false);
-            craft.quantityMoreButton = UiButton(craft.menuGO, "CraftMore", () => craft.AddQuantityToCraft(1)).GetComponent<Button>();
-            craft.quantityLessButton = UiButton(craft.menuGO, "CraftLess", () => craft.AddQuantityToCraft(-1)).GetComponent<Button>();
-            craft.craftButtonBG = UiButton(craft.menuGO, "CraftStart", craft.StartCraftingItem_Custom).AddComponent<Image>();
-            craft.infiniteButtonGO = UiButton(craft.menuGO, "CraftInfinite", craft.StartCraftingItem_Infinite);
+            craft.quantityMoreButton = UiButton(craft.menuGO, "CraftMore", () => craft.AddQuantityToCraft(1));
+            craft.quantityLessButton = UiButton(craft.menuGO, "CraftLess", () => craft.AddQuantityToCraft(-1));
+            craft.craftButtonBG = UiButton(craft.menuGO, "CraftStart", craft.StartCraftingItem_Custom).gameObject.AddComponent<Image>();
+            craft.infiniteButtonGO = UiButton(craft.menuGO, "CraftInfinite", craft.StartCraftingItem_Infinite).gameObject;
             UiButton(craft.menuGO, "CraftCancel", craft.CancelCraftingItem);
 
             var chests = objects.Get<UI_ChestManager>();

@@ -425,8 +425,8 @@ namespace Start
             var pets = objects.Get<UI_PetManager>();
             pets.menuGO = Under<VerticalLayoutGroup>(pets.gameObject).gameObject;
             pets.menuGO.SetActive(false);
-            pets.buttonGO_Stay = UiButton(pets.menuGO, "PetStay", pets.SetState_Stay);
-            pets.buttonGO_Follow = UiButton(pets.menuGO, "PetFollow", pets.SetState_Follow);
+            pets.buttonGO_Stay = UiButton(pets.menuGO, "PetStay", pets.SetState_Stay).gameObject;
+            pets.buttonGO_Follow = UiButton(pets.menuGO, "PetFollow", pets.SetState_Follow).gameObject;
             PetAI_Fly bird = objects.Get<PetAI_Fly>();
             bird.gameObject.layer = LayerMask.NameToLayer("Enemy");
             bird.gameObject.AddComponent<SphereCollider>().isTrigger = true;

@@ -161,13 +161,6 @@ namespace Start
             return go;
         }
 
-        static GameObject PlayerButton(GameObject parent, string name, UnityEngine.Events.UnityAction action)
-        {
-            GameObject go = PlayerPanel(parent.transform, name);
-            go.AddComponent<Button>().onClick.AddListener(action);
-            return go;
-        }
-
         static partial void SetupPlayer(List<GameObject> objects, GameObject player)
         {
             var controller = player.GetComponent<FirstPersonController>();
@@ -228,8 +221,8 @@ namespace Start
             inventory.selectedItemGO = tooltip.selectedItemDescText.gameObject;
             inventory.selectedItemGO.name = "SelectedItem";
             inventory.selectedItemGO.SetActive(false);
-            inventory.actionButton_Equip = PlayerButton(inventory.selectedItemGO, "Equip", inventory.ActionButton_Equip);
-            inventory.actionButton_Eat = PlayerButton(inventory.selectedItemGO, "Eat", inventory.ActionButton_Eat);
+            inventory.actionButton_Equip = UiButton(inventory.selectedItemGO, "Equip", inventory.ActionButton_Equip).gameObject;
+            inventory.actionButton_Eat = UiButton(inventory.selectedItemGO, "Eat", inventory.ActionButton_Eat).gameObject;
             var status = objects.Get<StatusManager>();
             status.statusTimerPrefab = statusTimer ??= PlayerUiPrefab<StatusTimer>("StatusTimer");
             for (int i = 0; i < status.statusList.Length; i++) status.statusList[i].statusIndex = i;
@@ -238,15 +231,15 @@ namespace Start
             pause.keyBindingsInSettings = player.GetComponent<CharacterInput>().actionsList.Select((action, i) => new PauseUI.KeyBindingSetting
             {
                 keyTittleName = action.actionName, keySaveName = "Key_" + action.actionName, defaultKeyValueIndex = (int)action.actionKey, save_keyValueIndex = (int)action.actionKey,
-                keyText = Under<TextMeshProUGUI>(PlayerButton(pause.gameObject, "Key " + action.actionName, () => pause.TryChangeKey(i)))
+                keyText = Under<TextMeshProUGUI>(UiButton(pause.gameObject, "Key " + action.actionName, () => pause.TryChangeKey(i)).gameObject)
             }).ToArray();
             var modeChoice = objects.Get<HoldClickModeAtStart>();
             modeChoice.groupClickGO = PlayerPanel(modeChoice, "GroupClickMode", false);
-            PlayerButton(modeChoice.groupClickGO, "HoldClickOn", modeChoice.ToggleHoldClick_On);
-            PlayerButton(modeChoice.groupClickGO, "HoldClickOff", modeChoice.ToggleHoldClick_Off);
+            UiButton(modeChoice.groupClickGO, "HoldClickOn", modeChoice.ToggleHoldClick_On);
+            UiButton(modeChoice.groupClickGO, "HoldClickOff", modeChoice.ToggleHoldClick_Off);
             modeChoice.groupChillGO = PlayerPanel(modeChoice, "GroupChillMode", false);
-            PlayerButton(modeChoice.groupChillGO, "ChillOn", modeChoice.ToggleChill_On);
-            PlayerButton(modeChoice.groupChillGO, "ChillOff", modeChoice.ToggleChill_Off);
+            UiButton(modeChoice.groupChillGO, "ChillOn", modeChoice.ToggleChill_On);
+            UiButton(modeChoice.groupChillGO, "ChillOff", modeChoice.ToggleChill_Off);
         }
     }
 }

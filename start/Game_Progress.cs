@@ -36,16 +36,16 @@ namespace Start
             market.tradeButtonPrefab = marketTradeButton;
             market.menuGO = PlayerPanel(market, "MarketMenu", false);
             market.tradesParent = TradesParent(market.menuGO.transform);
-            ProgressButton(market.menuGO.transform, "MarketReroll", market.ResetTrades);
-            ProgressButton(market.menuGO.transform, "MarketClose", market.CloseMenu);
+            UiButton(market.menuGO, "MarketReroll", market.ResetTrades);
+            UiButton(market.menuGO, "MarketClose", market.CloseMenu);
 
             var tradePost = objects.Get<UI_TradePostManager>();
             tradePost.tradeButtonPrefab = tradeButton;
             tradePost.menuGO = PlayerPanel(tradePost, "TradePostMenu", false);
             tradePost.tradesParent = TradesParent(tradePost.menuGO.transform);
             tradePost.biomeTrades = GameContent.Archipelago.islands.Select(i => new UI_TradePostManager.BiomeTrades { biomeName = i.biomeInfo.biomeName, possibleTrades = tradeInfo }).ToArray();
-            ProgressButton(tradePost.menuGO.transform, "TradePostReroll", tradePost.ResetTrades);
-            ProgressButton(tradePost.menuGO.transform, "TradePostClose", tradePost.CloseMenu);
+            UiButton(tradePost.menuGO, "TradePostReroll", tradePost.ResetTrades);
+            UiButton(tradePost.menuGO, "TradePostClose", tradePost.CloseMenu);
 
             var finder = objects.Get<UI_MeteoriteFinderManager>();
             (finder.buttonPrefab, finder.itemMaterialPrefab, finder.infoList) = (meteoriteButton, itemMaterial, meteoriteRains);
@@ -56,7 +56,7 @@ namespace Start
             teleports.teleporterParent = TradesParent(teleports.menuGO.transform);
             teleports.currTeleportInputField = Under<TMPro.TMP_InputField>(teleports.menuGO);
             teleports.currTeleportInputField.onEndEdit.AddListener(teleports.SetCustomName);
-            ProgressButton(teleports.menuGO.transform, "TeleportClose", teleports.CloseMenu);
+            UiButton(teleports.menuGO, "TeleportClose", teleports.CloseMenu);
 
             var zones = objects.Get<ZoneManager>();
             zones.zones[0].zoneParts = new PartManager[0];
@@ -103,9 +103,9 @@ namespace Start
                 return point;
             }).ToArray();
             shop.menuGO = PlayerPanel(shop, "CreditShopMenu", false);
-            ProgressButton(shop.menuGO.transform, "CreditShopBuy", shop.BuyUpgrade);
-            ProgressButton(shop.menuGO.transform, "CreditShopToggle", shop.ToggleUpgrade);
-            ProgressButton(shop.menuGO.transform, "CreditShopClose", shop.CloseMenu);
+            UiButton(shop.menuGO, "CreditShopBuy", shop.BuyUpgrade);
+            UiButton(shop.menuGO, "CreditShopToggle", shop.ToggleUpgrade);
+            UiButton(shop.menuGO, "CreditShopClose", shop.CloseMenu);
         }
 
         static global::Shop ShopStation(GameObject zone, string title, Vector3 position, Shop.ShopType type, int price)
@@ -150,13 +150,6 @@ namespace Start
             Under<RectTransform>(parent.gameObject);
             Under<RectTransform>(parent.gameObject);
             return parent;
-        }
-
-        static void ProgressButton(Component menu, string name, UnityEngine.Events.UnityAction action)
-        {
-            var button = Under<UnityEngine.UI.Button>(menu.gameObject);
-            button.name = name;
-            button.onClick.AddListener(action);
         }
 
         static T Shop<T>(string name, UnityEngine.Events.UnityAction<T> open) where T : Component

@@ -195,7 +195,7 @@ namespace Start
             (mine.listOfRooms, mine.checkpointsArray, mine.minefloorButtonPrefab) = (mineRooms, new int[3], mineFloorButton);
             mine.menuGO = PlayerPanel(mine, "MineMenu", false);
             mine.floorButtonsParent = Under<UnityEngine.UI.VerticalLayoutGroup>(mine.menuGO).transform;
-            PlayerButton(mine.menuGO, "MineCancel", mine.CancelTravel);
+            UiButton(mine.menuGO, "MineCancel", mine.CancelTravel);
             objects.Get<InventoryManager>().invSlotBackpack = backpackSlot;
             objects.Get<InventoryManager>().toolIndex = -1;
             objects.Get<CaveManager>().caveBiomesList = caveBiomes;

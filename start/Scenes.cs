@@ -38,25 +38,17 @@ namespace Start
             // The slot's copy and delete buttons, the delete alert's confirm and cancel, the house scene and quit.
             GameObject buttons = menu.Get<MainMenuManager>().gameObject;
             var saveFile = menu.Get<UI_SaveFile>();
-            saveFile.duplicateGO = Button(buttons, "duplicateGO", saveFile.Action_MakeCopy).gameObject;
-            saveFile.deleteFileGO = Button(buttons, "deleteFileGO", saveFile.Action_ToggleDeleteAlert).gameObject;
+            saveFile.duplicateGO = GameScene.UiButton(buttons, "duplicateGO", saveFile.Action_MakeCopy).gameObject;
+            saveFile.deleteFileGO = GameScene.UiButton(buttons, "deleteFileGO", saveFile.Action_ToggleDeleteAlert).gameObject;
             GameObject alert = menu.Get<MainMenuManager>().deleteAlertGO = GameScene.Under<RectTransform>(buttons).gameObject;
             alert.name = "DeleteAlert";
-            Button(alert, "DeleteConfirm", saveFile.DeleteThisSlot).onClick.AddListener(() => alert.SetActive(false));
-            Button(alert, "DeleteCancel", () => alert.SetActive(false));
-            Button(buttons, "House", () => menu.Get<MainMenu>().OpenScene(2));
-            var quit = GameScene.Under<UpdateTranslationInStart>(Button(buttons, "Quit", menu.Get<MainMenu>().QuitApplication).gameObject);
+            GameScene.UiButton(alert, "DeleteConfirm", saveFile.DeleteThisSlot).onClick.AddListener(() => alert.SetActive(false));
+            GameScene.UiButton(alert, "DeleteCancel", () => alert.SetActive(false));
+            GameScene.UiButton(buttons, "House", () => menu.Get<MainMenu>().OpenScene(2));
+            var quit = GameScene.Under<UpdateTranslationInStart>(GameScene.UiButton(buttons, "Quit", menu.Get<MainMenu>().QuitApplication).gameObject);
             (quit.prefix, quit.text) = ("MainMenu", quit.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
             quit.text.text = "Quit";
             Wiring.Activate();
-        }
-
-        static UnityEngine.UI.Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction action)
-        {
-            var button = GameScene.Under<UnityEngine.UI.Button>(parent);
-            button.name = name;
-            button.onClick.AddListener(action);
-            return button;
         }
 
         public static void BuildGame()

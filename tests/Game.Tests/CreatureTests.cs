@@ -326,13 +326,7 @@ namespace Game.Tests
             Host.Run(2f);
             string[] creatures = isle.creaturesInIsland.Cast<Transform>().Select(t => t.name).ToArray();
             Assert.NotEmpty(creatures);
-            PauseUI.instance.SaveManually();
-            PauseUI.instance.Quit();
-            Host.Run(3f);
-            Host.Click("SaveSlot1");
-            Host.Run(0.5f);
-            Host.Click(Object.FindObjectOfType<UI_SaveFile>().gameObject);
-            Host.Run(1f);
+            NewGame.SaveQuitAndLoad(1f);
 
             Assert.Equal("Scene_Game", Host.ActiveScene);
             PetAI_MinionWorker[] workers = Object.FindObjectsOfType<PetAI_MinionWorker>();

@@ -173,12 +173,7 @@ namespace Game.Tests
             Face(chest.transform);
             Host.Tap(KeyCode.E);
             Assert.True(Typer.instance.isTyping);
-            for (int i = 0; i < 7; i++)
-            {
-                char c = Typer.instance.currentWord[Typer.instance.currLeterIndex];
-                Input.TypeText(c.ToString());
-                Host.Tap((KeyCode)c);
-            }
+            for (int i = 0; i < 7; i++) Host.Type(Typer.instance.currentWord[Typer.instance.currLeterIndex].ToString());
             Host.Run(0.5f);
             Assert.False(Typer.instance.isTyping);
             Face(chest.transform);
