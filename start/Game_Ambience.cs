@@ -255,7 +255,7 @@ namespace Start
                 ("Chill Mode", pause.Toggle_ChillMode), ("Auto Save New File", pause.Toggle_AutoSaveNewFile), ("Language", () => languages.ToggleMenu(true)) })
                 UiButton(pause.settingsPanel, name, action);
             UiButton(languages.panelGO, "LanguageClose", () => languages.ToggleMenu(false));
-            pause.renderDistInputField = Under<TMPro.TMP_InputField>(pause.gameObject);
+            pause.renderDistInputField = Under<TMPro.TMP_InputField>(pause.settingsPanel);
             pause.renderDistInputField.textComponent = Under<TMPro.TextMeshProUGUI>(pause.renderDistInputField.gameObject);
             // The options' ranges: auto-save every 0 (off) to 6 times ten minutes, GIFs at 10-50% scale and 1-10 s long.
             pause.autoSaveSlider = OptionSlider(pause, "AutoSave", 0, 6);

@@ -396,11 +396,13 @@ namespace Start
             craft.itemMaterialPrefab = UiPrefab<UI_ItemMaterial>();
             craft.craftedTimesList = new int[GameContent.ItemCount];
             craft.menuGO = PlayerPanel(craft, "CraftMenu", false);
-            craft.quantityMoreButton = UiButton(craft.menuGO, "CraftMore", () => craft.AddQuantityToCraft(1));
-            craft.quantityLessButton = UiButton(craft.menuGO, "CraftLess", () => craft.AddQuantityToCraft(-1));
-            craft.craftButtonBG = UiButton(craft.menuGO, "CraftStart", craft.StartCraftingItem_Custom).gameObject.AddComponent<Image>();
-            craft.infiniteButtonGO = UiButton(craft.menuGO, "CraftInfinite", craft.StartCraftingItem_Infinite).gameObject;
-            UiButton(craft.menuGO, "CraftCancel", craft.CancelCraftingItem);
+            craft.craftMenuTrans2 = Nested<RectTransform>(craft.menuGO, "CraftMenuTrans2", 0);
+            craft.craftMenuTrans3 = Nested<RectTransform>(craft.menuGO, "CraftMenuTrans3", 0);
+            craft.quantityMoreButton = UiButton(craft.craftMenuTrans2.gameObject, "CraftMore", () => craft.AddQuantityToCraft(1));
+            craft.quantityLessButton = UiButton(craft.craftMenuTrans2.gameObject, "CraftLess", () => craft.AddQuantityToCraft(-1));
+            craft.craftButtonBG = UiButton(craft.craftMenuTrans2.gameObject, "CraftStart", craft.StartCraftingItem_Custom).gameObject.AddComponent<Image>();
+            craft.infiniteButtonGO = UiButton(craft.craftMenuTrans2.gameObject, "CraftInfinite", craft.StartCraftingItem_Infinite).gameObject;
+            UiButton(craft.craftMenuTrans3.gameObject, "CraftCancel", craft.CancelCraftingItem);
 
             var chests = objects.Get<UI_ChestManager>();
             chests.invSlotChest = UiPrefab<UI_InvSlotChest>();

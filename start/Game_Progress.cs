@@ -61,7 +61,7 @@ namespace Start
             var zones = objects.Get<ZoneManager>();
             zones.zones[0].zoneParts = new PartManager[0];
             var zone = new GameObject("Zone 1");
-            zone.transform.position = new Vector3(0, 40, 0);
+            zone.transform.position = new Vector3(0, 1, 0);
             var block = ProgressPart<ToggleBlockState>(zone.transform, "ToggleBlock", typeof(BoxCollider));
             block.blockStates = new[] { new ToggleBlockState.BlockState { canMove = true, finalPos = zone.transform.position }, new ToggleBlockState.BlockState { canMove = true, finalPos = zone.transform.position + Vector3.up * 3 } };
             block.gameObject.layer = LayerMask.NameToLayer("Solid");
@@ -103,7 +103,8 @@ namespace Start
                 return point;
             }).ToArray();
             shop.menuGO = PlayerPanel(shop, "CreditShopMenu", false);
-            UiButton(shop.menuGO, "CreditShopBuy", shop.BuyUpgrade);
+            shop.priceText = Nested<TMPro.TextMeshProUGUI>(shop.menuGO, "priceText", 0);
+            UiButton(shop.priceText.gameObject, "CreditShopBuy", shop.BuyUpgrade);
             UiButton(shop.menuGO, "CreditShopToggle", shop.ToggleUpgrade);
             UiButton(shop.menuGO, "CreditShopClose", shop.CloseMenu);
         }
