@@ -56,6 +56,7 @@ namespace Start
         {
             var ladder = Content.Prefab(name, typeof(BoxCollider), typeof(SpriteRenderer), typeof(Interactable), typeof(MineLadderExit)).GetComponent<MineLadderExit>();
             ladder.gameObject.layer = LayerMask.NameToLayer("Interact");
+            ladder.GetComponent<Interactable>().interactHint = "Climb out";
             (ladder.boxCollider, ladder.ladderSprite) = (ladder.GetComponent<BoxCollider>(), ladder.GetComponent<SpriteRenderer>());
             ladder.GetComponent<Interactable>().onInteractEvent.AddListener(exit(ladder));
             Wiring.WireTree(ladder.gameObject);
@@ -96,7 +97,7 @@ namespace Start
             fishingRodBait.canCatchFish = true;
             Wiring.WireTree(fishingRodBait.gameObject);
 
-            // Mine: a floor with a ceiling over the exit point; rocks hide the ladder, ore lies about.
+            // Mine: a floor with walls and a ceiling over the exit point; rocks hide the ladder, ore lies about.
             var mineInfo = ScriptableObject.CreateInstance<MineRoomInfo>();
             mineInfo.minMaxObjects = new Vector2(4, 4);
             mineInfo.propToSpawn = new[] { new MineRoomInfo.Prop { itemPrefab = Rock("MineRock", ore).gameObject } };
@@ -111,6 +112,8 @@ namespace Start
             (room.objectsParent, room.enemiesParent, room.decorationParent) = (Part<Transform>(room.transform, "Objects"), Part<Transform>(room.transform, "Enemies"), Part<Transform>(room.transform, "Decoration"));
             Solid(room.blocksParent, "Floor", Vector3.zero, new Vector3(20, 1, 20), typeof(BlockMine));
             Solid(room.transform, "Ceiling", new Vector3(0, 6, 0), new Vector3(20, 1, 20));
+            foreach (Vector3 side in new[] { Vector3.right, Vector3.left, Vector3.forward, Vector3.back })
+                Solid(room.transform, "Wall", side * 10.5f + Vector3.up, side.x != 0 ? new Vector3(1, 5, 22) : new Vector3(22, 5, 1));
             Part<LadderExitPoint>(room.transform, "ExitPoint", new Vector3(0, 2, 0));
             room.mineLadderExit = LadderExit("MineLadderExit", _ => () => MineManager.instance.ExitTheMine());
             var ladder = Content.Prefab("MineLadder", typeof(BoxCollider), typeof(Interactable), typeof(MineLadder)).GetComponent<MineLadder>();
@@ -152,6 +155,7 @@ namespace Start
             mineEntrance.interactable.interactHint = "Enter the mine";
             mineEntrance.interactable.onInteractEvent.AddListener(() => MineManager.instance.ToggleMenu(true));
             GardenItem caveEntrance = Builds.Make("CaveEntrance", null, typeof(Build_CaveEntrance));
+            caveEntrance.interactable.interactHint = "Enter the cave";
             caveEntrance.interactable.onInteractEvent.AddListener(caveEntrance.GetComponent<Build_CaveEntrance>().EnterCave);
             Wiring.WireTree(caveEntrance.gameObject);
 
@@ -161,6 +165,7 @@ namespace Start
             bottle.GetComponent<Interactable>().onInteractEvent.AddListener(bottle.ReadNote);
             Wiring.WireTree(bottle.gameObject);
             letterInSea = Content.Prefab("LetterInSea", typeof(SphereCollider), typeof(Interactable), typeof(LetterInSea)).GetComponent<LetterInSea>();
+            letterInSea.gameObject.layer = LayerMask.NameToLayer("Interact");
             letterInSea.letterInfo = letters[7];
             letterInSea.GetComponent<Interactable>().onInteractEvent.AddListener(letterInSea.TakeLetter);
             Wiring.WireTree(letterInSea.gameObject);

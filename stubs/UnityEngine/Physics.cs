@@ -283,7 +283,7 @@ namespace UnityEngine
             {
                 Vector3 oc = origin - c.WorldCenter; float r = c.WorldRadius + radius;
                 float b = Vector3.Dot(oc, dir), cc = oc.sqrMagnitude - r * r;
-                if (cc < 0) { if (!queriesHitBackfaces && radius == 0) return false; t = 0; n = -dir; }
+                if (cc < 0) { if (!queriesHitBackfaces || radius > 0) return false; t = 0; n = -dir; }
                 else
                 {
                     float disc = b * b - cc; if (disc < 0) return false;
@@ -306,7 +306,7 @@ namespace UnityEngine
                     tmax = Mathf.Min(tmax, far);
                 }
                 if (tmin > tmax || tmax < 0) return false;
-                if (tmin < 0) { if (!queriesHitBackfaces && radius == 0) return false; tmin = 0; }
+                if (tmin < 0) { if (!queriesHitBackfaces || radius > 0) return false; tmin = 0; }
                 t = tmin; Vector3 ln = Vector3.zero; ln[axis] = sign; n = q * ln;
             }
             if (t > max) return false;
