@@ -35,7 +35,8 @@ namespace Start
             player.layer = LayerMask.NameToLayer("Player");
             var pivot = new GameObject("CameraPivot");
             pivot.transform.SetParent(player.transform, false);
-            pivot.transform.localPosition = new Vector3(0, 0.8f, 0);
+            // The view at eye height, 0.4 below the top of the 2-unit controller.
+            pivot.transform.localPosition = new Vector3(0, 1.6f, 0);
             camera.transform.SetParent(pivot.transform, false);
             // Shots leave from the player's view.
             camera.AddComponent<PlayerWeaponManager>();

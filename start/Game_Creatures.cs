@@ -111,7 +111,7 @@ namespace Start
                 move.projectileMod_Destroy = teleport.GetComponent<ProjectileMod_Destroy>();
                 teleport.GetComponent<ProjectileMovement>().projectileDamage.onWallCollEvent.AddListener(move.DoTeleportMove);
                 ItemInfo staff = GameContent.Items[TeleportStaff];
-                staff.weaponInfo.projectileInfo.gravityScale = 0.5f;
+                staff.weaponInfo.projectileInfo.gravityScale = 0.1f;
                 staff.weaponInfo.projectileInfo.projectileSpeed = 5;
                 staff.weaponInfo.projectileInfo.destroyAfterTime = 10;
                 staff.onLeftClickEvent.RemoveListener(staff.ShootWeapon);

@@ -168,7 +168,6 @@ namespace Start
             controller.characterController.center = new Vector3(0, 1, 0);
             player.GetComponent<PlayerGarden>().characterController = controller.characterController;
             var cameraControl = controller.cameraTransform.GetComponent<CameraController>();
-            cameraControl.transform.localPosition = new Vector3(0, 1.6f, 0);
             cameraControl.cam = cameraControl.GetComponentInChildren<Camera>(true);
             cameraControl.bodyTransform = player.transform;
             cameraControl.cameraRoot = cameraControl.transform;

@@ -227,7 +227,10 @@ namespace Game.Tests
             Host.Run(2.5f);
             Assert.True(cow == null && Object.FindObjectsOfType<WeaponEffect_BlackHole>().Length == 1, Errors);
 
-            player.position += Vector3.up * 4;
+            // Fired level from the corner, across the island.
+            CameraController.instance.currentAngleX = 0;
+            CameraController.instance.currentAngleY = -90;
+            CameraController.instance.AddCameraPitch(0);
             Vector3 start = player.position;
             Shoot(GameScene.Creatures.TeleportStaff);
             Host.Run(5f);
