@@ -239,6 +239,7 @@ public class EnemyAI_Clown : MonoBehaviour
         doingActivity = false;
         target = null;
         sfx_InActivity.Stop();
+        PlayerMovement.instance.SetTargetView(null);
         // Relocks the cursor the dialogue UI freed.
         Cursor.visible = false;
         Cursor.lockState = CursorLockMode.Locked;
@@ -259,6 +260,7 @@ public class EnemyAI_Clown : MonoBehaviour
 
             sfx_Horn.Play();
             sfx_InActivity.Stop();
+            PlayerMovement.instance.SetTargetView(null);
             PlayerHealth.instance.AddMoney(-2);
             DialogueManager.instance.DisableDialogue();
             Cursor.visible = false;

@@ -153,6 +153,17 @@ public class Typer : MonoBehaviour
 	private void Update()
 	{
 		if (currentWordBank != null) CheckInput();
+		if (startCounter)
+		{
+			currTimeLeft = Mathf.Max(currTimeLeft - Time.deltaTime, 0f);
+			UpdateTimeTimer();
+			if (currTimeLeft <= 0f)
+			{
+				startCounter = false;
+				currentWordBank.onTimerUpEvent.Invoke();
+				onTimerUpEvent.Invoke();
+			}
+		}
 	}
 
 	private void UpdateTimeTimer()

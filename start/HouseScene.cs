@@ -114,6 +114,8 @@ namespace Start
             // The things the player carries are small enough not to block the player who holds them.
             (lantern.GetComponent<Interactable_Item>().coll = lantern.AddComponent<BoxCollider>()).size = Vector3.one * 0.3f;
             lantern.GetComponent<Interactable_Item>().itemInfo = items.startingItmeArray[0];
+            // It rests in the house until picked up; dropped, it falls as the other pickups do (MSMoveObjects.DropObject turns gravity on).
+            (lantern.GetComponent<Interactable_Item>().rb = lantern.AddComponent<Rigidbody>()).useGravity = false;
 
             Dungeon(roots.Get<DungeonGenerator>(), roots.Get<MyPooler.ObjectPooler>());
             foreach (GameObject go in prefabs) Wiring.WireTree(go);
@@ -238,7 +240,9 @@ namespace Start
             var printer = Pickup<Printer>("Printer");
             printer.GetComponent<Interactable>().onInteractEvent.AddListener(printer.ToggleState);
             printer.detectRange = 1.5f;
-            Child<Printer_Tab>(printer, "Tab").printer = printer;
+            var tab = Child<Printer_Tab>(printer, "Tab", typeof(RectTransform), typeof(UnityEngine.UI.Button));
+            tab.printer = printer;
+            tab.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(tab.SendThisToPrint);
             generator.printerPrefab = printer.gameObject;
 
             var power = Pickup<Generator>("PowerGenerator");
@@ -298,8 +302,10 @@ namespace Start
             ground.layer = solid;
             ground.GetComponent<BoxCollider>().center = new Vector3(0, -0.25f, 0);
             ground.GetComponent<BoxCollider>().size = new Vector3(1, 0.5f, 1);
-            GameObject ceiling = Content.Prefab("Ceiling"), wall = Content.Prefab("Wall", typeof(BoxCollider));
-            wall.layer = solid;
+            GameObject ceiling = Content.Prefab("Ceiling", typeof(BoxCollider)), wall = Content.Prefab("Wall", typeof(BoxCollider));
+            ceiling.layer = wall.layer = solid;
+            ceiling.GetComponent<BoxCollider>().center = new Vector3(0, 0.25f, 0);
+            ceiling.GetComponent<BoxCollider>().size = new Vector3(1, 0.5f, 1);
             wall.GetComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
 
             var door = Pickup<DungeonDoor>("Door");
@@ -313,6 +319,7 @@ namespace Start
             exit.keysItemInfoArray = new[] { Item(3, "Brass Key") };
             exit.keysIcons = new[] { Child<Transform>(exit, "KeyIcon").gameObject };
             exit.GetComponent<Interactable>().onInteractEvent.AddListener(exit.TryExit);
+            exit.onTravelEvent.AddListener(generator.ShowLevelName);
 
             var key = Pickup<Interactable_Item>("Key", typeof(ItemPrefab), typeof(Rigidbody));
             key.gameObject.layer = 0;
@@ -330,6 +337,7 @@ namespace Start
             chest.interactable = chest.GetComponent<Interactable>();
             chest.interactable.onInteractEvent.AddListener(chest.TryOpenChest);
             chest.onCompleteEvent.AddListener(chest.UnlockChest);
+            chest.onTimerUpEvent.AddListener(chest.LockChest);
             chest.wordBank = ScriptableObject.CreateInstance<WordBank>();
             chest.wordBank.originalWords = new List<string> { "Rot", "limb" };
             chest.minMaxCoins_Small = new Vector2(1, 3);

@@ -128,6 +128,7 @@ namespace Game.Tests
             Face(exit.transform);
             Host.Tap(KeyCode.E);
             Assert.Equal(1, dungeon.currLevel);
+            Assert.Equal("The Halls", dungeon.levelNameText.text);
             Host.Run(3f);
             Assert.Equal(3, dungeon.roomsSpawned.Count);
             Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
@@ -186,6 +187,13 @@ namespace Game.Tests
             Host.Run(0.2f);
             Assert.True(coin == null);
             player.transform.position = back;
+
+            Face(DungeonGenerator.instance.roomsSpawned.First(r => r.transform.position != Vector3.zero).GetComponentInChildren<Interactable_Chest>().transform);
+            Host.Tap(KeyCode.E);
+            Host.Type(Typer.instance.currentWord.Substring(0, 1));
+            Host.Run(10.5f);
+            Host.Tap(KeyCode.E);
+            Assert.False(Typer.instance.isTyping);
 
             Face(Prop<Interactable_Search>().transform);
             int batteries = Object.FindObjectsOfType<Interactable_PickupBattery>().Length;
@@ -271,6 +279,7 @@ namespace Game.Tests
             Assert.True(player.inActivity && dialogue.dialogueGroup.activeSelf);
             Host.Click("Option1");
             Assert.False(player.inActivity || dialogue.dialogueGroup.activeSelf);
+            Assert.Null(player.targetLookAt);
 
             var pink = Object.FindObjectOfType<EnemyAI_Pink>();
             typeof(EnemyAI_Pink).GetField("_cooldownAttack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(pink, 0f);
@@ -351,7 +360,7 @@ namespace Game.Tests
             var printer = Object.FindObjectOfType<Printer>();
             Face(printer.transform);
             Host.Tap(KeyCode.E);
-            printer.GetComponentInChildren<Printer_Tab>().SendThisToPrint();
+            Host.Click("Tab");
             Host.Run(20.5f);
             Assert.Equal(20, house.stat_wage);
 
