@@ -368,8 +368,9 @@ namespace Start
             room.possibleMaps = new[] { Map("......#........", "......#........", "......#........", "......#........", "......#........", "....S#D#GX#....", "....#######....", "....DBCFDKR....",
                 "###############", "....SPEOGHT....", "......#........", "......#........", "......#........", "......#........", "......#........") };
             room.terrainArray = Codes.Select(c => new RoomInfo.MapPixel { pixel = Code(c), prefabGround = ground, prefabCeiling = ceiling, prefabWall_Bottom = wall, prefabWall_Mid = wall, prefabWall_Top = wall }).ToArray();
+            // A monster stands in the middle of its tile, clear of the walls (the generator moves every prop 0.2 along z).
             room.pixelsProps = new[] { ('D', Spot<DoorSpawnpoint>("DoorSpawnpoint")), ('S', Spot<SculptureSpawnpoint>("SculptureSpawnpoint")), ('G', Spot<DiskSpawnpoint>("DiskSpawnpoint")),
-                ('G', new RoomInfo.Prop { prefab = Prefab<MonsterSpawnpoint>("MonsterSpawnpoint").gameObject, randomRotation = 0, offset = new Vector3(0, 0.5f, 0) }), ('E', Prop(exit.gameObject)), ('B', Prop(battery.gameObject)), ('C', Prop(chest.gameObject)), ('F', Prop(search.gameObject)),
+                ('G', new RoomInfo.Prop { prefab = Prefab<MonsterSpawnpoint>("MonsterSpawnpoint").gameObject, randomRotation = 0, offset = new Vector3(0, 0.5f, -0.2f) }), ('E', Prop(exit.gameObject)), ('B', Prop(battery.gameObject)), ('C', Prop(chest.gameObject)), ('F', Prop(search.gameObject)),
                 ('P', Prop(pills.gameObject)), ('O', Prop(cotton.gameObject)) }.Concat(HouseJobs(generator))
                 .Select(p => new RoomInfo.MapPixelProp { pixel = Code(p.Item1), probToSpawnInTile = 1, propsArray = new[] { p.Item2 } }).ToArray();
 
