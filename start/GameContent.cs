@@ -68,8 +68,16 @@ namespace Start
             return map;
         }
 
-        /// <summary>A tree: a prop that drops wood when broken.</summary>
-        public static TakeOutResource Tree => Resource("Tree", "Tree", Items[1]);
+        /// <summary>A tree: a prop that drops wood when broken, and unlocks its achievement.</summary>
+        public static TakeOutResource Tree
+        {
+            get
+            {
+                TakeOutResource tree = Resource("Tree", "Tree", Items[1]);
+                tree.onDestroyEvent.AddListener(tree.ACH_BreakingATree);
+                return tree;
+            }
+        }
 
         /// <summary>Props grow clear of other props and of builds.</summary>
         public static LayerMask NearPropsLayer => LayerMask.GetMask("PropTrigger", "Build", "Player");

@@ -77,6 +77,7 @@ namespace Start
             GameContent.Items[item].itemName = name + " Fragment";
             var prop = GameContent.Resource("Fallen" + name, name, GameContent.Items[item]);
             prop.itemPoolGroups[0].quantityToSpawn = new Vector2(1, 3);
+            if (name == "Star") prop.onDestroyEvent.AddListener(prop.ACH_BreakingAStar);
             return prop.gameObject;
         }
 
@@ -183,13 +184,16 @@ namespace Start
                 var setTask = monolith.gameObject.AddComponent<SetTask>();
                 (setTask.taskIndex, setTask.delay, setTask.biomeExpansion) = (4, 1, monolith.biomeExpansion);
                 monolith.biomeExpansion.interactable.onLookAtEvent.AddListener(setTask.SetATask);
-                // The biomes' night: star rain while it lasts, and a chance of one star.
+                // The biomes' night: star rain while it lasts, and a chance of one star; the new morning brings a bottle.
                 foreach (BiomeInfo biome in GameContent.Archipelago.islands.Select(island => island.biomeInfo))
                 {
                     biome.onStartNightEvent.AddListener(biome.TryRainOfStars);
                     biome.onStartNightEvent.AddListener(biome.TrySpawnOneStar);
                     biome.onEndNightEvent.AddListener(biome.StopRainOfStars);
+                    biome.onEndNightEvent.AddListener(() => BottlesManager.instance.SpawnBottle());
                 }
+                // The wishlist's cake (item 300) unlocks its achievement when it comes into the inventory.
+                GameContent.Items[300].onPickupEvent.AddListener(GameContent.Items[300].ACH_CakeWasntLie);
             }
             objects.Get<TasksManager>().tasksList = new[] { "Break a tree", "Place a workbench", "Equip a tool", "Research a recipe", "Expand the island", "Explore the archipelago" }
                 .Select(task => new TasksManager.Task { taskName = task, taskDescription = task }).ToArray();

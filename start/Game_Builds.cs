@@ -99,7 +99,7 @@ namespace Start
             }
         }
 
-        /// <summary>A celestial view that turns item 317 into a prism.</summary>
+        /// <summary>A celestial view that turns a holy mushroom (item 317, made at the workbench) into a prism.</summary>
         public static Build_CelestialView CelestialView
         {
             get

@@ -282,6 +282,7 @@ namespace Start
                         milk.interactable = cow.interactable;
                         cow.interactable.keyInteract2 = "Interact";
                         cow.interactable.onInteract2Event.AddListener(milk.InteractDropItem);
+                        milk.onInteractEvent.AddListener(milk.ACH_MilkACow);
                     }
                     return cow;
                 }
@@ -314,6 +315,8 @@ namespace Start
                         egg.interactable = chicken.interactable;
                         chicken.interactable.keyInteract2 = "Interact";
                         chicken.interactable.onInteract2Event.AddListener(egg.TryInteractDropItem);
+                        // ACH_TakeEgg is only on the timed kind of drop, the cow's milk; the egg's event calls it there.
+                        egg.onInteractEvent.AddListener(Cow.GetComponent<InteractDropItemTimer>().ACH_TakeEgg);
                     }
                     return chicken;
                 }
@@ -434,7 +437,7 @@ namespace Start
             (body.useGravity, body.drag) = (false, 5);
             bird.gameObject.AddComponent<Animator>();
             var pet = bird.gameObject.AddComponent<Pet>();
-            pet.compatibleFoods = new ItemInfo[0];
+            pet.compatibleFoods = new[] { GameContent.Items[Seed], GameContent.Items[Berry] };
             pet.onStayEvent.AddListener(bird.Action_Stay);
             pet.onFollowEvent.AddListener(bird.Action_Follow);
             bird.interactable = bird.gameObject.AddComponent<Interactable>();

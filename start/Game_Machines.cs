@@ -71,8 +71,10 @@ namespace Start
             ItemInfo fertilizer = Item(Fertilizer, "Fertilizer", ItemInfo.ItemType.Fertilizer);
             fertilizer.cropFertilizerIndex = 1;
             fertilizer.cropFertilizerDuration = 3;
-            // The workbench makes the seeds and fertilizer from carrots, the battery from ore and a star from fallen star fragments (301).
-            Workbench.craftRecipesList = Workbench.craftRecipesList.Concat(new[] { Recipe(Seed, "Carrot Seed", 1, (Crop, 1)), Recipe(Fertilizer, "Fertilizer", 2, (Crop, 2)), Recipe(Battery, "Battery", 2, (Ore, 2)), Recipe(Star, "Star", 3, (301, 3)) }).ToArray();
+            // The workbench makes the seeds and fertilizer from carrots, the battery from ore, a star from fallen star fragments (301)
+            // and the celestial view's holy mushroom (317) from carrots and a star fragment.
+            Workbench.craftRecipesList = Workbench.craftRecipesList.Concat(new[] { Recipe(Seed, "Carrot Seed", 1, (Crop, 1)), Recipe(Fertilizer, "Fertilizer", 2, (Crop, 2)), Recipe(Battery, "Battery", 2, (Ore, 2)), Recipe(Star, "Star", 3, (301, 3)),
+                Recipe(317, "Holy Mushroom", 3, (Crop, 2), (301, 1)) }).ToArray();
 
             var plot = Machine<Build_CropPlot>("CropPlot", "TryPlaceSeed");
             plot.cropPlotType = 1;
@@ -123,6 +125,7 @@ namespace Start
             var amplifier = Machine<Build_ResourceAmplifier>("ResourceAmplifier", "TryEnterWater", typeof(Build_RangeConfig));
             amplifier.biomeIndex = -1;
             amplifier.workingCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            amplifier.gardenItem.onPlacedEvent.AddListener(amplifier.gardenItem.ACH_Amplify);
         }
 
         static void Producers()
