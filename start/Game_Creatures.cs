@@ -298,25 +298,25 @@ namespace Start
                 }
             }
 
-            /// <summary>A chicken: lays an egg when interacted with; its egg hatches a chicken in the incubator.</summary>
+            /// <summary>A chicken: lays an egg when interacted with, the next after 60 to 180 s; its egg hatches a chicken in the incubator.</summary>
             public static EnemyHealth Chicken
             {
                 get
                 {
                     if (chicken == null)
                     {
-                        chicken = Animal("Chicken", 3, Item(Meat, "Meat", ItemInfo.ItemType.Consumable), typeof(InteractDropItem));
-                        var egg = chicken.GetComponent<InteractDropItem>();
+                        chicken = Animal("Chicken", 3, Item(Meat, "Meat", ItemInfo.ItemType.Consumable), typeof(InteractDropItemTimer));
+                        var egg = chicken.GetComponent<InteractDropItemTimer>();
                         egg.itemInfo = Item(Egg, "Egg");
                         egg.itemInfo.eggAnimalGO = chicken.gameObject;
                         egg.itemInfo.eggMaterial = new Material((Shader)null);
                         chicken.captureItemInfo = egg.itemInfo;
+                        egg.initialTimeToEnableDrop = 1;
                         egg.interactHint = "Take egg";
                         egg.interactable = chicken.interactable;
                         chicken.interactable.keyInteract2 = "Interact";
-                        chicken.interactable.onInteract2Event.AddListener(egg.TryInteractDropItem);
-                        // ACH_TakeEgg is only on the timed kind of drop, the cow's milk; the egg's event calls it there.
-                        egg.onInteractEvent.AddListener(Cow.GetComponent<InteractDropItemTimer>().ACH_TakeEgg);
+                        chicken.interactable.onInteract2Event.AddListener(egg.InteractDropItem);
+                        egg.onInteractEvent.AddListener(egg.ACH_TakeEgg);
                     }
                     return chicken;
                 }
