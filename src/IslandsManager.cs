@@ -120,6 +120,13 @@ public class IslandsManager : MonoBehaviour
 
     public void DisableAllIslandsExceptCurrent()
     {
+        for (int i = 0; i < SaveDataGarden.instance.IPG_List.Count; i++)
+        {
+            if (SaveDataGarden.instance.IPG_List[i].IsleParentGenerator != currIsleParentGenerator)
+            {
+                SaveDataGarden.instance.IPG_List[i].IsleParentGenerator.ToggleIslandObjects(false);
+            }
+        }
     }
 
 

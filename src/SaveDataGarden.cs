@@ -412,6 +412,12 @@ public class SaveDataGarden : MonoBehaviour
         // Only the first island gets a full load on a new isle. The rest are spawned and linked
         // but not loaded here.
         IPG_List[0].LoadData(true, true);
+
+        // The rest start hidden, as a bought next biome does; SetCurrentIsland shows the one entered.
+        for (int i = 1; i < IPG_List.Count; i++)
+        {
+            IPG_List[i].IsleParentGenerator.ToggleIslandObjects(false);
+        }
     }
 
     public void SaveData(bool _savingFromAutoSave = false, bool _forceNewFile = false)

@@ -253,6 +253,26 @@ public class Shop : MonoBehaviour
 
     void Buying()
     {
+        if (PlayerGarden.instance.credits > 0)
+        {
+            if (PlayerGarden.instance.credits >= price)
+            {
+                PlayerGarden.instance.RemoveCredits(price);
+                StartCoroutine(DelayBuy_Enough());
+            }
+            else
+            {
+                // Takes every credit held and counts the price down by them.
+                int _amountOfcreditsToAdd = PlayerGarden.instance.credits;
+                PlayerGarden.instance.RemoveCredits(_amountOfcreditsToAdd);
+                StartCoroutine(DelayBuy_NotEnough(price - _amountOfcreditsToAdd));
+            }
+        }
+        else
+        {
+            AudioManager2.instance.PlaySound("Cancel");
+            isBuying = false;
+        }
     }
 
     IEnumerator DelayBuy_Enough()
@@ -298,17 +318,32 @@ public class Shop : MonoBehaviour
 
     void TryBuy_Once(bool _state)
     {
-
+        // While the price is still counting, a new hold can't start.
+        if (_state && !isBuying)
+        {
+            playerIsBuying = true;
+            currTimeToBuy = timeToBuy;
+            sfx_Charge.Play();
+            isBuyingParticles.Play();
+        }
+        else if (!_state)
+        {
+            playerIsBuying = false;
+            sfx_Charge.Stop();
+            isBuyingParticles.Stop();
+            InteractManager.instance.SetCrosshairFill(0);
+        }
     }
 
     void TryBuy_Toggle(bool _state)
     {
-
+        // Holding starts and stops the same way for every shop type.
+        TryBuy_Once(_state);
     }
 
     void TryBuy_SeveralUses(bool _state)
     {
-
+        TryBuy_Once(_state);
     }
 
     void UpdateText(int _newValue)
