@@ -184,7 +184,17 @@ namespace Game.Tests
             Host.Run(0.3f);
             Assert.True(Object.FindObjectOfType<RingInSky>() == null && player.transform.position.y > y + 0.5f, Errors);
 
-            ZoneManager.instance.SetZone(1);
+            // The travel station, held with half its price, counts down; held again with the rest, it travels.
+            Interactable travel = Object.FindObjectsOfType<global::Shop>().Single(s => s.purchaseTittle == "Travel").GetComponent<Interactable>();
+            PlayerGarden.instance.RemoveCredits(PlayerGarden.instance.credits);
+            foreach (int price in new[] { 10, 0 })
+            {
+                PlayerGarden.instance.AddCredits(10);
+                travel.Interact();
+                Host.Run(5f);
+                travel.InteractUp();
+                Assert.Equal(price, travel.GetComponent<global::Shop>().price);
+            }
             Host.Run(2f);
             Assert.True(ZoneManager.instance.zones[1].zoneParent.activeSelf && !ZoneManager.instance.zones[0].zoneParent.activeSelf);
             var pad = Object.FindObjectOfType<ToggleButton>();
