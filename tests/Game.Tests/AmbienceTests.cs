@@ -43,6 +43,7 @@ namespace Game.Tests
             InventoryManager.instance.toolIndex = -1;
             tree.TryTakeOut_General(1000f, true);
             Assert.Equal(1, GameStats.instance.statsArray[1]);
+            Assert.True(GameStats.instance.achievementsUnlocked[9]);
             Assert.True(tasks.taskFinished);
             Host.Run(4.5f);
             Assert.Equal(1, tasks.taskIndex);

@@ -279,6 +279,9 @@ namespace Game.Tests
             bird.interactable.Interact();
             Host.Run(2f);
             Assert.True(Vector3.Distance(bird.transform.position, player.position) < 4);
+            Hold(GameScene.Seed, 2);
+            bird.interactable.Interact();
+            Assert.Equal(1, InventoryManager.instance.itemsInInv[GameScene.Seed]);
             player.position -= player.forward * 4;
 
             ItemInfo summon = ItemList.instance.itemList[GameScene.Creatures.WorkerSummon];

@@ -105,7 +105,8 @@ namespace Game.Tests
             GameObject letterbox = Place("Letterbox", new Vector3(0, 3, 0));
             BottlesManager.instance.AddLetterToSpawnNext(5);
 
-            BottlesManager.instance.SpawnBottle();
+            // A new morning brings the bottle.
+            IslandsManager.instance.currIsleParentGenerator.biomeInfo.onEndNightEvent.Invoke();
             Host.Run(0.5f);
             var bottle = Object.FindObjectOfType<Prop_BottleMemory>();
             ItemInfo note = bottle.noteItemInfo;
