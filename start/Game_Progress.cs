@@ -103,7 +103,8 @@ namespace Start
                 return point;
             }).ToArray();
             shop.menuGO = PlayerPanel(shop, "CreditShopMenu", false);
-            shop.priceText = Nested<TMPro.TextMeshProUGUI>(shop.menuGO, "priceText", 0);
+            shop.selectedShopGO = Nested<RectTransform>(shop.menuGO, "SelectedShop", 0).gameObject;
+            shop.priceText = Nested<TMPro.TextMeshProUGUI>(shop.selectedShopGO, "priceText", 0);
             UiButton(shop.priceText.gameObject, "CreditShopBuy", shop.BuyUpgrade);
             UiButton(shop.menuGO, "CreditShopToggle", shop.ToggleUpgrade);
             UiButton(shop.menuGO, "CreditShopClose", shop.CloseMenu);
