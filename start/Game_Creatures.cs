@@ -282,6 +282,7 @@ namespace Start
                         milk.interactable = cow.interactable;
                         cow.interactable.keyInteract2 = "Interact";
                         cow.interactable.onInteract2Event.AddListener(milk.InteractDropItem);
+                        cow.interactable.onLookAtEvent.AddListener(milk.UpdateKeyTips);
                         milk.onInteractEvent.AddListener(milk.ACH_MilkACow);
                     }
                     return cow;
@@ -316,6 +317,7 @@ namespace Start
                         egg.interactable = chicken.interactable;
                         chicken.interactable.keyInteract2 = "Interact";
                         chicken.interactable.onInteract2Event.AddListener(egg.InteractDropItem);
+                        chicken.interactable.onLookAtEvent.AddListener(egg.UpdateKeyTips);
                         egg.onInteractEvent.AddListener(egg.ACH_TakeEgg);
                     }
                     return chicken;
@@ -443,6 +445,7 @@ namespace Start
             bird.interactable = bird.gameObject.AddComponent<Interactable>();
             bird.interactable.keyInteract = "Click";
             bird.interactable.onInteractEvent.AddListener(bird.InteractWithPet);
+            bird.interactable.onLookAtEvent.AddListener(bird.UpdateKeyTips);
             (bird.speed, bird.minMaxIdle, bird.groundMask, bird.itemDetectionMask) = (1500, new Vector2(1, 3), LayerMask.GetMask("Solid", "Floor", "Build"), LayerMask.GetMask("Solid", "Coin"));
         }
     }
