@@ -263,6 +263,17 @@ namespace Start
                 return enemy;
             }
 
+            /// <summary>An animal's second action (interact) drops the item once its timer is done, the first after a second.</summary>
+            static InteractDropItemTimer TimedDrop(EnemyHealth animal, ItemInfo item, string hint)
+            {
+                var drop = animal.GetComponent<InteractDropItemTimer>();
+                (drop.itemInfo, drop.initialTimeToEnableDrop, drop.interactHint, drop.interactable) = (item, 1, hint, animal.interactable);
+                animal.interactable.keyInteract2 = "Interact";
+                animal.interactable.onInteract2Event.AddListener(drop.InteractDropItem);
+                animal.interactable.onLookAtEvent.AddListener(drop.UpdateKeyTips);
+                return drop;
+            }
+
             /// <summary>A cow: hit it for meat, or milk it (interact) once its timer is done.</summary>
             public static EnemyHealth Cow
             {
@@ -275,14 +286,7 @@ namespace Start
                         item.summonGO = cow.gameObject;
                         item.canBeCloned = item.canBeCauldronOffered = item.canRightClick = true;
                         item.onRightClickEvent.AddListener(item.Summon_Creature);
-                        var milk = cow.GetComponent<InteractDropItemTimer>();
-                        milk.itemInfo = Item(Milk, "Milk", ItemInfo.ItemType.Consumable);
-                        milk.initialTimeToEnableDrop = 1;
-                        milk.interactHint = "Milk";
-                        milk.interactable = cow.interactable;
-                        cow.interactable.keyInteract2 = "Interact";
-                        cow.interactable.onInteract2Event.AddListener(milk.InteractDropItem);
-                        cow.interactable.onLookAtEvent.AddListener(milk.UpdateKeyTips);
+                        var milk = TimedDrop(cow, Item(Milk, "Milk", ItemInfo.ItemType.Consumable), "Milk");
                         milk.onInteractEvent.AddListener(milk.ACH_MilkACow);
                     }
                     return cow;
@@ -307,17 +311,10 @@ namespace Start
                     if (chicken == null)
                     {
                         chicken = Animal("Chicken", 3, Item(Meat, "Meat", ItemInfo.ItemType.Consumable), typeof(InteractDropItemTimer));
-                        var egg = chicken.GetComponent<InteractDropItemTimer>();
-                        egg.itemInfo = Item(Egg, "Egg");
+                        var egg = TimedDrop(chicken, Item(Egg, "Egg"), "Take egg");
                         egg.itemInfo.eggAnimalGO = chicken.gameObject;
                         egg.itemInfo.eggMaterial = new Material((Shader)null);
                         chicken.captureItemInfo = egg.itemInfo;
-                        egg.initialTimeToEnableDrop = 1;
-                        egg.interactHint = "Take egg";
-                        egg.interactable = chicken.interactable;
-                        chicken.interactable.keyInteract2 = "Interact";
-                        chicken.interactable.onInteract2Event.AddListener(egg.InteractDropItem);
-                        chicken.interactable.onLookAtEvent.AddListener(egg.UpdateKeyTips);
                         egg.onInteractEvent.AddListener(egg.ACH_TakeEgg);
                     }
                     return chicken;
