@@ -33,6 +33,8 @@ namespace Start
                 typeof(PlayerGarden), typeof(PlayerGardenInventory), typeof(PlayerGardenMissions), typeof(PlayerSkills), typeof(PlayerPlaceCrop), typeof(PlayerFishingManager));
             player.tag = "Player";
             player.layer = LayerMask.NameToLayer("Player");
+            // Made where the game's own fallback spawn is (IsleParentGenerator.TeleportPlayer), above where the island will be.
+            player.transform.position = new Vector3(0, 10, 0);
             var pivot = new GameObject("CameraPivot");
             pivot.transform.SetParent(player.transform, false);
             // The view at eye height, 0.4 below the top of the 2-unit controller.

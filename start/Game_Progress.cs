@@ -55,6 +55,7 @@ namespace Start
             teleports.menuGO = PlayerPanel(teleports, "TeleportMenu", false);
             teleports.teleporterParent = TradesParent(teleports.menuGO.transform);
             teleports.currTeleportInputField = Under<TMPro.TMP_InputField>(teleports.menuGO);
+            teleports.currTeleportInputField.textComponent = Under<TMPro.TextMeshProUGUI>(teleports.currTeleportInputField.gameObject);
             teleports.currTeleportInputField.onEndEdit.AddListener(teleports.SetCustomName);
             UiButton(teleports.menuGO, "TeleportClose", teleports.CloseMenu);
 

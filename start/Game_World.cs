@@ -118,6 +118,7 @@ namespace Start
             room.mineLadderExit = LadderExit("MineLadderExit", _ => () => MineManager.instance.ExitTheMine());
             var ladder = Content.Prefab("MineLadder", typeof(BoxCollider), typeof(Interactable), typeof(MineLadder)).GetComponent<MineLadder>();
             ladder.gameObject.layer = LayerMask.NameToLayer("Interact");
+            ladder.GetComponent<Interactable>().interactHint = "Go down";
             ladder.GetComponent<Interactable>().onInteractEvent.AddListener(ladder.GoToNextFloor);
             room.mineLadder = ladder;
             room.signFloor = Content.Prefab("MineSignFloor", typeof(PropConfig), typeof(MineSignFloor)).GetComponent<MineSignFloor>();
