@@ -25,6 +25,7 @@ namespace Start
                         var item = ScriptableObject.CreateInstance<ItemInfo>();
                         item.name = item.itemName = "Item " + i;
                         item.itemID = i;
+                        item.timeToRightClick = 0.5f; // the hotbar's hold time for a right-click and wait between left-clicks
                         return item;
                     }).ToArray();
                     items[1].itemName = "Wood";

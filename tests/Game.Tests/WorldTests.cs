@@ -24,6 +24,7 @@ namespace Game.Tests
         static void Cast(ItemInfo rod)
         {
             rod.onHotbarSelectEvent.Invoke();
+            Host.Run(0.6f);
             rod.onLeftClickEvent.Invoke();
         }
 
