@@ -4,6 +4,7 @@ using Pathfinding;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 
 namespace Start
 {
@@ -223,8 +224,15 @@ namespace Start
             pc.detectRange = 1.5f;
             pc.enemyAI_GreenPrefab = monsters[6].GetComponent<EnemyAI_Green>();
             pc.sfx_Alert = Child<AmbienceSound>(pc, "Alert", typeof(AudioSource));
-            pc.floppyDiskButtonPrefab = Prefab<UI_FloppyDisk>("FloppyDiskButton", typeof(RectTransform), typeof(UnityEngine.UI.Button));
+            pc.floppyDiskButtonPrefab = Prefab<UI_FloppyDisk>("FloppyDiskButton", typeof(RectTransform), typeof(UnityEngine.UI.Button), typeof(EventTrigger));
             pc.floppyDiskButtonPrefab.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(pc.floppyDiskButtonPrefab.ClickDisk);
+            var diskButton = pc.floppyDiskButtonPrefab;
+            // Pointing at a disk shows its name, usage and traits on the PC; leaving it clears them.
+            var diskHover = diskButton.GetComponent<EventTrigger>().triggers;
+            diskHover.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter });
+            diskHover.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerExit });
+            diskHover[0].callback.AddListener(_ => diskButton.PreviewDisk());
+            diskHover[1].callback.AddListener(_ => diskButton.ClearPreviewDisk());
             pc.installButton = Child<UnityEngine.UI.Button>(pc, "InstallButton", typeof(RectTransform));
             pc.installButton.onClick.AddListener(pc.InstallButton);
             pc.tabGroup_Loading = Child<RectTransform>(pc, "LoadingTab").gameObject;

@@ -341,6 +341,7 @@ namespace Game.Tests
             Face(pc.transform.position - new Vector3(0.25f, 0, 0));
             Host.Tap(KeyCode.E);
             foreach (UI_FloppyDisk disk in pc.FD_UnusedButtonList.ToList()) Host.Click(disk.gameObject);
+            Assert.Equal(("(50%)", "More photos", "Louder steps"), (pc.FD_NameText.text[^5..], pc.FD_traitGoodText.text, pc.FD_traitBadText.text));
             Assert.True(pc.installButton.interactable);
             Host.Click(pc.installButton.gameObject);
             Host.Click(pc.tabGroup_Loading.transform.Find("LoadButton").gameObject);

@@ -1,4 +1,4 @@
-// Stand-in for the engine's EventSystems: UIBehaviour, EventSystem, pointer event data, handler interfaces and ExecuteEvents; the host sends pointer events by GameObject.
+// Stand-in for the engine's EventSystems: UIBehaviour, EventSystem, pointer event data, handler interfaces, ExecuteEvents and EventTrigger; the host sends pointer events by GameObject.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -134,5 +134,18 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class EventTrigger : MonoBehaviour { }
+    public enum EventTriggerType { PointerEnter, PointerExit }
+
+    // Calls the entries of the event's type when the pointer enters or leaves the object.
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+    {
+        [System.Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        [System.Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        void Execute(EventTriggerType id, BaseEventData eventData) { foreach (Entry e in triggers) if (e.eventID == id) e.callback.Invoke(eventData); }
+        public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
+        public virtual void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
+    }
 }
