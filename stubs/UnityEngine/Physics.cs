@@ -124,7 +124,7 @@ namespace UnityEngine
             CollisionFlags flags = CollisionFlags.None;
             if (enabled)
             {
-                if (enableOverlapRecovery) Recover();
+                if (enableOverlapRecovery) Physics.Recover(this, transform);
                 // A long move goes in steps no longer than the radius, so that a fast fall meets a block on its way.
                 int steps = Mathf.Max(1, Mathf.CeilToInt(motion.magnitude / Mathf.Max(radius, 0.01f)));
                 var blocked = new bool[3];
@@ -157,25 +157,6 @@ namespace UnityEngine
             isGrounded = (flags & CollisionFlags.Below) != 0;
             velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
             return flags;
-        }
-
-        /// <summary>Pushes the controller out of the static colliders it starts inside, the shortest way out of each.</summary>
-        void Recover()
-        {
-            Collider other;
-            for (int i = 0; i < 4 && (other = Physics.Blocking(this, true)) != null; i++)
-            {
-                Bounds mine = bounds, theirs = other.bounds;
-                Vector3 push = Vector3.zero;
-                float shortest = float.MaxValue;
-                for (int a = 0; a < 3; a++)
-                {
-                    float up = theirs.max[a] - mine.min[a], down = mine.max[a] - theirs.min[a];
-                    if (up < shortest) { shortest = up; push = Vector3.zero; push[a] = up + 0.001f; }
-                    if (down < shortest) { shortest = down; push = Vector3.zero; push[a] = -down - 0.001f; }
-                }
-                transform.position += push;
-            }
         }
 
         void Settle(float floor)
@@ -384,6 +365,25 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Pushes a controller or a body (moved: its transform) out of the static colliders it starts inside, the shortest way out of each.</summary>
+        internal static void Recover(Collider self, Transform moved)
+        {
+            Collider other;
+            for (int i = 0; i < 4 && (other = Blocking(self, true)) != null; i++)
+            {
+                Bounds mine = self.bounds, theirs = other.bounds;
+                Vector3 push = Vector3.zero;
+                float shortest = float.MaxValue;
+                for (int a = 0; a < 3; a++)
+                {
+                    float up = theirs.max[a] - mine.min[a], down = mine.max[a] - theirs.min[a];
+                    if (up < shortest) { shortest = up; push = Vector3.zero; push[a] = up + 0.001f; }
+                    if (down < shortest) { shortest = down; push = Vector3.zero; push[a] = -down - 0.001f; }
+                }
+                moved.position += push;
+            }
+        }
+
         internal static void Simulate(float dt)
         {
             foreach (Rigidbody rb in Engine.FindObjects(typeof(Rigidbody), false).Cast<Rigidbody>().ToList())
@@ -396,6 +396,8 @@ namespace UnityEngine
                 if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
                 if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
                 Collider own = rb.GetComponentInChildren<Collider>();
+                // A moving body that starts its step inside a wall or the ground is pushed out first, as the engine does, instead of hanging there.
+                if (v != Vector3.zero && own != null && !own.isTrigger) Recover(own, rb.transform);
                 for (int a = 0; a < 3; a++)
                 {
                     if (v[a] == 0) continue;
