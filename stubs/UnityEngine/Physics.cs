@@ -396,14 +396,19 @@ namespace UnityEngine
                 if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
                 if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
                 Collider own = rb.GetComponentInChildren<Collider>();
-                // A moving body that starts its step inside a wall or the ground is pushed out first, as the engine does, instead of hanging there.
-                if (v != Vector3.zero && own != null && !own.isTrigger) Recover(own, rb.transform);
                 for (int a = 0; a < 3; a++)
                 {
                     if (v[a] == 0) continue;
                     Vector3 before = rb.transform.position, step = Vector3.zero; step[a] = v[a] * dt;
                     rb.transform.position = before + step;
-                    if (own != null && !own.isTrigger && Blocking(own) != null) { rb.transform.position = before; v[a] = 0; }
+                    Collider blocker = own != null && !own.isTrigger ? Blocking(own) : null;
+                    if (blocker == null) continue;
+                    rb.transform.position = before;
+                    // A body that started the step inside a wall or the ground is pushed out of it, as the engine does, instead of hanging there.
+                    Bounds mine = own.bounds;
+                    mine.extents -= Vector3.one * 0.001f;
+                    if (!blocker.Dynamic && blocker.bounds.Intersects(mine)) Recover(own, rb.transform);
+                    else v[a] = 0;
                 }
                 rb.velocity = v;
                 if (rb.angularVelocity.sqrMagnitude > 0 && (rb.constraints & RigidbodyConstraints.FreezeRotation) == 0 && !rb.freezeRotation)
