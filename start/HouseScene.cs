@@ -321,6 +321,11 @@ namespace Start
             door.keyQuantitiesPool = new[] { new DungeonDoor.KeyQuantity { keysQuantity = 1 } };
             door.boxColl = door.GetComponent<BoxCollider>();
             (door.boxColl.center, door.boxColl.size) = (new Vector3(0, 1, 0), new Vector3(1, 2, 1));
+            // A monster's own collider enters the door's trigger, a tile wider than the door, before it meets the door; the trigger is on a
+            // layer the player's look passes through, and the door's kinematic body hands its messages to the door.
+            var doorTrigger = Child<BoxCollider>(door, "MonsterTrigger");
+            (doorTrigger.gameObject.layer, doorTrigger.isTrigger, doorTrigger.center, doorTrigger.size) = (LayerMask.NameToLayer("PropTrigger"), true, new Vector3(0, 1, 0), new Vector3(2, 2, 2));
+            door.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 
             var exit = Pickup<Interactable_Exit>("Exit");
             exit.GetComponent<BoxCollider>().isTrigger = true;
