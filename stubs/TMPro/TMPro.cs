@@ -46,12 +46,20 @@ namespace TMPro
             m_OnSubmit.Invoke(m_Text);
         }
 
-        // While selected, it takes the typed characters; Backspace deletes the last, Return ends the edit.
+        bool editing, allSelected;
+
+        // While selected, it takes the typed characters; Backspace deletes the last, Return ends the edit. Selecting it selects all its
+        // text, which the first character or Backspace replaces.
         void Update()
         {
-            if (EventSystem.current == null || EventSystem.current.currentSelectedGameObject != gameObject) return;
-            if (Input.GetKeyDown(KeyCode.Backspace) && m_Text.Length > 0) SetText(m_Text.Substring(0, m_Text.Length - 1), true);
-            if (Input.inputString.Length > 0) SetText(m_Text + Input.inputString, true);
+            if (EventSystem.current == null || EventSystem.current.currentSelectedGameObject != gameObject) { editing = false; return; }
+            if (!editing) editing = allSelected = true;
+            if (allSelected && (Input.GetKeyDown(KeyCode.Backspace) || Input.inputString.Length > 0)) { allSelected = false; SetText(Input.inputString, true); }
+            else
+            {
+                if (Input.GetKeyDown(KeyCode.Backspace) && m_Text.Length > 0) SetText(m_Text.Substring(0, m_Text.Length - 1), true);
+                if (Input.inputString.Length > 0) SetText(m_Text + Input.inputString, true);
+            }
             if (Input.GetKeyDown(KeyCode.Return)) { EventSystem.current.SetSelectedGameObject(null); Submit(m_Text); }
         }
 
