@@ -33,7 +33,7 @@ namespace UnityEngine
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
         internal bool Live => !destroyed && m_Enabled && gameObject != null && gameObject.activeInHierarchy;
-        internal bool Dynamic => attachedRigidbody != null || this is CharacterController;
+        internal bool Dynamic => (attachedRigidbody != null && !attachedRigidbody.isKinematic) || this is CharacterController;
         /// <summary>Local centre and size of the oriented box that stands for this shape.</summary>
         internal abstract void Shape(out Vector3 center, out Vector3 size);
         internal virtual bool IsSphere => false;
@@ -404,11 +404,22 @@ namespace UnityEngine
                     Collider blocker = own != null && !own.isTrigger ? Blocking(own) : null;
                     if (blocker == null) continue;
                     rb.transform.position = before;
-                    // A body that started the step inside a wall or the ground is pushed out of it, as the engine does, instead of hanging there.
+                    // As the engine does: a body that started the step inside a wall or the ground is pushed out of it, one inside another
+                    // body moves on out of it, and one that meets a body pushes it, instead of hanging there.
                     Bounds mine = own.bounds;
                     mine.extents -= Vector3.one * 0.001f;
-                    if (!blocker.Dynamic && blocker.bounds.Intersects(mine)) Recover(own, rb.transform);
-                    else v[a] = 0;
+                    bool inside = blocker.bounds.Intersects(mine);
+                    if (inside && !blocker.Dynamic) Recover(own, rb.transform);
+                    else if (inside)
+                    {
+                        rb.transform.position = before + step;
+                        if (Blocking(own, true) != null) { rb.transform.position = before; v[a] = 0; }
+                    }
+                    else
+                    {
+                        if (blocker.attachedRigidbody is Rigidbody body && !body.isKinematic && Mathf.Abs(body.velocity[a]) < Mathf.Abs(v[a])) { Vector3 pushed = body.velocity; pushed[a] = v[a]; body.velocity = pushed; }
+                        v[a] = 0;
+                    }
                 }
                 rb.velocity = v;
                 if (rb.angularVelocity.sqrMagnitude > 0 && (rb.constraints & RigidbodyConstraints.FreezeRotation) == 0 && !rb.freezeRotation)

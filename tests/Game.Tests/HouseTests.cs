@@ -248,7 +248,7 @@ namespace Game.Tests
             var dialogue = DialogueManager.instance;
 
             float hp = health.currHealth;
-            var bat = Spawn<EnemyAI_Bat>(1);
+            var bat = Spawn<EnemyAI_Bat>(0);
             PlayerMental.instance.AddSoundIntensity(player.transform.position, 16);
             Assert.Equal(new Vector3(-2, 0, 16), bat.targetPos);
             Meets(bat, 3, () => health.currHealth < hp);
