@@ -56,7 +56,9 @@ public class AstarPath : MonoBehaviour
         {
             Vector3 p = Cell(i, area.min.y + 1);
             var ground = level.FindAll(l => l.solid && l.bounds.max.y <= p.y && Mathf.Abs(l.bounds.center.x - p.x) <= l.bounds.extents.x && Mathf.Abs(l.bounds.center.z - p.z) <= l.bounds.extents.z);
-            walkable[i] = ground.Count > 0 && !level.Exists(l => l.bounds.Intersects(new Bounds(new Vector3(p.x, ground.Max(g => g.bounds.max.y) + 0.5f, p.z), Vector3.one * 0.5f)));
+            if (ground.Count == 0) continue;
+            var stand = new Bounds(new Vector3(p.x, ground.Max(g => g.bounds.max.y) + 0.5f, p.z), Vector3.one * 0.5f);
+            walkable[i] = !level.Exists(l => l.bounds.Intersects(stand));
         }
     }
 
