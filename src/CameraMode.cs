@@ -353,7 +353,7 @@ public class CameraMode : MonoBehaviour
 
 
         // The folder opens after every shot.
-        System.Diagnostics.Process.Start(screenshotSaveDirectory);
+        Process.Start(screenshotSaveDirectory);
 
         NoUIMode.instance.hideCanvas = false;
 

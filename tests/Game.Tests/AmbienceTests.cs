@@ -125,9 +125,8 @@ namespace Game.Tests
             Host.Tap(KeyCode.F3);
             Assert.Equal(Vector3.zero, CameraMode.instance.camToMove.localPosition);
             Assert.Equal(1f, Time.timeScale);
-            // Opening the screenshots folder through System.Diagnostics.Process throws on Linux after the file is written.
-            Assert.All(Engine.errors, e => Assert.StartsWith("Win32Exception", e));
-            Engine.errors.Clear();
+            Assert.True(NoUIMode.instance.gameCanvasGO.activeSelf);
+            Assert.Empty(Engine.errors);
 
             PauseUI.instance.Toggle_GifOpenFolder();
             Host.Tap(KeyCode.F2);
