@@ -12,7 +12,8 @@ namespace EasyBuildSystem.Features.Runtime.Bases
         {
             get
             {
-                if (instance == null) instance = FindObjectOfType<T>();
+                // The scene's own, found even while the scene's objects are still waking.
+                if (instance == null) instance = FindObjectOfType<T>(true);
                 if (instance == null) instance = new GameObject(typeof(T).Name).AddComponent<T>();
                 return instance;
             }
