@@ -43,8 +43,13 @@ public class MSMoveObjects : MonoBehaviour
 
         Transform cam = Camera.main.transform;
         Vector3 holdPos = cam.position + cam.forward * holdDistance;
-        // A held object goes along when the player is moved (a new level, a portal).
-        Vector3 newPos = Vector3.Distance(tempObject.transform.position, holdPos) > snapDistance ? holdPos : Vector3.Lerp(tempObject.transform.position, holdPos, Time.deltaTime * followSpeed);
+        // A held object goes along when the player is moved (a new level, a portal) and comes back when a wall stands between it and the view
+        // (a level's walls are built after the player is moved there): it starts again from the view, on the player's side of any wall.
+        bool snap = Vector3.Distance(tempObject.transform.position, holdPos) > snapDistance
+            || (tempRb != null && Physics.Linecast(cam.position, tempObject.transform.position, out RaycastHit wall, ~0, QueryTriggerInteraction.Ignore) && wall.rigidbody == null);
+        // Near, a body is pulled toward the hold point, so that walls and the ceiling stop it.
+        if (tempRb != null && !snap) { tempRb.velocity = (holdPos - tempObject.transform.position) * followSpeed; return; }
+        Vector3 newPos = snap ? cam.position : Vector3.Lerp(tempObject.transform.position, holdPos, Time.deltaTime * followSpeed);
         if (tempRb != null) tempRb.velocity = Vector3.zero;
         tempObject.transform.position = newPos;
     }
@@ -52,7 +57,7 @@ public class MSMoveObjects : MonoBehaviour
     void TryPickupObject()
     {
         Transform cam = Camera.main.transform;
-        if (!Physics.Raycast(cam.position, cam.forward, out RaycastHit hit, pickupDistance, dragMask)) return;
+        if (!Physics.Raycast(cam.position, cam.forward, out RaycastHit hit, pickupDistance, dragMask, QueryTriggerInteraction.Ignore)) return;
 
         Interactable _interactable = hit.collider.GetComponentInParent<Interactable>();
         GameObject _go = _interactable != null ? _interactable.gameObject : hit.collider.gameObject;
@@ -63,6 +68,8 @@ public class MSMoveObjects : MonoBehaviour
         tempInteractable = _interactable;
         tempRb = _go.GetComponent<Rigidbody>();
         if (tempRb != null) tempRb.useGravity = false;
+        // What the player carries doesn't block the player, held against a wall beside them or dropped at their feet.
+        Physics.IgnoreCollision(hit.collider, cam.GetComponentInParent<CharacterController>());
 
         if (tempInteractable != null) tempInteractable.onPickupEvent.Invoke();
     }

@@ -244,6 +244,8 @@ namespace UnityEngine
         public static bool autoSyncTransforms { get; set; } = true;
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); } else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); } }
+        static readonly HashSet<(Collider, Collider)> ignoredPairs = new HashSet<(Collider, Collider)>();
+        public static void IgnoreCollision(Collider a, Collider b) { ignoredPairs.Add((a, b)); ignoredPairs.Add((b, a)); }
         public static void SyncTransforms() { }
 
         static IEnumerable<Collider> Live(int mask, QueryTriggerInteraction q)
@@ -360,7 +362,7 @@ namespace UnityEngine
             Bounds mine = self.bounds;
             mine.extents -= Vector3.one * 0.001f;
             foreach (Collider c in Live(AllLayers, QueryTriggerInteraction.Ignore))
-                if (c != self && !(staticOnly && c.Dynamic) && !c.transform.IsChildOf(self.transform) && !ignoredLayers.Contains((self.gameObject.layer, c.gameObject.layer)) && c.bounds.Intersects(mine) && (c.IsSphere ? SphereTouches(self, c.WorldCenter, c.WorldRadius) : true))
+                if (c != self && !(staticOnly && c.Dynamic) && !c.transform.IsChildOf(self.transform) && !ignoredLayers.Contains((self.gameObject.layer, c.gameObject.layer)) && !ignoredPairs.Contains((self, c)) && c.bounds.Intersects(mine) && (c.IsSphere ? SphereTouches(self, c.WorldCenter, c.WorldRadius) : true))
                     return c;
             return null;
         }

@@ -70,6 +70,11 @@ namespace Game.Tests
             Host.Tap(KeyCode.Escape);
             Assert.Equal(UI_GameState.GameState.InGame, ui.gameState);
             Assert.Equal(1f, Time.timeScale);
+            // The run starts facing a corridor's side wall: the lantern, held against it, lands on the floor when dropped.
+            GameObject lantern = MSMoveObjects.instance.tempObject;
+            Host.Tap(KeyCode.E);
+            Host.Run(3f);
+            Assert.InRange(lantern.transform.position.y, 0f, 0.5f);
 
             ui.ToggleDayFinished();
             Assert.Equal("The Halls", ui.nextDayText.text);
