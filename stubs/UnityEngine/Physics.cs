@@ -359,12 +359,19 @@ namespace UnityEngine
         /// <summary>The first solid collider that the given one overlaps, the way a move would be blocked.</summary>
         internal static Collider Blocking(Collider self, bool staticOnly = false)
         {
-            Bounds mine = self.bounds;
-            mine.extents -= Vector3.one * 0.001f;
+            Bounds mine = Inner(self);
             foreach (Collider c in Live(AllLayers, QueryTriggerInteraction.Ignore))
-                if (c != self && !(staticOnly && c.Dynamic) && !c.transform.IsChildOf(self.transform) && !ignoredLayers.Contains((self.gameObject.layer, c.gameObject.layer)) && !ignoredPairs.Contains((self, c)) && c.bounds.Intersects(mine) && (c.IsSphere ? SphereTouches(self, c.WorldCenter, c.WorldRadius) : true))
+                if (c != self && !(staticOnly && c.Dynamic) && !c.transform.IsChildOf(self.transform) && !ignoredLayers.Contains((self.gameObject.layer, c.gameObject.layer)) && c.bounds.Intersects(mine) && !ignoredPairs.Contains((self, c)) && (c.IsSphere ? SphereTouches(self, c.WorldCenter, c.WorldRadius) : true))
                     return c;
             return null;
+        }
+
+        /// <summary>The collider's bounds a little inside, so that touching another collider is not overlapping it.</summary>
+        static Bounds Inner(Collider c)
+        {
+            Bounds b = c.bounds;
+            b.extents -= Vector3.one * 0.001f;
+            return b;
         }
 
         /// <summary>Pushes a controller or a body (moved: its transform) out of the static colliders it starts inside, the shortest way out of each.</summary>
@@ -408,9 +415,7 @@ namespace UnityEngine
                     rb.transform.position = before;
                     // As the engine does: a body that started the step inside a wall or the ground is pushed out of it, one inside another
                     // body moves on out of it, and one that meets a body pushes it, instead of hanging there.
-                    Bounds mine = own.bounds;
-                    mine.extents -= Vector3.one * 0.001f;
-                    bool inside = blocker.bounds.Intersects(mine);
+                    bool inside = blocker.bounds.Intersects(Inner(own));
                     if (inside && !blocker.Dynamic) Recover(own, rb.transform);
                     else if (inside)
                     {
