@@ -64,13 +64,12 @@ public class Balloon : MonoBehaviour
         // Pushes away from the shard that hit it.
         rb.AddForce((transform.position - posShard).normalized * 50 * Time.deltaTime,ForceMode.Impulse);
 
-        // Filling a phase resets points and advances; past the last phase, UpdateSprite indexes
-        // beyond the array.
+        // Filling a phase resets points and advances; the final phase is kept once reached.
         if (points >= balloonPhases[currPhase].phaseMaxPoints)
         {
 
             points = 0;
-            currPhase++;
+            if (currPhase < balloonPhases.Length - 1) currPhase++;
             sfx_Completed.Play();
             Instantiate(completedParticles, transform.position, Quaternion.identity);
 
