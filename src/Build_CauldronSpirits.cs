@@ -143,6 +143,12 @@ public class Build_CauldronSpirits : MonoBehaviour
 		{
             if (itemInfo.canBeCloned)
             {
+                if (this.currQuantity >= 1 && this.itemInBuild != null && this.itemInBuild.itemID != itemInfo.itemID)
+                {
+                    // A different item swaps in: the units inside go back to the inventory first.
+                    InventoryManager.instance.AddItemToInv(this.itemInBuild, this.currQuantity, true);
+                    this.currQuantity = 0;
+                }
                 // Quick Stack or holding exactly one moves the whole stack; otherwise the
                 // splitting menu picks an amount.
                 if(CharacterInput.instance.GetKeyState_Pressed("Quick Stack") || InventoryManager.instance.itemsInInv[itemInfo.itemID] == 1)

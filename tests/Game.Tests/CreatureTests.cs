@@ -163,6 +163,28 @@ namespace Game.Tests
             Assert.True(Got(GameScene.Creatures.CowItem) >= 1, Errors);
         }
 
+        [Fact]
+        public void ASpiritCauldronGivenAnotherCreatureGivesBackTheOneInside()
+        {
+            IsleParentGenerator isle = Start();
+            ItemInfo dog = ItemList.instance.itemList[GameScene.Creatures.DogItem];
+            dog.canBeCloned = true;
+            try
+            {
+                var spirits = Place<Build_CauldronSpirits>("CauldronSpirits", isle, Vector3.zero);
+                Hold(GameScene.Creatures.CowItem, 1);
+                spirits.interactable.Interact();
+                Hold(GameScene.Creatures.DogItem, 1);
+                spirits.interactable.Interact();
+                Assert.Equal((dog, 1), (spirits.itemInBuild, spirits.currQuantity));
+                Assert.Equal(1, InventoryManager.instance.itemsInInv[GameScene.Creatures.CowItem]);
+            }
+            finally
+            {
+                dog.canBeCloned = false;
+            }
+        }
+
         static void Shoot(int weapon)
         {
             ItemInfo item = ItemList.instance.itemList[weapon];
