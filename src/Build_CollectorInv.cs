@@ -239,7 +239,8 @@ public class Build_CollectorInv : MonoBehaviour
             }
         }
 
-        // If electrifiers are found but none is in range, isElectrified keeps its current value.
+        // If electrifiers are found but none is in range, electricity is turned off.
+        isElectrified = false;
         if(deviceEletrificators.Count >= 1){
             for (int i = 0; i < deviceEletrificators.Count; i++)
             {
@@ -248,6 +249,9 @@ public class Build_CollectorInv : MonoBehaviour
                     electrifiedParticles.Play();
                     break;//apenas uma vez funciona
                 }
+            }
+            if(!isElectrified){
+                electrifiedParticles.Stop();
             }
         }else{
             isElectrified = false;

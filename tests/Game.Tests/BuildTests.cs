@@ -264,7 +264,7 @@ namespace Game.Tests
         [Fact]
         public void AnElectrifiedVacuumIsEmptiedToThePlayerByAFuelledReceptionTower()
         {
-            StartWith((1, 10), (2, 10), (140, 5));
+            StartWith((1, 10), (2, 12), (140, 5));
             Build_CollectorInv vacuum = Place(GameScene.Vacuum, 0);
             Place(GameScene.ElectricPole, 90);
             Build_ReceptionTower tower = Place(GameScene.ReceptionTower, 180);
@@ -280,6 +280,14 @@ namespace Game.Tests
             Host.Run(3f);
             Assert.Empty(vacuum.build_Chest.itemsInChest);
             Assert.Equal(4, Inventory.itemsInInv[64]);
+
+            // With its pole dismantled, one 12 units off, within the scan but out of reach, leaves it unpowered.
+            Place(GameScene.ElectricPole, 270).transform.position = vacuum.transform.position + Vector3.right * 12;
+            Look(90);
+            InteractManager.instance.SetupChangeHandTool(0);
+            Host.Tap(KeyCode.Mouse0);
+            Host.Run(0.1f);
+            Assert.False(vacuum.isElectrified);
         }
     
 
