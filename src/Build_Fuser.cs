@@ -22,7 +22,7 @@ public class Build_Fuser : MonoBehaviour
 
     public void TryFuseItems()
     {
-        if(!gardenItem.objectPlaced) {return;}
+        if(!gardenItem.objectPlaced || itemSelectedToFuse == null) {return;}
         
         // Check if we can cook and take out ingredients. If so we also need to enable all the stuff like particles and stuff.
         int cookingMaterialsRemaining = 0;
@@ -58,6 +58,7 @@ public class Build_Fuser : MonoBehaviour
     /// </summary>
     public void TryFuseFromClicker()
     {
+        if(itemSelectedToFuse == null) {return;}
         // Check if we can cook and take out ingredients. If so we also need to enable all the stuff like particles and stuff.
         int cookingMaterialsRemaining = 0;
         for (int i = 0; i < itemSelectedToFuse.itemMaterialList.Length; i++)
@@ -210,14 +211,13 @@ public class Build_Fuser : MonoBehaviour
             }
 
             int cookingMaterialsRemaining = 0;
-            // Reads itemSelectedToFuse without a null check, even though the check above allows it
-            // to be null.
-            for (int i = 0; i < itemSelectedToFuse.itemMaterialList.Length; i++)
+            // itemSelectedToFuse may be null, in which case no hint is shown.
+            for (int i = 0; itemSelectedToFuse != null && i < itemSelectedToFuse.itemMaterialList.Length; i++)
             {
                 ItemInfo matInfo = itemSelectedToFuse.itemMaterialList[i].itemInfo;
                 if(InventoryManager.instance.itemsInInv[matInfo.itemID] >= itemSelectedToFuse.itemMaterialList[i].quantityNeeded) {cookingMaterialsRemaining++;}
             }
-            if(itemFusing == null && cookingMaterialsRemaining >= itemSelectedToFuse.itemMaterialList.Length)
+            if(itemFusing == null && itemSelectedToFuse != null && cookingMaterialsRemaining >= itemSelectedToFuse.itemMaterialList.Length)
             {
                 string fuse = LocalizationManager.GetTranslation_TermIfNull("Actions/Fuse", "Fuse");
                 string itemName = LocalizationManager.GetTranslation_TermIfNull("Items/" + itemSelectedToFuse.itemName, itemSelectedToFuse.itemName);
