@@ -159,11 +159,10 @@ public class Build_Planter : MonoBehaviour
                         ItemInfo itemInfo = ItemList.instance.itemList[item.Key];
                         if (itemInfo.itemType == ItemInfo.ItemType.Seed)
                         {
-                            // A seed type is eligible only while its chest count minus one is
-                            // above the seeds already given this tick. This keeps one of each type
-                            // in the chest. The count can go stale, because removal happens per
-                            // plot after the check.
-                            if (seedsGivenCount < item.Value - 1)
+                            // A seed type is eligible only while the chest holds more than one,
+                            // so one of each type stays in the chest. The count is current, as
+                            // each plot's seed is removed before the next plot is checked.
+                            if (item.Value > 1)
                             {
                                 seedsInChest.Add(itemInfo);
                             }
@@ -226,9 +225,10 @@ public class Build_Planter : MonoBehaviour
                         if (itemInfo.itemType == ItemInfo.ItemType.Fertilizer)
                         {
 
-                            // This stops the loop at the first fertilizer type that can't spare a
-                            // unit. Later fertilizer types are not tried for this plot.
-                            if (fertilizersGivenCount >= item.Value - 1)
+                            // One unit of each type stays in the chest. This stops the loop at
+                            // the first fertilizer type that can't spare a unit. Later fertilizer
+                            // types are not tried for this plot.
+                            if (item.Value <= 1)
                             {
                                 break;
                             }
@@ -240,11 +240,8 @@ public class Build_Planter : MonoBehaviour
                                 fertilizersGivenCount++;
                                 crop.AddFertilizer_Structure(itemInfo);
                                 itemsUsed.Add(item.Key);
-
-                                if (fertilizersGivenCount >= item.Value - 1)
-                                {
-                                    break;
-                                }
+                                // One fertilizer per plot.
+                                break;
                             }
 
                         }
@@ -289,7 +286,7 @@ public class Build_Planter : MonoBehaviour
                         {
                             // As with fertilizer, one unit stays in the chest. With 5 units, at
                             // most 4 plots are watered in one tick.
-                            if (wateringCount >= item.Value - 1)
+                            if (item.Value <= 1)
                             {
                                 break;
                             }

@@ -127,6 +127,24 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 1, 1 }, new[] { GameScene.Seed, GameScene.Fertilizer, GameScene.Water }.Select(planter.chest.GetQuantityFromItem));
         }
 
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void PlanterServesEveryPlotInItsRadiusInOneTick(int action)
+        {
+            Start();
+            DayNightCycle.instance.time = 0.9f;
+            var plots = new[] { Vector3.right, Vector3.left, Vector3.forward, Vector3.back }.Select(side => Place<Build_CropPlot>("CropPlot", side * 2)).ToArray();
+            var planter = Place<Build_Planter>("Planter", Vector3.zero);
+            int item = new[] { GameScene.Seed, GameScene.Fertilizer, GameScene.Water }[action];
+            planter.chest.AddItemToChest(item, 5);
+            planter.actionIndex = action;
+            Host.Run(2.5f);
+            Assert.Equal(4, plots.Count(plot => new[] { plot.crops[0].cropItemInfo != null, plot.fertilizerIndex == 1, plot.waterLevel > 0 }[action]));
+            Assert.Equal(1, planter.chest.GetQuantityFromItem(item));
+        }
+
         [Fact]
         public void SpreaderSpendsItsWaterGrowingPlantsOnBlocksAround()
         {
