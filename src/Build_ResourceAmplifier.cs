@@ -408,7 +408,10 @@ public class Build_ResourceAmplifier : MonoBehaviour
             InventoryManager.instance.AddItemToInv(itemRef, currQuantity, true);
         }
 
-        ResetResourceAmplifierEffect();
+        if (SaveDataGarden.instance.IPG_List[biomeIndex].IsleParentGenerator.resourceAmplifier == this)
+        {
+            ResetResourceAmplifierEffect();
+        }
     }
 
     private void SetupResourceAmplifierEffect()
