@@ -93,8 +93,8 @@ public class Build_SoilMiner : MonoBehaviour
 
     public void TakeOutItemsFromClicker()
     {
-        // Unlike TakeOutItems, this drops items without checking the stored amount and always sets
-        // canWork, even at zero energy.
+        // Unlike TakeOutItems, this drops items without checking the stored amount; it sets
+        // canWork only when energy remains.
         AudioManager2.instance.PlaySound_Local("Build_SoilMiner_TakeItems", transform.position, 1, 5);
 
         ItemList.instance.SpawnItemPrefab(stoneInfo, transform.position, currCapacity);
@@ -104,7 +104,10 @@ public class Build_SoilMiner : MonoBehaviour
         doSimpleTween.Tween();
         currCapacity = 0;
         
-        canWork = true;
+        if (energy >= 1)
+        {
+            canWork = true;
+        }
         clickerReceiver.canClick = false;
         ResetWorkingAnim();
     }
