@@ -93,7 +93,7 @@ public class Build_SoilMinerV2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Clicker collection always sets canWork, even at zero energy, unlike TakeOutItems.
+    /// Clicker collection only restarts work when energy remains, like TakeOutItems.
     /// </summary>
     public void TakeOutItemsFromClicker()
     {
@@ -106,7 +106,10 @@ public class Build_SoilMinerV2 : MonoBehaviour
             rotatePart.enabled = true;
             doSimpleTween.Tween();
             currCapacity = 0;
-            canWork = true;
+            if (energy >= 1)
+            {
+                canWork = true;
+            }
 
             clickerReceiver.canClick = false;
             ResetWorkingAnim();
