@@ -94,15 +94,17 @@ public class Build_Vaporizer : MonoBehaviour
     public void TakeOutItemsFromClicker()
     {
         AudioManager2.instance.PlaySound_Local("Build_SoilMiner_TakeItems", transform.position, 1f, 5f);
-        // Unlike TakeOutItems, this does not check capacity or energy, and work restarts even at 0
-        // energy. UseEnergy stops it again after the next cycle.
+        // Unlike TakeOutItems, this does not check capacity. Work restarts only if energy is left.
         ItemList.instance.SpawnItemPrefab(cloudInfo, transform.position, currCapacity);
         rotatePart.enabled = true;
         doSimpleTween.Tween();
 
         currCapacity = 0;
 
-        canWork = true;
+        if (energy >= 1)
+        {
+            canWork = true;
+        }
 
      
 
