@@ -80,10 +80,10 @@ public class Build_WaterPump_Manual : MonoBehaviour
         AudioManager2.instance.PlaySound_Local("Build_WaterPump_TakeItems", transform.position, 1, 5);
 
         ItemList.instance.SpawnItemPrefab(waterInfo, transform.position, currCapacity);
-        rotatePart.enabled = true;
+        rotatePart.enabled = energy >= 1;
         doSimpleTween.Tween();
         currCapacity = 0;
-        canWork = true;
+        canWork = energy >= 1;
         clickerReceiver.canClick = false;
     }
     void Update()

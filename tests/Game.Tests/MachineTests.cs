@@ -229,6 +229,22 @@ namespace Game.Tests
             Assert.False(miner.canWork);
         }
 
+        [Theory]
+        [InlineData("SoilMiner", typeof(Build_SoilMiner))]
+        [InlineData("SoilMinerV2", typeof(Build_SoilMinerV2))]
+        [InlineData("Vaporizer", typeof(Build_Vaporizer))]
+        [InlineData("WaterPumpManual", typeof(Build_WaterPump_Manual))]
+        public void AClickerEmptyingADrainedMachineLeavesItStopped(string build, System.Type type)
+        {
+            Start();
+            dynamic machine = Place<GardenItem>(build, Vector3.zero).GetComponent(type);
+            machine.energy = 1;
+            Host.Run(2.5f);
+            Assert.True(machine.energy == 0 && machine.clickerReceiver.canClick);
+            machine.clickerReceiver.onClickEvent.Invoke();
+            Assert.False(machine.canWork);
+        }
+
         [Fact]
         public void CollectionNetWaitsToBeEmptiedUnlessTheUpgradeFillsTheInventory()
         {
