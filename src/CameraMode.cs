@@ -141,8 +141,8 @@ public class CameraMode : MonoBehaviour
             smoothMouse = smoothMouseValue;
         });
         
-        // This holds the component from the profile on the volume at Start. Swapping profiles
-        // later does not update the reference.
+        // This holds the component from the profile on the volume at Start. It is fetched again
+        // whenever the profile is swapped.
         postProcessVolume_Game.profile.TryGet(out colorAdjustments);
         brightnessSlider.onValueChanged.AddListener((x) =>
         {
@@ -472,6 +472,8 @@ public class CameraMode : MonoBehaviour
 
         // The chosen filter is remembered across openings and re-applied here.
         postProcessVolume_Game.profile = volumeEffectsList[currFilter];
+        postProcessVolume_Game.profile.TryGet(out colorAdjustments);
+        postProcessVolume_Game.profile.TryGet(out bloomIntensity);
         if (currFilter == 0) {
             string filterWord = I2.Loc.LocalizationManager.GetTranslation_TermIfNull("OptionsMenu/Filter", "Filter");
             string defaultWord = I2.Loc.LocalizationManager.GetTranslation_TermIfNull("OptionsMenu/Default", "Default");
@@ -515,6 +517,8 @@ public class CameraMode : MonoBehaviour
 
         // The default profile is restored, but currFilter is kept for the next open.
         postProcessVolume_Game.profile = volumeEffectsList[0];
+        postProcessVolume_Game.profile.TryGet(out colorAdjustments);
+        postProcessVolume_Game.profile.TryGet(out bloomIntensity);
 
         for (int i = 0; i < UItoHide.Length; i++)
         {
@@ -539,6 +543,8 @@ public class CameraMode : MonoBehaviour
         }
 
         postProcessVolume_Game.profile = volumeEffectsList[currFilter];
+        postProcessVolume_Game.profile.TryGet(out colorAdjustments);
+        postProcessVolume_Game.profile.TryGet(out bloomIntensity);
         
         if (currFilter == 0) {
             string filterWord = I2.Loc.LocalizationManager.GetTranslation_TermIfNull("OptionsMenu/Filter", "Filter");
