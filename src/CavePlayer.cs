@@ -170,7 +170,7 @@ public class CavePlayer : MonoBehaviour
 
         float rand = Random.Range(0f, 1f);
 
-        while (rand > 0)
+        while (rand > 0 && probIndex < _propsList.Length)
         {
             rand -= _propsList[probIndex].prob;
             probIndex++;
@@ -178,7 +178,7 @@ public class CavePlayer : MonoBehaviour
 
         probIndex--;
 
-        return _propsList[probIndex];
+        return _propsList[Mathf.Max(probIndex, 0)];
     }
     /// <summary>
     /// Samples up to 50 random points on ground blocks. Returns Vector3.zero when none passes.
@@ -372,7 +372,7 @@ public class CavePlayer : MonoBehaviour
         // so 2f / quantity is never used.
         int quantity = creaturesParent.childCount;
 
-        for (int i = 0; i < creaturesParent.childCount; i++)
+        for (int i = creaturesParent.childCount - 1; i >= 0; i--)
         {
             AudioManager2.instance.PlaySound_Local("Cave_DestroyCreature", creaturesParent.GetChild(i).transform.position, 1f, 8);
             MyPooler.ObjectPooler.Instance.GetFromPool("Particle_HitProp", creaturesParent.GetChild(i).transform.position, Quaternion.identity);
@@ -536,7 +536,7 @@ public class CavePlayer : MonoBehaviour
 
         float rand = Random.Range(0f, 1f);
 
-        while (rand > 0)
+        while (rand > 0 && probIndex < _creaturesList.Length)
         {
             rand -= _creaturesList[probIndex].prob;
             probIndex++;
@@ -544,7 +544,7 @@ public class CavePlayer : MonoBehaviour
 
         probIndex--;
 
-        return _creaturesList[probIndex];
+        return _creaturesList[Mathf.Max(probIndex, 0)];
     }
     /// <summary>
     /// Same ground sampling as GetPropPos, but without the prop spacing or ground checks.
