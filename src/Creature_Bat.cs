@@ -159,11 +159,11 @@ public class Creature_Bat : MonoBehaviour
         for (int i = 0; i < 20; i++)
         {
             RaycastHit hit;
-            // Ceiling height above the bat, or its own height when nothing is within 10 units.
+            // Ceiling height above the bat relative to it, or zero when nothing is within 10 units.
             Physics.Raycast(transform.position, Vector3.up, out hit, 10, groundMask);
-            float y = hit.collider != null ? hit.point.y : transform.position.y;
+            float y = hit.collider != null ? hit.point.y - transform.position.y : 0;
 
-            // y is added to the bat's position, so the ray start can be well above it.
+            // y is added to the bat's position, so the ray starts at the ceiling or at the bat's height.
             Vector3 randPos = new Vector3(Random.Range(-rangeToMove, rangeToMove), y, Random.Range(-rangeToMove, rangeToMove));
             Debug.DrawRay(transform.position + randPos, Vector3.down * 10, Color.red, 10);
             if (Physics.Raycast(transform.position + randPos, Vector3.down, out hit, 10, groundMask))
