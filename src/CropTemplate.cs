@@ -18,7 +18,7 @@ public class CropTemplate : MonoBehaviour
     float cropPhaseDuration;
     bool objectPlaced;
 
-    int cropBiome;
+    int cropBiome = -1;
     [Header("REFERENCES")]
     MatTintColor matTintColor;
     public Animator anim;
