@@ -139,15 +139,13 @@ public class EnemyAI_Green : MonoBehaviour
     {
         if (!oneTimeCrack)
         {
-            // While perk 12 is active the approach is silent, and this early return also skips the
-            // attack check below.
+            // While perk 12 is active the approach is silent; the attack check below still runs.
             if (DungeonEvolver.instance.GetPerk_Bool(12))
             {
-                return;
             }
             // Near-player sound plays once per approach; the threshold is rerolled for the next
             // one.
-            if (Vector3.Distance(transform.position, target.position) <= randomDistToAlert)
+            else if (Vector3.Distance(transform.position, target.position) <= randomDistToAlert)
             {
                 oneTimeCrack = true;
                 sfx_NearPlayer.Play();
