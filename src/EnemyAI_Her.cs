@@ -74,6 +74,8 @@ public class EnemyAI_Her : MonoBehaviour
         {
             rageLevel = 0;
         }
+        UpdateRageLevelAI();
+        _timerInitialSeek = timerInitialSeek;
 
         targetPos = PickupOneRandomPos();
         // Both repeating calls wait timerInitialSeek seconds, so she neither wanders nor repaths

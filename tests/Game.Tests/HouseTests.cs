@@ -234,6 +234,8 @@ namespace Game.Tests
             player.TpPlayer(new Vector3(-2, 0.8f, 1));
             player.transform.rotation = Quaternion.Euler(0, 90, 0);
             her.transform.position = new Vector3(2, 0.5f, 1);
+            // Past her initial seek delay, which would otherwise keep her from attacking for timerInitialSeek seconds.
+            typeof(EnemyAI_Her).GetField("_timerInitialSeek", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(her, 0f);
             Host.Run(0.1f);
 
             Flashlight.instance.DoPhoto();
@@ -267,6 +269,7 @@ namespace Game.Tests
             Meets(yellow, 3, y => y.anim.currentState == "Attack_1" && JumpScareManager.instance.anim.currentState == "JumpScare_Her_Attack_1");
 
             var pc = DungeonGenerator.instance.roomsSpawned.First(r => r.transform.position == new Vector3(0, 0, 15)).GetComponentInChildren<PC>();
+            DungeonEvolver.instance.AddPerk(12);
             var green = pc.enemyAI_Green = Spawn<EnemyAI_Green>(1);
             pc.TryLoading(true);
             Meets(green, 3, g => g.modelRender.activeSelf && JumpScareManager.instance.anim.currentState == "JumpScare_Her_Attack_2", false);
