@@ -176,10 +176,10 @@ public class EnemyAI_Skull : MonoBehaviour
 
         for(int i = 0; i < 100; i++)
         {
-            // Up to 100 random tries around the world origin, not the player, at a fixed height of
+            // Up to 100 random tries around the player, at a fixed height of
             // 1.5; the spot must be under 20 from the player and have "Solid" ground within 3
             // below. If all fail, nothing moves.
-            Vector3 tpPos = Random.insideUnitSphere * 20f;
+            Vector3 tpPos = PlayerHealth.instance.transform.position + Random.insideUnitSphere * 20f;
             tpPos.y = 1.5f;
 
             //CHECAR SE PODE TPAR LA
