@@ -150,9 +150,9 @@ public class EnemyHealth : MonoBehaviour
         // Health is raised and then refilled, so a damaged creature goes back to full at ten times
         // its old maximum.
         health *= 10;
-        // With upgrade level 0 this multiplies credits by zero, so a shiny kill gives no credits
-        // until that upgrade is bought.
-        xpWhenDestroy *= 15 * UpgradesData.instance.GetUpgrade_Int(30);
+        // This multiplies by 15 times the upgrade 30 level, counting level 0 as 1, so a shiny kill
+        // pays 15x base credits at level 0 and 30x at level 2.
+        xpWhenDestroy *= 15 * Mathf.Max(1, UpgradesData.instance.GetUpgrade_Int(30));
         currHealth = health;
 
         // Multiplies drop quantities and the number of items given on capture by 5.
@@ -381,9 +381,10 @@ public class EnemyHealth : MonoBehaviour
                         EnemyHealth eHealth = coll.GetComponent<EnemyHealth>();
                         if(eHealth != null && eHealth.canBeShiny == true)
                         {
-                            // Uses the island generator's particle prefabs, so this expects
-                            // isleGeneratorParent to be set.
-                            eHealth.ConvertToShiny(isleGeneratorParent.makePropShinyParticlesGO, isleGeneratorParent.shinyParticlesGO);
+                            // Uses the island generator's particle prefabs, so this is skipped
+                            // when isleGeneratorParent is not set.
+                            if (isleGeneratorParent != null)
+                                eHealth.ConvertToShiny(isleGeneratorParent.makePropShinyParticlesGO, isleGeneratorParent.shinyParticlesGO);
                             break;
                         }
                     }
