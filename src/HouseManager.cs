@@ -40,11 +40,13 @@ public class HouseManager : MonoBehaviour
 
     public void SetupPanel()
     {
-        // Destroy takes effect at frame end; until then the old panels are still children of
-        // pricePanelTrans.
-        for (int i = 0; i < pricePanelTrans.childCount; i++)
+        // Destroy takes effect at frame end, so the old panels are detached from
+        // pricePanelTrans first.
+        for (int i = pricePanelTrans.childCount - 1; i >= 0; i--)
         {
-            Destroy(pricePanelTrans.GetChild(i).gameObject);
+            Transform oldPanel = pricePanelTrans.GetChild(i);
+            oldPanel.SetParent(null);
+            Destroy(oldPanel.gameObject);
         }
 
         // Mental starts from the player's current maxMental, rounded to an int.
@@ -148,8 +150,9 @@ public class HouseManager : MonoBehaviour
     {
         AudioManager2.instance.PlaySound("UI_PressButton");
 
-        // Subtracts the signed total, so a total of -10 raises stat_wage by 10.
-        stat_wage -= totalToPay;
+        // The signed total becomes the new savings and the wage starts again from zero.
+        stat_savings = totalToPay;
+        stat_wage = 0;
 
         for (int i = 0;i < pricePanelTrans.childCount;i++)
         {

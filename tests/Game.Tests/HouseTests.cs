@@ -97,6 +97,10 @@ namespace Game.Tests
             Host.Run(4.5f);
             Assert.Equal(UI_GameState.GameState.InGame, ui.gameState);
             Assert.Equal(1, house.stat_currentDay);
+            house.AddWageMoney(5);
+            JumpScareManager.instance.SetMainMenu();
+            Assert.Equal(5, house.pricePanelTrans.childCount);
+            Assert.Equal("$-15", house.totalMoneyText.text);
             Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
         }
 
