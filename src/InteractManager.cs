@@ -89,8 +89,13 @@ public class InteractManager : MonoBehaviour
             {
                 if (interactable != null)
                 {
+                    if(wasPressingInteract)
+                    {
+                        interactable.InteractUp();
+                    }
                     interactable.ToggleOutline(false);
                 }
+                _timeToDoClick = 0;
                 interactable = whatIHit.collider.GetComponent<Interactable>();
                 if(interactable != null)
                 {
@@ -685,10 +690,9 @@ public class InteractManager : MonoBehaviour
 
     public void ResetHandTool(int _toolIndex)
     {
-        if(_toolIndex == 0)
+        if(_toolIndex >= 0 && _toolIndex <= 3)
         {
-            // Only the dismantle tool resets the build mode here; the other modes stay set in the
-            // placer.
+            // The dismantle, material, colour and remove-colour tools reset the build mode here.
             Singleton<BuildingPlacer>.Instance.ChangeBuildMode(BuildingPlacer.BuildMode.NONE, true);
         }
         playerHoldingToolIndex = -1;

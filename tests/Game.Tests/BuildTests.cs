@@ -78,6 +78,11 @@ namespace Game.Tests
             Look(0);
             BuildsMaterialManager.instance.ToggleMenu(true, GameContent.Items[64]);
             Host.Click(BuildsMaterialManager.instance.materialParent.GetComponentsInChildren<UI_BuildsMaterial>()[1].gameObject);
+            // A brush put away restyles nothing.
+            InteractManager.instance.SetupChangeHandTool(1);
+            InteractManager.instance.ResetHandTool(1);
+            Host.Tap(KeyCode.Mouse0);
+            Assert.Equal(9, Inventory.itemsInInv[2]);
             InteractManager.instance.SetupChangeHandTool(1);
             Host.Tap(KeyCode.Mouse0);
             var custom = Placed("Floor")[0].GetComponent<BuildCustomizer>();
