@@ -1488,9 +1488,9 @@ public class InventoryManager : MonoBehaviour
 
     public void UpdateItemNameQuantity()
     {
-        if (selectedHotbarSlot != null)
+        if (selectedHotbarSlot != null && selectedHotbarSlot.itemInfo != null)
         {
-            // Assumes the selected slot has an item; a slot with a null itemInfo would fail here.
+            // Runs only when the selected slot has an item; an empty slot keeps its current label.
             int itemsInInv = this.itemsInInv[selectedHotbarSlot.itemInfo.itemID];
             if (itemsInInv != 1)
             {
