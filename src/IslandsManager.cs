@@ -28,9 +28,12 @@ public class IslandsManager : MonoBehaviour
 
     public void SetCurrentIsland(IsleParentGenerator _IPG, bool pickupItems = false)
     {
-        // Entering the same island again does nothing: no title, no toggling.
+        // Entering the same island again only restores its fog: no title, no toggling.
         if (currIsleParentGenerator == _IPG)
+        {
+            DayNightCycle.instance.fogDensityBiome = _IPG.biomeInfo.fogDensityBiome;
             return;
+        }
 
         // On the first call there is no previous island, so no title is shown and no items are
         // collected.
