@@ -350,21 +350,21 @@ public class MineRoom : MonoBehaviour
 
     /// <summary>
     /// Weighted pick: subtracts each probability from a random value until it drops to 0 or below.
-    /// For example, 0.6 against 0.25, 0.25, 0.5 ends on index 2. A roll of exactly 0 leaves index
-    /// at -1 after the decrement.
+    /// For example, 0.6 against 0.25, 0.25, 0.5 ends on index 2. A roll of exactly 0 picks index
+    /// 0.
     /// </summary>
     MineRoomInfo.Prop GetPropInfo(MineRoomInfo.Prop[] _propsList)
     {
         Setup(_propsList);
         int index = 0;
         float randomProbability = Random.Range(0f, 1f);
-        while (randomProbability > 0)
+        while (randomProbability > 0 && index < _propsList.Length)
         {
             randomProbability -= _propsList[index].prob;
             index++;
         }
         index--;
-        return _propsList[index];
+        return _propsList[Mathf.Max(index, 0)];
     }
 
     public void DecreaseRocksRemaining()
