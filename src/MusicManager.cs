@@ -39,6 +39,7 @@ public class MusicManager : MonoBehaviour
     public float sfxVolSave;
 
     Coroutine setClipRoutine;
+    float pendingStartTime;
 
     void Awake()
     {
@@ -62,6 +63,8 @@ public class MusicManager : MonoBehaviour
 
     IEnumerator SetClipDelay(bool showTrackName, float _delay = 0f)
     {
+        float _startTime = pendingStartTime;
+        pendingStartTime = 0f;
         yield return new WaitForSeconds(_delay);
 
         // songsArray must not be empty here or the index throws.
@@ -80,6 +83,10 @@ public class MusicManager : MonoBehaviour
 
         sfx_music.clip = _clip;
         sfx_music.Play();
+        if (_startTime > 0f)
+        {
+            sfx_music.time = _startTime;
+        }
 
         // When one track or none is left, the oldest used track is returned to the pool, so the
         // last few tracks played are not chosen again at once.
@@ -229,9 +236,9 @@ public class MusicManager : MonoBehaviour
     public void ChangeSongWithRadio()
     {
         oneTimeDoSong = true;
-        SetClip(true, 0f);
         // Starts the new radio track 5 to 14 whole seconds in.
-        sfx_music.time = UnityEngine.Random.Range(5, 15);
+        pendingStartTime = UnityEngine.Random.Range(5, 15);
+        SetClip(true, 0f);
     }
 
     public void AddSpeaker()
