@@ -99,6 +99,7 @@ public class PartManager : MonoBehaviour
             nextPart.partEnabled = true;
             nextPart.targetPos = Vector3.zero;
             nextPart.moveBlocks = true;
+            nextPart.CancelInvoke("HidePartGO");
             nextPart.part.SetActive(true);
         }
 
@@ -111,6 +112,7 @@ public class PartManager : MonoBehaviour
         {
             targetPos = Vector3.zero;
             moveBlocks = true;
+            CancelInvoke("HidePartGO");
             part.SetActive(true);
         }
     }
