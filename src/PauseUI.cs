@@ -706,10 +706,10 @@ public class PauseUI : MonoBehaviour
                         PlayerGarden.instance.inMenu = -1;
 
                         // keyIndexToChange is set to -1 and replaceKeyGroup is hidden before the
-                        // loop ends. If another key is also held, it reaches Update_KeyBindings
-                        // with index -1.
+                        // loop ends. The loop then stops, so any other held key is ignored.
                         keyIndexToChange = -1;
                         Update_KeyBindings();
+                        break;
                     }
                 }
             }

@@ -94,6 +94,17 @@ namespace Game.Tests
             Host.Tap(KeyCode.J);
             Assert.True(body.position.y > home.y);
             Assert.Equal((int)KeyCode.J, PlayerPrefs.GetInt("Key_Jump"));
+
+            // With two keys held, the first is bound and the other ignored.
+            Host.Tap(KeyCode.Escape);
+            Host.Click("Settings");
+            Host.Click("Key Jump");
+            Engine.errors.Clear();
+            Input.PressKey(KeyCode.K);
+            Hold(KeyCode.L, Host.FrameTime);
+            Input.ReleaseKey(KeyCode.K);
+            Assert.Equal(KeyCode.K, CharacterInput.instance.actionsList[5].actionKey);
+            Assert.Empty(Engine.errors);
         }
 
         [Fact]
