@@ -424,7 +424,7 @@ public class PetAI_Fly : MonoBehaviour
             if (Physics.Raycast(playerTrans.transform.position + rndPos, Vector3.down, out RaycastHit hit, 0.35f, groundMask))
             {
                 //check if its not blocked
-                if(!Physics.Raycast(transform.position, (hit.point - transform.position).normalized, hit.distance - 0.25f, groundMask))
+                if(!Physics.Raycast(transform.position, (hit.point - transform.position).normalized, Vector3.Distance(transform.position, hit.point) - 0.25f, groundMask))
                 {
                     pos = hit.point;
                     break;
