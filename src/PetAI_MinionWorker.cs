@@ -594,7 +594,7 @@ public class PetAI_MinionWorker : MonoBehaviour
                 // The spot is only accepted if no ground blocks the straight path from the summon.
                 // Stopping 0.25 units short keeps the target surface itself from counting as a
                 // blocker. If every try fails, the player's own position is returned.
-                if (!Physics.Raycast(transform.position, (hit.point - transform.position).normalized, hit.distance - 0.25f, groundMask))
+                if (!Physics.Raycast(transform.position, (hit.point - transform.position).normalized, Vector3.Distance(transform.position, hit.point) - 0.25f, groundMask))
                 {
                     newPos = hit.point;
                     break;
