@@ -487,7 +487,7 @@ public class PetAI_Slayer : MonoBehaviour
             {
                 // Stops 0.25 short of the hit so the landing surface itself is not counted as
                 // blocking.
-                if (!Physics.Raycast(transform.position, (hit.point - transform.position).normalized, hit.distance - 0.25f, groundMask))
+                if (!Physics.Raycast(transform.position, (hit.point - transform.position).normalized, Vector3.Distance(transform.position, hit.point) - 0.25f, groundMask))
                 {
                     posToUse = hit.point;
                     return posToUse;
