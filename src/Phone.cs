@@ -112,6 +112,7 @@ public class Phone : MonoBehaviour
         starting = true;
 
         sfx_Call.Stop();
+        calling = false;
         sfx_Talk.Play();
 
         PlayerMental.instance.AddSoundIntensity(transform.position, 35);

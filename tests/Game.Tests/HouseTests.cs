@@ -379,6 +379,7 @@ namespace Game.Tests
 
             var phone = Prop<Phone>().GetComponent<Interactable>();
             for (int i = 0; i < 60 && !phone.canInteract; i++) Host.Run(0.5f);
+            Host.Run(12f);
             Face(phone.transform);
             Host.Tap(KeyCode.E);
             Host.Run(9.5f);
