@@ -210,9 +210,9 @@ public class PlayerFishingManager : MonoBehaviour
             }
             else
             {
-                // Without wrap-around, a target counts only when it lies inside [lowerAngle,
-                // upperAngle] inclusive.
-                if (fishPos >= lowerAngle && fishPos <= upperAngle)
+                // A target counts when it lies inside [lowerAngle, upperAngle] inclusive, or, when
+                // lowerAngle is below zero, at or above lowerAngle + 360.
+                if ((fishPos >= lowerAngle && fishPos <= upperAngle) || fishPos >= lowerAngle + 360)
                     aimingAtFish = true;
             }
 
@@ -258,7 +258,7 @@ public class PlayerFishingManager : MonoBehaviour
             }
             else
             {
-                if (tresurePos >= lowerAngle && tresurePos <= upperAngle)
+                if ((tresurePos >= lowerAngle && tresurePos <= upperAngle) || tresurePos >= lowerAngle + 360)
                     aimingAtTresure = true;
             }
 
@@ -438,6 +438,7 @@ public class PlayerFishingManager : MonoBehaviour
         speed = 0;
         currTension = 0;
         extraTensionMult = 1;
+        _baitInfo = baitInfo;
         if (_baitInfo != null)
         {
             if (_baitInfo.itemID == 193)
@@ -728,11 +729,12 @@ public class PlayerFishingManager : MonoBehaviour
             {
                 if (ToolsManager.instance.extraItemsInHand[i].itemType == ItemInfo.ItemType.Bait)
                 {
-                    baitInfo = ToolsManager.instance.extraItemsInHand[i];
+                    ItemInfo heldBait = ToolsManager.instance.extraItemsInHand[i];
                     // Only the first bait held in hand that is also in stock is consumed; the
                     // break stops after one.
-                    if ((InventoryManager.instance.itemsInInv[baitInfo.itemID]) >= 1)
+                    if ((InventoryManager.instance.itemsInInv[heldBait.itemID]) >= 1)
                     {
+                        baitInfo = heldBait;
                         InventoryManager.instance.RemoveItemFromInv(baitInfo, 1, false);
 
                         if (baitInfo.itemID == 188)
@@ -764,6 +766,11 @@ public class PlayerFishingManager : MonoBehaviour
             AudioManager2.instance.PlaySound("Tool_FishingRod_Pickup");
             Destroy(fishingRodBait.gameObject);
             timeToRetractBait = 0.5f;
+
+            // As in DestroyBait, the bait went with the reeled-in hook, so the next cast starts
+            // without its bonuses.
+            baitInfo = null;
+            extraTresureProb = 0;
         }
     }
 

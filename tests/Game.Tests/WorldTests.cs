@@ -57,6 +57,12 @@ namespace Game.Tests
             Host.Tap(KeyCode.Mouse0);
             Assert.True(RunUntil(() => fishing.fishingCanvasGroup.gameObject.activeSelf, 15));
             Assert.True(fishing.fishingRodBait.isInWater);
+            // Just below 0 degrees the fish is inside the window of the bar that starts at 0.
+            Engine.Frame(Host.FrameTime);
+            fishing.fishPos = Mathf.Repeat(fishing.currProgress.eulerAngles.z - 100, 360);
+            float caught = fishing.currFishCatch;
+            Engine.Frame(Host.FrameTime);
+            Assert.True(fishing.currFishCatch > caught);
             int credits = PlayerGarden.instance.credits;
 
             Assert.True(RunUntil(() => { Steer(fishing); return fishing.fishingRodBait == null; }, 20));
@@ -97,6 +103,38 @@ namespace Game.Tests
             Assert.Equal(credits + 25, PlayerGarden.instance.credits);
             Assert.Equal(1, InventoryManager.instance.itemsInInv[260]);
             Assert.Empty(Engine.errors);
+        }
+
+        [Fact]
+        public void ABaitAddsItsCreditsOnlyToTheCastThatSpendsIt()
+        {
+            Play();
+            var fishing = PlayerFishingManager.instance;
+            ItemInfo rod = GameContent.Items[262], bait = GameContent.Items[46];
+            // The game's bait for half as many credits again.
+            bait.itemType = ItemInfo.ItemType.Bait;
+            try
+            {
+                InventoryManager.instance.AddItemToInv(bait, 1);
+                InventoryManager.instance.EquipItemFromScript(bait);
+                Cast(rod);
+                Assert.Equal(0, InventoryManager.instance.itemsInInv[46]);
+                // Reeled in before a bite, then cast again with the bait held but none left.
+                Host.Run(0.6f);
+                rod.onLeftClickEvent.Invoke();
+                Host.Run(0.6f);
+                rod.onLeftClickEvent.Invoke();
+                Assert.True(RunUntil(() => fishing.fishingCanvasGroup.gameObject.activeSelf, 15));
+                int credits = PlayerGarden.instance.credits;
+                Assert.True(RunUntil(() => { Steer(fishing); return fishing.fishingRodBait == null; }, 20));
+                Input.ReleaseKey(KeyCode.Mouse0);
+                Assert.Equal(credits + 5, PlayerGarden.instance.credits);
+                Assert.Empty(Engine.errors);
+            }
+            finally
+            {
+                bait.itemType = ItemInfo.ItemType.Material;
+            }
         }
 
         [Fact]
