@@ -96,6 +96,7 @@ public class PlayerHealth : MonoBehaviour
     {
         // Overlay alpha rises as health falls: 0 at full, about 0.165 at 6 of 12, 0.33 at zero.
         healthImage.color = new Color(1, 0, 0, 0.33f - 0.33f * (this.currHealth / this.maxHealth));
+        UpdateHearts();
     }
 
     private void UpdateHearts()
