@@ -133,11 +133,13 @@ public class PlayerMovement : MonoBehaviour
 
 
 
-            // verticalVelocity builds up every frame but is never added to the move, so the
-            // controller gets no vertical motion.
+            // verticalVelocity builds up every frame while airborne and is added to the move as
+            // vertical motion.
+            if (cc.isGrounded && verticalVelocity < 0)
+                verticalVelocity = 0;
             verticalVelocity += Physics.gravity.y * Time.deltaTime;
 
-            Vector3 finalMovement = new Vector3(sidewaysMovement, 0, forwardMovement);
+            Vector3 finalMovement = new Vector3(sidewaysMovement, verticalVelocity, forwardMovement);
 
             cc.Move(transform.rotation * finalMovement * Time.deltaTime);
 
@@ -179,9 +181,8 @@ public class PlayerMovement : MonoBehaviour
         else if ((forwardMovement == 0 && sidewaysMovement == 0) || DungeonEvolver.instance.GetPerk_Bool(5) == true)
         {
 
-            // The perk 4 bonus is added every frame without deltaTime, so it depends on frame
-            // rate.
-            currStamina += Time.deltaTime * 30 + (2.5f * DungeonEvolver.instance.GetPerk_Int(4));
+            // The perk 4 bonus is scaled by deltaTime along with the base rate.
+            currStamina += Time.deltaTime * (30 + (2.5f * DungeonEvolver.instance.GetPerk_Int(4)));
             if (currStamina > maxStamina)
             {
                 tired = false;

@@ -153,6 +153,9 @@ namespace Game.Tests
             T Prop<T>() where T : Component => room.GetComponentsInChildren<T>().First();
             Assert.True(mental.currMental < mental.maxMental);
 
+            player.TpPlayer(new Vector3(0, 1.6f, -1));
+            Host.Run(0.5f);
+            Assert.InRange(player.transform.position.y, 0.79f, 0.81f);
             player.TpPlayer(new Vector3(0, 0.8f, -1));
             Input.PressKey(KeyCode.D);
             Host.Run(0.3f);
