@@ -50,17 +50,8 @@ public class PlayerSeeEnemyView : MonoBehaviour
 
         if (enemy != null)
         {
-            RaycastHit hit;
-
-            // The exit also needs line of sight, so an enemy that leaves while hidden keeps its
-            // view state set to true.
-            if (Physics.Raycast(transform.position, (enemy.transform.position - transform.position).normalized, out hit, 15, hitLayers))
-            {
-                if (hit.collider.gameObject.layer == 7)
-                {
-                    enemy.ToggleStateView(false);
-                }
-            }
+            // The exit clears the view state whether or not the enemy is in line of sight.
+            enemy.ToggleStateView(false);
         }
     }
 }
