@@ -51,6 +51,7 @@ public class ProjectileMovement : MonoBehaviour
         // Each call to TimeManagement advances the clock, so two calls per frame make it run at
         // double speed. Curve time is normalized to lifetime, so 1.5 s of 3 s gives 0.5.
         rb.velocity += new Vector3(movementSide.Evaluate(TimeManagement()), 0, 0);
+        rb.velocity += new Vector3(0, movementHeight.Evaluate(currentTime / projectileInfo.destroyAfterTime), 0);
         rb.velocity += new Vector3(0, 0, movementForward.Evaluate(TimeManagement()));
     }
 
