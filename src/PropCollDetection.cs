@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Removes overlapping props after spawning. The lower tier yields, and on equal tiers both are
-/// destroyed.
+/// Removes overlapping props after spawning. The lower tier yields, and on equal tiers the one
+/// that starts checking first yields.
 /// </summary>
 public class PropCollDetection : MonoBehaviour
 {
@@ -13,7 +13,7 @@ public class PropCollDetection : MonoBehaviour
     void Start()
     {
         // Checks stay off for a random 0.65 to 0.8 s.
-        StartCoroutine("EnableColl", Random.Range(0.65f, 0.8f));
+        Invoke("EnableColl", Random.Range(0.65f, 0.8f));
     }
 
     void EnableColl()
