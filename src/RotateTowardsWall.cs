@@ -37,9 +37,9 @@ public class RotateTowardsWall : MonoBehaviour
                 Debug.DrawRay(transform.position + offset, -transform.forward * 0.8f, Color.green, 15);
 
 
-                // Exact float compares only match yaws that land on a clean quarter; any other yaw
-                // finds the wall but does not move.
-                if (transform.eulerAngles.y == 0)
+                // The yaw is snapped to the nearest quarter so small read-back drift still matches a case.
+                float yaw = Mathf.Repeat(Mathf.Round(transform.eulerAngles.y / 90f) * 90f, 360f);
+                if (yaw == 0)
                 {
                     // Each case shifts the local position along the axis matching that yaw by
                     // offsetToMoveToWall.
@@ -47,19 +47,19 @@ public class RotateTowardsWall : MonoBehaviour
 
                     break;
                 }
-                else if (transform.eulerAngles.y == 90)
+                else if (yaw == 90)
                 {
                     transform.localPosition += new Vector3(-offsetToMoveToWall, 0, 0);
 
                     break;
                 }
-                else if (transform.eulerAngles.y == 180)
+                else if (yaw == 180)
                 {
                     transform.localPosition += new Vector3(0, 0, offsetToMoveToWall);
 
                     break;
                 }
-                else if (transform.eulerAngles.y == 270)
+                else if (yaw == 270)
                 {
                     transform.localPosition += new Vector3(offsetToMoveToWall, 0, 0);
 
