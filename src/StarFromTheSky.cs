@@ -23,6 +23,7 @@ public class StarFromTheSky : MonoBehaviour
     Rigidbody rb;
 
     List<EnemyHealth> enemyHealths = new List<EnemyHealth>();
+    bool hasExploded;
     // Start is called before the first frame update
     void Start()
     {
@@ -69,8 +70,9 @@ public class StarFromTheSky : MonoBehaviour
         }
 
         // Both checks can pass on one collider if its layer is in both masks.
-        if ((solidMask & (1 << other.transform.gameObject.layer)) > 0)
+        if (!hasExploded && (solidMask & (1 << other.transform.gameObject.layer)) > 0)
         {
+            hasExploded = true;
             Instantiate(starCollideParticles, transform.position, Quaternion.identity);
 
 

@@ -230,7 +230,11 @@ namespace Game.Tests
             Assert.True(cycle.currWeatherInfo.canWetCrops);
 
             Assert.True(AmbienceEventsManager.instance.DoSpawnStar(0));
+            // A second solid where it lands: one blast, which leaves the fallen star whole.
+            var rock = new GameObject("Rock", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("Solid") };
+            rock.transform.position = Object.FindObjectOfType<StarFromTheSky>().locationToHit + Vector3.down * 0.5f;
             Host.Run(4f);
+            Assert.DoesNotContain(Object.FindObjectsOfType<ItemPrefab>(), drop => drop.itemInfo.itemID == 301);
             var fallen = Host.Find("FallenStar(Clone)").GetComponent<TakeOutResource>();
             InventoryManager.instance.toolIndex = -1;
             fallen.TryTakeOut_General(1000f, true);
