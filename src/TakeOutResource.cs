@@ -102,9 +102,9 @@ public class TakeOutResource : MonoBehaviour
         // Health is scaled up after the shiny flag is set, and currHealth is reset to full, so
         // converting a damaged prop heals it.
         health *= 10;
-        // This multiplies by 10 times the upgrade 30 level, so at level 0 a shiny prop pays no
-        // base credits and at level 2 it pays 20x.
-        xpWhenDestroy *= 10 * UpgradesData.instance.GetUpgrade_Int(30);
+        // This multiplies by 10 times the upgrade 30 level, counting level 0 as 1, so at level 0
+        // a shiny prop pays 10x base credits and at level 2 it pays 20x.
+        xpWhenDestroy *= 10 * Mathf.Max(1, UpgradesData.instance.GetUpgrade_Int(30));
         currHealth = health;
         mult_IsTresure *= 8;
     }

@@ -116,6 +116,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShinyCreaturesAndPropsPayWithoutUpgrade30()
+        {
+            IsleParentGenerator isle = Start();
+            var cow = Spawn<EnemyHealth>(GameScene.Creatures.Cow, isle);
+            Host.Run(1.5f);
+            cow.ConvertToShiny(null, isle.isleGenerators[0].shinyParticlesGO);
+            int credits = PlayerGarden.instance.credits;
+            for (int i = 0; i < 60 && cow != null; i++) { cow.interactable.Interact(); Host.Run(0.05f); }
+            Assert.True(cow == null, Errors);
+            Assert.Equal(credits + 8 * 15, PlayerGarden.instance.credits);
+
+            TakeOutResource tree = Object.FindObjectsOfType<TakeOutResource>().First(prop => prop.propName == "Tree");
+            tree.ConvertToShiny(null, isle.isleGenerators[0].shinyParticlesGO);
+            credits = PlayerGarden.instance.credits;
+            tree.TryTakeOut_General(1000f, true);
+            Assert.Equal(credits + 5 * 10, PlayerGarden.instance.credits);
+        }
+
+        [Fact]
         public void CreatureMachinesHatchCloneOfferSlayAndTrap()
         {
             IsleParentGenerator isle = Start();
