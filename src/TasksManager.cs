@@ -106,9 +106,9 @@ public class TasksManager : MonoBehaviour
 
     public void SaveData(ES3File es3File)
     {
-        // Players who have reached another biome or expanded their first island are moved to task
-        // 5, here and again on load.
-        if (IslandsManager.instance.maxBiomeIndex >= 1 || SaveDataGarden.instance.IPG_List[0].IsleParentGenerator.expansionLevel >=1)
+        // Players who have reached another biome or expanded their first island are moved up to task
+        // 5 if they are behind it, here and again on load.
+        if (taskIndex < 5 && (IslandsManager.instance.maxBiomeIndex >= 1 || SaveDataGarden.instance.IPG_List[0].IsleParentGenerator.expansionLevel >=1))
         {
             taskIndex = 5;
         }
@@ -125,7 +125,7 @@ public class TasksManager : MonoBehaviour
         // for an unfinished task in range.
         animState = true;
 
-        if (IslandsManager.instance.maxBiomeIndex >= 1 || SaveDataGarden.instance.IPG_List[0].IsleParentGenerator.expansionLevel >=1)
+        if (taskIndex < 5 && (IslandsManager.instance.maxBiomeIndex >= 1 || SaveDataGarden.instance.IPG_List[0].IsleParentGenerator.expansionLevel >=1))
         {
             taskIndex = 5;
         }

@@ -323,6 +323,9 @@ namespace Game.Tests
             tasks.FinishTask(5);
             Assert.Equal(6, tasks.taskIndex);
             Assert.True(tasks.taskFinished);
+            IslandsManager.instance.maxBiomeIndex = 1;
+            NewGame.SaveQuitAndLoad();
+            Assert.Equal(6, TasksManager.instance.taskIndex);
         }
 
         [Fact]
