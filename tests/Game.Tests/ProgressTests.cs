@@ -203,6 +203,14 @@ namespace Game.Tests
             Assert.True(player.transform.position.y > pad.transform.position.y + 0.5f, Errors);
             Assert.Equal(1, pad.ToggleBlockStateList[0].state);
             Assert.Equal(1, GameStats.instance.statsArray[8]);
+
+            // A dash over the pad ends, which lets the player move again.
+            UpgradesData.instance.skillsTiers[35] = 1;
+            player.Teleport(pad.transform.position + new Vector3(0, 0.2f, -2.5f));
+            Host.Run(1f);
+            Host.Tap(KeyCode.LeftShift);
+            Host.Run(0.6f);
+            Assert.True(GameStats.instance.statsArray[8] == 2 && !player.isDashing, Errors);
         }
     }
 }

@@ -493,6 +493,8 @@ namespace TelviVel.FirstPersonController
 
         private bool isMorphingCollider = false;
 
+        private Coroutine colliderHeightCoroutine;
+
         [HideInInspector] public float defaultColliderHeight;
 
         private Vector3 currentGroundNormal;
@@ -2492,8 +2494,10 @@ namespace TelviVel.FirstPersonController
 
         public void StopColliderHeightAutoLerp()
         {
-            // This stops every coroutine on this component, not only the height lerp.
-            StopAllCoroutines();
+            // This stops only the height lerp coroutine.
+            if (colliderHeightCoroutine != null)
+                StopCoroutine(colliderHeightCoroutine);
+            colliderHeightCoroutine = null;
 
             isMorphingCollider = false;
         }
@@ -2502,14 +2506,14 @@ namespace TelviVel.FirstPersonController
         {
             StopColliderHeightAutoLerp();
 
-            StartCoroutine(Co_SetColliderHeight(target, morphSpeed, resize: false));
+            colliderHeightCoroutine = StartCoroutine(Co_SetColliderHeight(target, morphSpeed, resize: false));
         }
 
         public void SetColliderHeightAutoLerp(float target, float speed, bool resize = false)
         {
             StopColliderHeightAutoLerp();
 
-            StartCoroutine(Co_SetColliderHeight(target, speed, resize));
+            colliderHeightCoroutine = StartCoroutine(Co_SetColliderHeight(target, speed, resize));
         }
 
         private IEnumerator Co_SetColliderHeight(float target, float speed, bool resize)
