@@ -41,11 +41,14 @@ public class ToggleBlockState : MonoBehaviour
         {
             // A Lerp with a frame-time factor covers a share of the remaining gap each frame, so
             // it slows down near the target.
+            Vector3 lastPos = transform.position;
             transform.position = Vector3.Lerp(transform.position, blockStates[state].finalPos, Time.deltaTime * blockStates[state].speedMove);
 
             // Unity's Vector3 == compares approximately, which lets the eased approach end.
-            if (transform.position == blockStates[state].finalPos)
+            // Far from the origin the Lerp can stop short of the target, so a frame without progress also ends it.
+            if (transform.position == blockStates[state].finalPos || (Time.deltaTime > 0f && transform.position.Equals(lastPos)))
             {
+                transform.position = blockStates[state].finalPos;
                 moveBlock = false;
 
                 if (blockStates[state].SFX_finishMove != null)
@@ -59,9 +62,9 @@ public class ToggleBlockState : MonoBehaviour
         {
             transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(blockStates[state].finalRot), Time.deltaTime * blockStates[state].speedRot);
 
-            // Quaternion == is also approximate. A state with both move and rotate plays the
-            // finish sound twice.
-            if (transform.localRotation == Quaternion.Euler(blockStates[state].finalRot))
+            // Angle ignores the sign, so the negated quaternion the Lerp can end on also counts.
+            // A state with both move and rotate plays the finish sound twice.
+            if (Quaternion.Angle(transform.localRotation, Quaternion.Euler(blockStates[state].finalRot)) == 0f)
             {
                 rotateBlock = false;
 
