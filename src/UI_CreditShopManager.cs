@@ -222,6 +222,12 @@ public class UI_CreditShopManager : MonoBehaviour
 			bool _unlocked = UpgradesData.instance.skillsUnlocked[_upgradeInfo.upgradeIndex];
 
 			_shopSlot.SetupInfo(_upgradeInfo, _unlocked);
+
+			// The shown upgrade's slot is rebuilt too, so the new one takes its place.
+			if (_upgradeInfo == upgradeInfo)
+			{
+				currShopSlot = _shopSlot;
+			}
 		}
 
 		yield return null;
@@ -527,7 +533,7 @@ public class UI_CreditShopManager : MonoBehaviour
 	}
 	/// <summary>
 	/// Same toggle for any slot's button. The detail points are recoloured only when that slot is
-	/// the one shown, and onUpdateSkillEvent is not raised here.
+	/// the one shown, and onUpdateSkillEvent is raised as in ToggleUpgrade.
 	/// </summary>
 	public void ToggleUpgradeFromButton(UI_ShopSlot _shopSlot)
 	{
@@ -553,6 +559,9 @@ public class UI_CreditShopManager : MonoBehaviour
 
 		//Set shopSlot as blocked
 		_shopSlot.blockedGO.SetActive(UpgradesData.instance.blockedSkillsList.Contains(_shopSlot.upgradeInfo.upgradeIndex));
+
+		//Search and update objects
+		_shopSlot.upgradeInfo.onUpdateSkillEvent.Invoke();
 
 		AudioManager2.instance.PlaySound("Inv_ChangeCategory");
 	}

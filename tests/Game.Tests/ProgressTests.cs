@@ -85,6 +85,7 @@ namespace Game.Tests
             Assert.Equal(180, monolith.maxPoints);
             Host.Click("CreditShopToggle");
             Assert.Equal(200, monolith.maxPoints);
+            Assert.True(UI_CreditShopManager.instance.shopSlotsParent.GetComponentsInChildren<UI_ShopSlot>().Single(s => s.upgradeInfo?.upgradeIndex == 44).blockedGO.activeSelf);
         }
 
         [Fact]
