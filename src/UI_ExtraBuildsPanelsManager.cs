@@ -275,7 +275,7 @@ public class UI_ExtraBuildsPanelsManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides every panel and stops Update from running listeners, but leaves them registered. The
+	/// Hides every panel, stops Update from running listeners and clears every listener. The
 	/// capacity icon is turned on here so a later capacity panel starts with it visible.
 	/// </summary>
 	public void ToggleOff_AllUIs()
@@ -291,6 +291,7 @@ public class UI_ExtraBuildsPanelsManager : MonoBehaviour
 		menu_capacityNoLimit.SetActive(value: false);
 		menu_capacityCredits.SetActive(value: false);
 		menu_craft.SetActive(value: false);
+		onUpdateEvent.RemoveAllListeners();
 		isViewingThing = false;
 	}
 
