@@ -19,6 +19,7 @@ public class UI_GameState : MonoBehaviour
     public enum GameState { MainMenu, StartingItem ,InGame, IsPause, Management, Inventory };
 
     bool isPaused;
+    GameState stateBeforePause;
     public GameState gameState;
 
     public Transform[] optionsButtonTransArray;
@@ -71,6 +72,7 @@ public class UI_GameState : MonoBehaviour
 
                 if (isPaused)
                 {
+                    stateBeforePause = gameState;
                     gameState = GameState.IsPause;
                     anim.Play("InPause");
 
@@ -99,8 +101,13 @@ public class UI_GameState : MonoBehaviour
                     Time.timeScale = 1.0f;
 
                     // The start-item area stays active until the run begins, so unpausing returns
-                    // to whichever state the terrain implies.
-                    if (mainMenuTerrain.activeInHierarchy)
+                    // to management if paused there, otherwise to whichever state the terrain implies.
+                    if (stateBeforePause == GameState.Management)
+                    {
+                        gameState = GameState.Management;
+                        anim.Play("Management");
+                    }
+                    else if (mainMenuTerrain.activeInHierarchy)
                     {
                         gameState = GameState.StartingItem;
                         anim.Play("StartingItem");
@@ -111,8 +118,8 @@ public class UI_GameState : MonoBehaviour
                         anim.Play("InGame");
                     }
 
-                    // During an activity the cursor and controller stay as the activity left them.
-                    if (PlayerMovement.instance.inActivity == false)
+                    // During an activity or management the cursor and controller stay as they were left.
+                    if (PlayerMovement.instance.inActivity == false && gameState != GameState.Management)
                     {
                         Cursor.visible = false;
                         Cursor.lockState = CursorLockMode.Locked;

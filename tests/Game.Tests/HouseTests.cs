@@ -87,6 +87,10 @@ namespace Game.Tests
             Host.Run(0.1f);
             Assert.Equal(UI_GameState.GameState.Management, ui.gameState);
             Assert.Equal("$20", house.totalMoneyText.text);
+            Host.Tap(KeyCode.Escape);
+            Host.Tap(KeyCode.Escape);
+            Assert.Equal(UI_GameState.GameState.Management, ui.gameState);
+            Assert.False(PlayerMovement.instance.enabled);
             PricePanel food = house.pricePanelTrans.GetComponentsInChildren<PricePanel>().Single(p => p.effect == "Food");
             Host.Click(food.selectedButtonGO);
             Assert.Equal("$0", house.totalMoneyText.text);
