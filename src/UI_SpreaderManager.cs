@@ -57,7 +57,7 @@ public class UI_SpreaderManager : MonoBehaviour
 
             build_Spreader = _build_Spreader;
 
-            // Adds new seed entries to invSeedsList on each open without clearing earlier ones.
+            // Rebuilds the seed entries in invSeedsList on each open.
             GetSeedsFromInv();
 
             // The "no seeds" text shows only when the list is empty.
@@ -100,6 +100,12 @@ public class UI_SpreaderManager : MonoBehaviour
     /// </summary>
     void GetSeedsFromInv()
     {
+        foreach (UI_SpreaderSeed oldSeed in invSeedsList)
+        {
+            Destroy(oldSeed.gameObject);
+        }
+        invSeedsList.Clear();
+
         for (int i = 0; i < possibleSeedsInfo.Length; i++)
         {
             if(InventoryManager.instance.itemsInInv[possibleSeedsInfo[i].itemID] >= 1)
