@@ -60,7 +60,7 @@ public class Weapon_NearEnemy : MonoBehaviour
             // itself, so spread builds up across the burst.
             if (i >= loseAccuracyOnShoot)
             {
-                transform.Rotate(new Vector3(0f, 0f, Random.Range(accuracy.x, accuracy.y)));
+                transform.Rotate(new Vector3(0f, Random.Range(accuracy.x, accuracy.y), 0f));
             }
 
             // The prefab must carry WeaponProjectileData.
