@@ -404,7 +404,7 @@ public class PetAI_MinionCrafter : MonoBehaviour
             {
                 // The ray stops 0.25 short of the hit point so the target ground itself does not
                 // count as an obstacle.
-                if (!Physics.Raycast(transform.position, (hit.point - transform.position).normalized, hit.distance - 0.25f, groundMask))
+                if (!Physics.Raycast(transform.position, (hit.point - transform.position).normalized, Vector3.Distance(transform.position, hit.point) - 0.25f, groundMask))
                 {
                     pos = hit.point;
                     break;

@@ -479,7 +479,7 @@ public class PetAI_SandBeattle : MonoBehaviour
             // The first ray starts 0.25 above the player's height and reaches 0.35 down, so only
             // ground near the player's feet counts. The second ray, shortened by 0.25, requires a
             // clear path from the beetle to that point.
-            if (Physics.Raycast(playerTrans.position + direction, Vector3.down, out var hitInfo, 0.35f, this.groundMask) && !Physics.Raycast(base.transform.position, (hitInfo.point - base.transform.position).normalized, hitInfo.distance - 0.25f, this.groundMask))
+            if (Physics.Raycast(playerTrans.position + direction, Vector3.down, out var hitInfo, 0.35f, this.groundMask) && !Physics.Raycast(base.transform.position, (hitInfo.point - base.transform.position).normalized, Vector3.Distance(base.transform.position, hitInfo.point) - 0.25f, this.groundMask))
             {
                 result = hitInfo.point;
                 break;
