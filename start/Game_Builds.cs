@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Start
 {
-    /// <summary>Builds area (J08-J11): the build menu, the builds' materials and colours, workbenches, research, chests and logistics.</summary>
+    /// <summary>Builds area: the build menu, the builds' materials and colours, workbenches, research, chests and logistics.</summary>
     public static partial class GameScene
     {
         static GardenItem floor;

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Start
 {
-    /// <summary>Creatures area (J15, J20, J21): creatures and their machines, pets and summons, weapons and projectiles.</summary>
+    /// <summary>Creatures area: creatures and their machines, pets and summons, weapons and projectiles.</summary>
     public static partial class GameScene
     {
         public static class Creatures

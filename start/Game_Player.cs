@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace Start
 {
-    /// <summary>Player area (J04-J07): movement and camera, interaction, breaking resources, inventory and status.</summary>
+    /// <summary>Player area: movement and camera, interaction, breaking resources, inventory and status.</summary>
     public static partial class GameScene
     {
         public const int Axe = 26, Berry = 27, SoilBag = 28, BlockTurner = 29, Hammer = 30, MaterialBrush = 31, PaintBrush = 32, Sponge = 33, JumpPotion = 34, DroolScroll = 35, BeachCompass = 36, ClickerGlove = 53;
