@@ -13,7 +13,7 @@ namespace Start
         static IsleParentGenerator isleParent;
         static LetterInSea lastLetter;
 
-        /// <summary>Every item the code names by index exists; each is a material unless a job's content says more.</summary>
+        /// <summary>Every item the code names by index exists; each is a material unless its area's content says more.</summary>
         public static ItemInfo[] Items
         {
             get
