@@ -245,7 +245,7 @@ namespace Start
                 if (throttle == null)
                 {
                     throttle = Builds.Make<Build_Throttle>("Throttle", Builds.Cost((2, 4)), "TryAddFuel", typeof(Build_RangeConfig));
-                    throttle.fuelInfo = GameContent.Items[140];
+                    throttle.fuelInfo = GameContent.Items[Water];
                     throttle.workingCurve = AnimationCurve.Linear(0, 0, 1, 1);
                     Builds.On(throttle.interactable.onInteract2Event, throttle, "TryRemoveFuel");
                     Builds.On(throttle.gardenItem.onBreakBuildEvent, throttle, "DropItemsFromBreak");
@@ -294,7 +294,7 @@ namespace Start
                 if (receptionTower == null)
                 {
                     receptionTower = Builds.Make<Build_ReceptionTower>("ReceptionTower", Builds.Cost((2, 4)), "TryAddFuel");
-                    receptionTower.fuelInfo = GameContent.Items[140];
+                    receptionTower.fuelInfo = GameContent.Items[Water];
                     Builds.On(receptionTower.interactable.onInteract2Event, receptionTower, "TryRemoveFuel");
                 }
                 return receptionTower;

@@ -235,7 +235,7 @@ namespace UnityEngine
     {
         internal static readonly List<Collider> colliders = new List<Collider>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
-        public const int DefaultRaycastLayers = ~4;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = ~0;
         public const int IgnoreRaycastLayer = 4;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);

@@ -31,7 +31,7 @@ namespace Game.Tests
             Engine.errors.Clear();
             Assert.Equal(5, PlayerGarden.instance.inMenu);
             Host.Click("HoldClickOn");
-            Assert.Equal(1, InventoryManager.instance.itemsInInv[53]);
+            Assert.Equal(1, InventoryManager.instance.itemsInInv[GameScene.ClickerGlove]);
             Host.Click("ChillOff");
             Assert.False(HoldClickModeAtStart.instance.gameObject.activeSelf);
             Assert.Equal(-1, PlayerGarden.instance.inMenu);

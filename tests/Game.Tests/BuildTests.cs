@@ -269,7 +269,7 @@ namespace Game.Tests
         [Fact]
         public void AnElectrifiedVacuumIsEmptiedToThePlayerByAFuelledReceptionTower()
         {
-            StartWith((1, 10), (2, 12), (140, 5));
+            StartWith((1, 10), (2, 12), (GameScene.Water, 5));
             Build_CollectorInv vacuum = Place(GameScene.Vacuum, 0);
             Place(GameScene.ElectricPole, 90);
             Build_ReceptionTower tower = Place(GameScene.ReceptionTower, 180);
@@ -281,7 +281,7 @@ namespace Game.Tests
             Assert.Equal(4, vacuum.build_Chest.itemsInChest[64]);
             tower.interactable.Interact();
             Assert.Equal(5, tower.currQuantity);
-            Assert.Equal(0, Inventory.itemsInInv[140]);
+            Assert.Equal(0, Inventory.itemsInInv[GameScene.Water]);
             Host.Run(3f);
             Assert.Empty(vacuum.build_Chest.itemsInChest);
             Assert.Equal(4, Inventory.itemsInInv[64]);
@@ -299,7 +299,7 @@ namespace Game.Tests
         [Fact]
         public void BuildsNearAWorkbenchAddRecipesAndAFuelledThrottleSpeedsItUp()
         {
-            StartWith((1, 30), (2, 20), (140, 3));
+            StartWith((1, 30), (2, 20), (GameScene.Water, 3));
             Build_Craft workbench = Place(GameScene.Workbench, 0);
             Place(GameScene.UnlockNearCrafts, 90);
             Assert.Contains(GameContent.Items[67], workbench.finalCraftRecipesList);
