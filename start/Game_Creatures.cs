@@ -62,9 +62,8 @@ namespace Start
                 hit.canTouch_Wall = wall;
                 move.projectileDamage = hit;
                 Wiring.WireTree(go);
-                var particles = Content.Prefab(name + "Particles", typeof(ProjectileDustDestroy));
                 var projectile = ScriptableObject.CreateInstance<ProjectileInfo>();
-                projectile.projectileParticles = particles;
+                projectile.projectileParticles = Content.Prefab(name + "Particles", typeof(ProjectileDustDestroy));
                 projectile.projectileHitParticles = Content.Prefab(name + "Hit");
                 projectile.movementSide = projectile.movementHeight = projectile.movementForward = AnimationCurve.Constant(0, 1, 0);
                 projectile.damage = damage;

@@ -73,7 +73,7 @@ namespace Start
             var component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => m.GetType().Name == parts[0]);
             MethodInfo method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == arguments.Length);
             if (method == null) return "not found";
-            object[] values = method.GetParameters().Select((x, i) => x.ParameterType == typeof(ItemInfo) ? (object)ItemList.instance.itemList[int.Parse(arguments[i])]
+            object[] values = method.GetParameters().Select((x, i) => x.ParameterType == typeof(ItemInfo) ? ItemList.instance.itemList[int.Parse(arguments[i])]
                 : x.ParameterType == typeof(GardenItemInfo) ? BuildingManager.Instance.BuildingPartReferences[int.Parse(arguments[i])].GetGeneralSettings.gardenItemInfo
                 : Convert.ChangeType(arguments[i], x.ParameterType, CultureInfo.InvariantCulture)).ToArray();
             object result;

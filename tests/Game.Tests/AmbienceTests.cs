@@ -11,8 +11,7 @@ namespace Game.Tests
     {
         static T Place<T>(string build) where T : Component
         {
-            GameObject prefab = Builds.Parts.First(p => p.name == build).gameObject;
-            var go = Object.Instantiate(prefab, PlayerGarden.instance.transform.position + new Vector3(0, 0, 2), Quaternion.identity);
+            var go = Object.Instantiate(Builds.Parts.First(p => p.name == build).gameObject, PlayerGarden.instance.transform.position + new Vector3(0, 0, 2), Quaternion.identity);
             go.GetComponent<GardenItem>().PlaceItemToWorld_Load();
             Host.Run(0.2f);
             return go.GetComponent<T>();
@@ -143,8 +142,7 @@ namespace Game.Tests
             AnswerClickModePrompt();
             Engine.errors.Clear();
             PlayerGarden.instance.AddStat_Energy(-60f);
-            var bed = Place<Build_Bed>("Bed");
-            bed.interactable.Interact();
+            Place<Build_Bed>("Bed").interactable.Interact();
             Assert.Equal(5, PlayerGarden.instance.inMenu);
             Host.Run(1.5f);
             Assert.True(PlayerGarden.instance.statMaxStamina >= 85f);
@@ -165,8 +163,7 @@ namespace Game.Tests
             Assert.Equal(PetAI_Fly.State.FlyAway, PetManager.instance.firstPet.state);
             Host.Run(90f);
             Assert.Equal("Scene_MainMenu", Host.ActiveScene);
-            var save = new ES3File("SaveFile1.es3");
-            Assert.True(save.Load<bool>("weReachedTheFinal", false));
+            Assert.True(new ES3File("SaveFile1.es3").Load<bool>("weReachedTheFinal", false));
             Assert.True(SteamIntegration.instance.AchievementState("Finally free"));
             Assert.Empty(Engine.errors);
         }

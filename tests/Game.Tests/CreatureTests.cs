@@ -18,8 +18,7 @@ namespace Game.Tests
 
         static T Spawn<T>(Component prefab, IsleParentGenerator isle) where T : Component
         {
-            Vector3 pos = PlayerGarden.instance.transform.position + PlayerGarden.instance.transform.forward * 2;
-            GameObject go = Object.Instantiate(prefab.gameObject, pos, Quaternion.identity);
+            GameObject go = Object.Instantiate(prefab.gameObject, PlayerGarden.instance.transform.position + PlayerGarden.instance.transform.forward * 2, Quaternion.identity);
             go.transform.SetParent(isle.creaturesInIsland);
             return go.GetComponent<T>();
         }

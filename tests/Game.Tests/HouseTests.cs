@@ -316,8 +316,7 @@ namespace Game.Tests
         /// <summary>A monster from the scene's prefabs (the manager's, the yellow, the PC's green), placed in the second room's clear row after its Start has picked its own spot.</summary>
         static T Spawn<T>(float x) where T : Component
         {
-            var manager = DungeonMonsterManager.instance;
-            T monster = Object.Instantiate(manager.enemyPrefabs.Append(DungeonGenerator.instance.yellowPrefab).Append(Object.FindObjectOfType<PC>().enemyAI_GreenPrefab.gameObject).Select(p => p.GetComponent<T>()).First(m => m != null), DungeonGenerator.instance.dungeonGroup.transform);
+            T monster = Object.Instantiate(DungeonMonsterManager.instance.enemyPrefabs.Append(DungeonGenerator.instance.yellowPrefab).Append(Object.FindObjectOfType<PC>().enemyAI_GreenPrefab.gameObject).Select(p => p.GetComponent<T>()).First(m => m != null), DungeonGenerator.instance.dungeonGroup.transform);
             Host.Run(0.05f);
             monster.transform.position = new Vector3(x, 0.5f, 16);
             monster.GetComponent<Rigidbody>().velocity = Vector3.zero;
@@ -377,8 +376,7 @@ namespace Game.Tests
             Assert.True(power.generatorOn);
             Assert.All(Object.FindObjectsOfType<GeneratorLight>(), l => Assert.True(l.lightGO.activeSelf));
 
-            var printer = Object.FindObjectOfType<Printer>();
-            Face(printer.transform);
+            Face(Object.FindObjectOfType<Printer>().transform);
             Host.Tap(KeyCode.E);
             Host.Click("Tab");
             Host.Run(20.5f);

@@ -261,8 +261,7 @@ namespace Game.Tests
             InventoryManager.instance.AddItemToBackpack(264, 3);
             InventoryManager.instance.UpdateBackpackPanel();
             Host.Run(0.1f);
-            var slot = Object.FindObjectOfType<UI_InvSlotBackpack>();
-            Host.Click(slot.gameObject);
+            Host.Click(Object.FindObjectOfType<UI_InvSlotBackpack>().gameObject);
             Assert.Empty(InventoryManager.instance.itemsInBackpack);
             var dropped = MineManager.instance.currRoomInWorld.GetComponentsInChildren<ItemPrefabInMine>().Single(item => item.quantity == 3);
             Walk(dropped.transform.position + new Vector3(3, 0, 0));
