@@ -204,12 +204,12 @@ namespace Start
             extractor.chlorophyllItemInfo = Item(Chlorophyll, "Chlorophyll");
             extractor.interactMask = LayerMask.GetMask("Interact");
 
-            var ore = Machine<Build_OreExtractor>("OreExtractor", "TryDoAction", typeof(Build_RangeConfig));
-            ore.timeToExtract = new Vector2(2, 2);
-            ore.compatiblePropNames = new[] { "Ore Deposit" };
-            ore.interactMask = LayerMask.GetMask("Interact");
-            ore.lrArray = Enumerable.Range(0, ore.maxResources).Select(i => new GameObject("Beam", typeof(LineRenderer))).Select(beam => { beam.transform.SetParent(ore.transform, false); return beam.GetComponent<LineRenderer>(); }).ToArray();
-            ore.GetComponent<GardenItem>().onPlacedEvent.AddListener(ore.Setup);
+            var oreExtractor = Machine<Build_OreExtractor>("OreExtractor", "TryDoAction", typeof(Build_RangeConfig));
+            oreExtractor.timeToExtract = new Vector2(2, 2);
+            oreExtractor.compatiblePropNames = new[] { "Ore Deposit" };
+            oreExtractor.interactMask = LayerMask.GetMask("Interact");
+            oreExtractor.lrArray = Enumerable.Range(0, oreExtractor.maxResources).Select(i => new GameObject("Beam", typeof(LineRenderer))).Select(beam => { beam.transform.SetParent(oreExtractor.transform, false); return beam.GetComponent<LineRenderer>(); }).ToArray();
+            oreExtractor.GetComponent<GardenItem>().onPlacedEvent.AddListener(oreExtractor.Setup);
             oreDeposit = Resource("Ore Deposit", Item(Ore, "Ore"));
 
             var charged = new[] { new Build_Electrifier.CompatibleProp { compatiblePropName = "Ore Deposit", propToReplaceGO = Resource("Charged Ore", Item(ChargedOre, "Charged Ore")).gameObject } };

@@ -425,10 +425,10 @@ namespace Start
         /// <summary>The monsters the manager spawns (bat, rat, skull, watcher, clown), then the yellow and the PC's green.</summary>
         static GameObject[] Monsters()
         {
-            int solid = LayerMask.GetMask("Solid");
+            int solidMask = LayerMask.GetMask("Solid");
             var clown = Monster<EnemyAI_Clown>("Clown");
             clown.GetComponent<Rigidbody>().useGravity = true;
-            (clown.hitLayer, clown.target) = (PlayerLayer | solid, null);
+            (clown.hitLayer, clown.target) = (PlayerLayer | solidMask, null);
             clown.dialogueInfo = ScriptableObject.CreateInstance<DialogueInfo>();
             var balloon = new DialogueInfo.DialogueLine { dialogueLine = "A balloon for you!", option1 = "Take it", option2 = "Pay him", optionKeys2 = 2 };
             balloon.onOption1Event.AddListener(() => Object.FindObjectOfType<EnemyAI_Clown>().TakeBalloon());
@@ -438,14 +438,14 @@ namespace Start
 
             var bat = Monster<EnemyAI_Bat>("Bat");
             bat.GetComponent<Enemy_HearSound>().onHearSoundEvent.AddListener(bat.GoToSoundPos);
-            (bat.playerLayer, bat.hitLayers, bat.target) = (PlayerLayer, PlayerLayer | solid, null);
+            (bat.playerLayer, bat.hitLayers, bat.target) = (PlayerLayer, PlayerLayer | solidMask, null);
 
             var rat = Monster<EnemyAI_Rat>("Rat");
             (rat.GetComponent<Rigidbody>().useGravity, rat.playerLayer, rat.sfx_Idle.clip, rat.target) = (true, PlayerLayer, new AudioClip(), null);
 
             var yellow = Monster<EnemyAI_Yellow>("Yellow");
             yellow.GetComponentInChildren<PlayerLookEnemy>(true).onPlayerSeeEnemyEvent.AddListener(yellow.ChangeToAttackMode);
-            (yellow.playerLayer, yellow.hitLayers, yellow.playSoundFromArray) = (PlayerLayer, PlayerLayer | solid, Sounds(yellow));
+            (yellow.playerLayer, yellow.hitLayers, yellow.playSoundFromArray) = (PlayerLayer, PlayerLayer | solidMask, Sounds(yellow));
 
             // The green reads the look timer on its own object: it is seen there.
             var green = Monster<EnemyAI_Green>("Green");
@@ -454,7 +454,7 @@ namespace Start
             (green.playerLayer, green.playSoundFromArray) = (PlayerLayer, Sounds(green));
 
             var skull = Monster<EnemyAI_Skull>("Skull");
-            (skull.GetComponent<SphereCollider>().isTrigger, skull.hitLayers) = (true, PlayerLayer | solid);
+            (skull.GetComponent<SphereCollider>().isTrigger, skull.hitLayers) = (true, PlayerLayer | solidMask);
             skull.GetComponentInChildren<PlayerLookEnemy>(true).onPlayerSeeEnemyEvent.AddListener(skull.PlayerSawEnemy);
 
             var watcher = Monster<EnemyAI_Watcher>("Watcher");

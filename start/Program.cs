@@ -31,10 +31,10 @@ namespace Start
                         case "press": Input.PressKey(Key(p[1])); Host.Run(0.05f); break;
                         case "release": Input.ReleaseKey(Key(p[1])); Host.Run(0.05f); break;
                         case "tap": Host.Tap(Key(p[1])); break;
-                        case "mouse": Input.SetAxis("Mouse X", F(p[1])); Input.SetAxis("Mouse Y", F(p[2])); Host.Run(0.05f); break;
-                        case "scroll": Input.SetAxis("Mouse ScrollWheel", F(p[1])); Host.Run(0.05f); break;
+                        case "mouse": Input.SetAxis("Mouse X", ParseFloat(p[1])); Input.SetAxis("Mouse Y", ParseFloat(p[2])); Host.Run(0.05f); break;
+                        case "scroll": Input.SetAxis("Mouse ScrollWheel", ParseFloat(p[1])); Host.Run(0.05f); break;
                         case "type": Host.Type(line.Trim().Substring(4).Trim()); break;
-                        case "wait": Host.Run(F(p[1])); break;
+                        case "wait": Host.Run(ParseFloat(p[1])); break;
                         case "click":
                             int n = 1;
                             bool nth = p.Length > 2 && int.TryParse(p[p.Length - 1], out n);
@@ -84,6 +84,6 @@ namespace Start
         }
 
         static KeyCode Key(string s) => (KeyCode)Enum.Parse(typeof(KeyCode), s, true);
-        static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+        static float ParseFloat(string s) => float.Parse(s, CultureInfo.InvariantCulture);
     }
 }

@@ -65,8 +65,8 @@ namespace UnityEngine
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24 || data[1] != 'P') return false;
-            int Be(int o) => data[o] << 24 | data[o + 1] << 16 | data[o + 2] << 8 | data[o + 3];
-            Resize(Be(16), Be(20));
+            int ReadBigEndian(int o) => data[o] << 24 | data[o + 1] << 16 | data[o + 2] << 8 | data[o + 3];
+            Resize(ReadBigEndian(16), ReadBigEndian(20));
             return true;
         }
         /// <summary>A real, uncompressed-filter PNG of the pixels.</summary>
@@ -82,16 +82,16 @@ namespace UnityEngine
             using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) raw.WriteTo(zs);
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            var ihdr = new MemoryStream(); void I(MemoryStream s, int v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
-            I(ihdr, width); I(ihdr, height); ihdr.Write(new byte[] { 8, 6, 0, 0, 0 });
+            var ihdr = new MemoryStream(); void WriteBigEndian(MemoryStream s, int v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
+            WriteBigEndian(ihdr, width); WriteBigEndian(ihdr, height); ihdr.Write(new byte[] { 8, 6, 0, 0, 0 });
             void Chunk(string type, byte[] body)
             {
-                I(png, body.Length);
+                WriteBigEndian(png, body.Length);
                 byte[] t = System.Text.Encoding.ASCII.GetBytes(type);
                 png.Write(t); png.Write(body);
                 uint crc = 0xFFFFFFFF;
                 foreach (byte b in t.Concat(body)) { crc ^= b; for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1; }
-                I(png, (int)~crc);
+                WriteBigEndian(png, (int)~crc);
             }
             Chunk("IHDR", ihdr.ToArray()); Chunk("IDAT", z.ToArray()); Chunk("IEND", new byte[0]);
             return png.ToArray();

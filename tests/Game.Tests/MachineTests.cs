@@ -299,15 +299,15 @@ namespace Game.Tests
             Start();
             var deposit = Prop(GameScene.OreDeposit, Vector3.right * 2);
             var carrot = Prop(Carrot, Vector3.left * 3);
-            var ore = Place<Build_OreExtractor>("OreExtractor", Vector3.zero);
+            var oreExtractor = Place<Build_OreExtractor>("OreExtractor", Vector3.zero);
             Place<Build_ChlorophyllExtractor>("ChlorophyllExtractor", Vector3.left);
             Host.Run(1.5f);
             Assert.True(carrot == null);
             Assert.Equal(1, Dropped(GameScene.Chlorophyll));
             Assert.True(deposit != null);
-            Assert.Equal(new[] { deposit }, ore.resourcesNear);
+            Assert.Equal(new[] { deposit }, oreExtractor.resourcesNear);
             Assert.Equal(2, Dropped(GameScene.Ore));
-            Assert.Equal(24, ore.energy);
+            Assert.Equal(24, oreExtractor.energy);
         }
 
         [Fact]
