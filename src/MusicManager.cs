@@ -39,7 +39,6 @@ public class MusicManager : MonoBehaviour
     public float sfxVolSave;
 
     Coroutine setClipRoutine;
-    float pendingStartTime;
 
     void Awake()
     {
@@ -51,20 +50,18 @@ public class MusicManager : MonoBehaviour
         SetClip(false, 5f);
     }
 
-    void SetClip(bool showTrackName, float _delay = 0f)
+    void SetClip(bool showTrackName, float _delay = 0f, float _startTime = 0f)
     {
         // Only one pending track change is allowed; a new request cancels the earlier one.
         if (setClipRoutine != null)
         {
             StopCoroutine(setClipRoutine);
         }
-        setClipRoutine = StartCoroutine(SetClipDelay(showTrackName, _delay));
+        setClipRoutine = StartCoroutine(SetClipDelay(showTrackName, _delay, _startTime));
     }
 
-    IEnumerator SetClipDelay(bool showTrackName, float _delay = 0f)
+    IEnumerator SetClipDelay(bool showTrackName, float _delay = 0f, float _startTime = 0f)
     {
-        float _startTime = pendingStartTime;
-        pendingStartTime = 0f;
         yield return new WaitForSeconds(_delay);
 
         // songsArray must not be empty here or the index throws.
@@ -237,8 +234,7 @@ public class MusicManager : MonoBehaviour
     {
         oneTimeDoSong = true;
         // Starts the new radio track 5 to 14 whole seconds in.
-        pendingStartTime = UnityEngine.Random.Range(5, 15);
-        SetClip(true, 0f);
+        SetClip(true, 0f, UnityEngine.Random.Range(5, 15));
     }
 
     public void AddSpeaker()
