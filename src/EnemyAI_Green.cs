@@ -139,13 +139,9 @@ public class EnemyAI_Green : MonoBehaviour
     {
         if (!oneTimeCrack)
         {
-            // While perk 12 is active the approach is silent; the attack check below still runs.
-            if (DungeonEvolver.instance.GetPerk_Bool(12))
-            {
-            }
             // Near-player sound plays once per approach; the threshold is rerolled for the next
-            // one.
-            else if (Vector3.Distance(transform.position, target.position) <= randomDistToAlert)
+            // one. While perk 12 is active the approach is silent; the attack check below still runs.
+            if (!DungeonEvolver.instance.GetPerk_Bool(12) && Vector3.Distance(transform.position, target.position) <= randomDistToAlert)
             {
                 oneTimeCrack = true;
                 sfx_NearPlayer.Play();
