@@ -48,8 +48,8 @@ public class DungeonEvolver : MonoBehaviour
     }
 
     /// <summary>
-    /// Chooses at random among perks never taken. When every perk is owned the list is empty and
-    /// the indexing throws.
+    /// Chooses at random among perks never taken; once every perk is owned, among all perks, as
+    /// they stack.
     /// </summary>
     public int GetPerkIndex()
     {
@@ -60,6 +60,7 @@ public class DungeonEvolver : MonoBehaviour
             if (perksActive[i] == 0) availablePerkIndex.Add(i);
         }
 
+        if (availablePerkIndex.Count == 0) return Random.Range(0, perksActive.Length);
         return availablePerkIndex[Random.Range(0, availablePerkIndex.Count)];
     }
 }
