@@ -22,11 +22,8 @@ public class MissionCanvas : MonoBehaviour
     [HideInInspector]
     public GameObject missionArea;
 
-    /// <summary>
-    /// Never assigned here, so the overlap sphere keeps its default radius of 0 unless set
-    /// elsewhere.
-    /// </summary>
-    float range;
+    [HideInInspector]
+    public float range;
     public List<ObjectNear> missionsStatsList = new List<ObjectNear>();
 
     private void Start()

@@ -62,6 +62,7 @@ public class PlayerGardenMissions : MonoBehaviour
         // Scale is the diameter plus a 0.5 margin: range 3 gives 6.5 on each axis.
         areaGo.transform.localScale = new Vector3(_missionRange * 2 + 0.5f, _missionRange * 2 + 0.5f, _missionRange * 2 + 0.5f);
         missionCanvas.missionArea = areaGo;
+        missionCanvas.range = _missionRange;
 
         return missionCanvas;
     }
