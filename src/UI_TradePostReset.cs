@@ -7,7 +7,7 @@ using static UnityEngine.EventSystems.EventTrigger;
 using static UnityEngine.UI.GridLayoutGroup;
 
 /// <summary>
-/// Reset card: it scales on hover and asks UI_MarketManager to reset trades on release.
+/// Reset card: it scales on hover and asks UI_TradePostManager to reset trades on release.
 /// </summary>
 public class UI_TradePostReset : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
 {
@@ -67,7 +67,7 @@ public class UI_TradePostReset : MonoBehaviour, IPointerDownHandler, IPointerUpH
     {
         if (slotState == State.Preview)
         {
-            UI_MarketManager.instance.ResetTrades();
+            UI_TradePostManager.instance.ResetTrades();
         }
     }
 

@@ -44,7 +44,8 @@ namespace Start
             tradePost.menuGO = PlayerPanel(tradePost, "TradePostMenu", false);
             tradePost.tradesParent = TradesParent(tradePost.menuGO.transform);
             tradePost.biomeTrades = GameContent.Archipelago.islands.Select(i => new UI_TradePostManager.BiomeTrades { biomeName = i.biomeInfo.biomeName, possibleTrades = tradeInfo }).ToArray();
-            UiButton(tradePost.menuGO, "TradePostReroll", tradePost.ResetTrades);
+            var reroll = Under<UI_TradePostReset>(Under<UnityEngine.UI.HorizontalLayoutGroup>(tradePost.menuGO).gameObject);
+            (reroll.name, reroll.cardRectTransform) = ("TradePostReroll", (RectTransform)reroll.transform);
             UiButton(tradePost.menuGO, "TradePostClose", tradePost.CloseMenu);
 
             var finder = objects.Get<UI_MeteoriteFinderManager>();

@@ -63,6 +63,10 @@ namespace Game.Tests
             Host.Click(barter.gameObject);
             Assert.True(InventoryManager.instance.itemsInInv[deal.itemGive.itemID] == give - deal.itemGiveQuantity, Errors);
             Assert.Equal(receive + deal.itemReceiveQuantity, InventoryManager.instance.itemsInInv[deal.itemReceive.itemID]);
+            var trades = post.currentTradesList;
+            PlayerGarden.instance.credits = 1000;
+            Host.Click("TradePostReroll");
+            Assert.True(trades != post.currentTradesList && PlayerGarden.instance.credits < 1000, Errors);
             Host.Click("TradePostClose");
 
             InventoryManager.instance.itemsInInv[250] = InventoryManager.instance.itemsInInv[251] = 3;
