@@ -427,8 +427,7 @@ public class EnemyAI_Pink : MonoBehaviour
         {
             PlayerMovement.instance.inActivity = false;
             _cooldownAttack = Random.Range(180, 300);
-            // The value passed is −2.
-            Flashlight.instance.RmoveBattery(-2);
+            PlayerHealth.instance.AddMoney(-2);
             DialogueManager.instance.DisableDialogue();
             Cursor.visible = false;
             Cursor.lockState = CursorLockMode.Locked;

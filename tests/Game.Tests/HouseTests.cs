@@ -301,13 +301,20 @@ namespace Game.Tests
             Assert.Null(player.targetLookAt);
 
             var pink = Object.FindObjectOfType<EnemyAI_Pink>();
-            typeof(EnemyAI_Pink).GetField("_cooldownAttack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(pink, 0f);
+            var cooldown = typeof(EnemyAI_Pink).GetField("_cooldownAttack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            cooldown.SetValue(pink, 0f);
             pink.transform.position = new Vector3(2, 0.5f, 16);
             Meets(pink, 3, p => p.state == EnemyAI_Pink.State.Hugging && dialogue.dialogueText.text == "Stay with me." && player.inActivity, false);
             Assert.Equal("2", dialogue.keys2Text.text);
             for (int i = 0; i < 5; i++) Host.Click("Option1");
             Assert.False(dialogue.dialogueGroup.activeSelf);
             Assert.Equal(EnemyAI_Pink.State.Move, pink.state);
+            (health.money, Flashlight.instance.batteries) = (2, 0);
+            cooldown.SetValue(pink, 0f);
+            pink.transform.position = new Vector3(2, 0.5f, 16);
+            Meets(pink, 3, p => p.state == EnemyAI_Pink.State.Hugging && player.inActivity, false);
+            Host.Click("Option2");
+            Assert.True(health.money == 0 && Flashlight.instance.batteries == 0 && pink.state == EnemyAI_Pink.State.Move, string.Join("\n", Engine.errors));
             JumpScareManager.instance.SetMainMenu();
             Assert.Equal(UI_GameState.GameState.Management, UI_GameState.instance.gameState);
             Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
